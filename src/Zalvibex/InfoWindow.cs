@@ -1,0 +1,54 @@
+using System;
+using System.Windows.Forms;
+using System.Drawing;
+
+namespace Zalvibex
+{
+    public class InfoWindow : SubWindow
+    {
+        public override void DrawFormElements()
+        {
+            // Draws onto the template's image, then refreshes the control once at the end.
+            Graphics g = Graphics.FromImage(SubWindowTemplate.Image);
+
+            SolidBrush MyBrush = new SolidBrush(Globals.ColorText1);  // For text
+
+            // Background ------------------------------------------------------------------------------
+            g.DrawImage(Bitmaps.Window, 0, 0);
+
+            // Delete areas ---------------------------------------------------------------------------
+            g.FillRectangle(new SolidBrush(Globals.ColorSubWindowBackground), Globals.ClearSubWindow_Pos.X, Globals.ClearSubWindow_Pos.Y, Globals.ClearSubWindow_Width, Globals.ClearSubWindow_Height);
+
+            // Draw Title -------------------------------------------------------------------------------
+            g.DrawString(_Title, Globals.FontListTxt, MyBrush, Globals.SubWindow_Title.X, Globals.SubWindow_Title.Y);
+
+            // Draw info text -------------------------------------------------------------------------
+            g.DrawString(Prepare_Info_String(), Globals.FontTextTxt, MyBrush, new RectangleF(Globals.SubWindow_Text_Full.X, Globals.SubWindow_Text_Full.Y + 14, 440, 200));
+            
+            SubWindowTemplate.Refresh();
+            g.Dispose();
+        }
+
+        private String Prepare_Info_String()
+        {
+            String TextToDisplay = "";
+            // Joins up to 16 content lines into one paragraph; null entries are skipped.
+            for(Int32 i=0;i<16;i++)
+            {
+                if (_WindowContent[i] != null)
+                {
+                    String StringToAdd = (String)_WindowContent[i];
+                    StringToAdd = StringToAdd.Trim();
+                    // The marker finds a trailing hyphen: a line ending in "-" is joined to the
+                    // next without a space, others get a single space. For example "exam-" and
+                    // "ple" give "example ".
+                    StringToAdd = StringToAdd + "$";
+                    StringToAdd = StringToAdd.Replace("-$", "");
+                    StringToAdd = StringToAdd.Replace("$", " ");
+                    TextToDisplay = TextToDisplay + StringToAdd;
+                }
+            }
+            return TextToDisplay;
+        }
+    }
+}
