@@ -42,7 +42,7 @@ namespace Zalvibex
             }
             catch
             {
-                DeviceInfo._Device.AddDeviceRow(0);
+                DeviceInfo._Device.Add_DeviceRow(0);
                 Write_Device_Info_File();
             }
         }
@@ -407,6 +407,22 @@ namespace Zalvibex
             Shared,
             Diagnostics,
             Default,
+        }
+
+        /// <summary>
+        /// Settings.Languages IDs, stored as Par.Language_ID.
+        /// </summary>
+        public enum Languages
+        {
+            NL, FR, EN, DE, IT, ES, EL, PT, CS, PL, RU, TR, HU
+        }
+
+        /// <summary>
+        /// String numbers named in code.
+        /// </summary>
+        public static class Str_Idx
+        {
+            public const int Save_as_Default = 21009;
         }
 
         #endregion "Read/Write Programs"

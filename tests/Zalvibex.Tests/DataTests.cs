@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Zalvibex.Datafiles;
+using Xunit;
+
+namespace Zalvibex.Tests
+{
+    public class DataTests
+    {
+        [Fact]
+        public void Start_reads_every_data_file_and_opens_the_main_window()
+        {
+            TestData.Load();
+            using (FormMain form = new FormMain())
+            {
+                Assert.Equal(new System.Drawing.Size(800, 600), form.Size);
+                Assert.NotNull(form.OutputCHA.Image);
+                Assert.NotNull(form.OutputCHB.Image);
+            }
+            Assert.True(File.Exists(Globals.CustomDir + "DeviceInfo.xml"));
+        }
+
+        [Fact]
+        public void Get_String_reads_the_language_file_and_turns_escapes_into_line_breaks()
+        {
+            TestData.Load();
+            Assert.Equal("Home", XmlData.Get_String(829));
+            Assert.Contains(Environment.NewLine, XmlData.Get_String(31066));
+            Assert.Equal("", XmlData.Get_String(-5));
+            Assert.Equal("Ultrasound", XmlData.Get_Ther_String(40));
+        }
+
+        [Fact]
+        public void Get2ChMode_tells_two_channel_programs()
+        {
+            TestData.Load();
+            Assert.True(XmlData.Get2ChMode(4));    // NMES, parameter 72 = 1
+            Assert.False(XmlData.Get2ChMode(5));   // NMES, parameter 72 = 2
+            Assert.True(XmlData.Get2ChMode(3));    // 4-pole
+            Assert.True(XmlData.Get2ChMode(30));   // S-D curve
+            Assert.False(XmlData.Get2ChMode(1));
+            Assert.False(XmlData.Get2ChMode(-1));
+            Assert.True((bool)XmlData.XMLTherapies.CurrentForm.Cast<Therapies.CurrentFormRow>().First(r => r.ProgNr == 4)["Is2Ch"]);
+        }
+
+        [Fact]
+        public void Iontophoresis_list_is_sorted_by_name()
+        {
+            TestData.Load();
+            string[] names = XmlData.XMLTherapies.Therapy.FindByID(3).GetSubTherapyRows().Select(r => XmlData.Get_String(r.StrNr)).ToArray();
+            Assert.Equal(names.OrderBy(n => n, StringComparer.Ordinal).ToArray(), names);
+            string[] indications = XmlData.XMLIndications.Indication.Cast<System.Data.DataRow>().Select(r => (string)r["TempIndicationName"]).ToArray();
+            Assert.Equal(indications.OrderBy(n => n, StringComparer.Ordinal).ToArray(), indications);
+        }
+
+        [Fact]
+        public void Program_wraps_a_factory_and_a_custom_program()
+        {
+            TestData.Load();
+            Program tens = new Program(XmlData.XMLPrograms.Program.FindByID(10));
+            Assert.Equal(XmlData.CustomProgramTypes.Default, tens.Type);
+            Assert.Equal(2, tens.SequenceCount);
+            Assert.Equal(4, tens.GetTherapyNumber(1));
+            Assert.Equal("10:00", tens.GetTreatmentTime(0));
+            Assert.Equal("20:00", tens.GetTotalTreatmentTime());
+
+            Programs.ProgramRow row = XmlData.XMLCustomPrograms.Program.AddProgramRow(1001, "Favourites", "My laser", -1, 32, "", "", "", "");
+            Programs.SequenceRow seq = XmlData.XMLCustomPrograms.Sequence.NewSequenceRow();
+            seq.SetParentRow(row);
+            seq.OriginalProgramID = 32; seq.Ther = 35; seq.Column_4p = false;
+            seq.P1 = 1000; seq.P2 = 4; seq.P3 = 2; seq.P4 = 5;
+            XmlData.XMLCustomPrograms.Sequence.AddSequenceRow(seq);
+
+            Program laser = new Program(XmlData.XMLCustomPrograms.Program.FindByID(1001));
+            Assert.Equal(XmlData.CustomProgramTypes.Favourites, laser.Type);
+            Assert.Equal("My laser", laser.CustomProgramName);
+            Assert.Equal(32, laser.OriginalProgramID);
+            Assert.Equal(32, laser.GetOriginalProgramID(0));
+            Assert.Equal("4 J", laser.GetESetValue());
+            Assert.Equal("", laser.GetTreatmentTime(0));
+        }
+
+        [Fact]
+        public void Software_parameters_get_a_default_row_and_file_when_none_exists()
+        {
+            string dir = TestData.NewCustomDir();
+            XmlData.Read_Software_Parameter_File();
+            Assert.True(File.Exists(dir + "SoftwareParams.xml"));
+            SoftwareParams.ParRow par = XmlData.SoftwareParams.Par[0];
+            Assert.Equal(2, par.Sound_Volume);
+            Assert.Equal("1234", par.Laser_Key);
+            Assert.Equal((int)XmlData.Languages.EN, par.Language_ID);
+
+            par.Sound_Volume = 4;
+            XmlData.Write_Software_Parameter_File();
+            XmlData.Read_Software_Parameter_File();
+            Assert.Equal(4, XmlData.SoftwareParams.Par[0].Sound_Volume);
+            Assert.Equal(1, XmlData.SoftwareParams.Par.Count);
+        }
+
+        [Fact]
+        public void DesignerUtil_checks_answer_design_time_under_Mono()
+        {
+            Type[] utils = typeof(Startup).Assembly.GetTypes().Where(t => t.Name == "DesignerUtil").ToArray();
+            Assert.NotEmpty(utils);
+            foreach (Type util in utils)
+            {
+                Assert.True((bool)util.GetMethod("IsDesignTime").Invoke(null, null), util.FullName);
+                Assert.False((bool)util.GetMethod("IsRunTime").Invoke(null, null), util.FullName);
+            }
+        }
+    }
+}
