@@ -150,6 +150,16 @@ namespace Zalvibex
         /// </summary>
         public enum PictureStates : int { Normal = 0, Selected, Disabled };
 
+        /// <summary>
+        /// Picture keys of the wizard's picture database.
+        /// </summary>
+        public enum PictureNames { Cirkel, NextStep };
+
+        /// <summary>
+        /// Picture keys of the memory picture database.
+        /// </summary>
+        public enum MemoryPics { KeybBackspace, KeybShift, KeybEnter, KeybCancel, KeybOk };
+
         // Loading Icons for each of therapies from FormMain()
         public static void LoadTherapyIcons()
         {
@@ -213,6 +223,8 @@ namespace Zalvibex
                     // false it is relative to Globals.BitmapsDir, e.g. "Pics_Output\\Stop.jpg"
                     // becomes Globals.BitmapsDir + "Pics_Output\\Stop.jpg", so BitmapsDir has to
                     // end with a separator.
+                    // Paths are written with the device's backslashes.
+                    Path = Path.Replace('\\', System.IO.Path.DirectorySeparatorChar);
                     if (DataFile) 
                         Bmp = new Bitmap(Path);
                     else

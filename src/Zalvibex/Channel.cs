@@ -1751,6 +1751,11 @@ namespace Zalvibex
             /// None, this is its default value
             /// </summary>
             None = 4,
+
+            /// <summary>
+            /// Special therapy that the warnings tell apart
+            /// </summary>
+            HR = 5,
         }
 
         /// <summary>

@@ -53,7 +53,7 @@ namespace Zalvibex
                 State = (Byte)FormMain.ELTMod.CurrentELTInfo.State_CHB;
             }
 
-            if ((FormMain.Channel_A.SelectedTherapyType == Channel.TherapyTypes.ELT) || (FormMain.bCO_Selected)) 
+            if ((FormMain.Channel_A.SelectedTherapyType == Channel.TherapyTypes.ET) || (FormMain.bCO_Selected)) 
             {
                 // The end flag is cleared even for diagnostic therapies, so it is consumed once
                 // and never triggers a later end of treatment.
@@ -66,7 +66,7 @@ namespace Zalvibex
                     FormMain.ELTMod.ELT_CHA_Treatment_End = false;
                 }
             }
-            if (FormMain.Channel_B.SelectedTherapyType == Channel.TherapyTypes.ELT)
+            if (FormMain.Channel_B.SelectedTherapyType == Channel.TherapyTypes.ET)
             {
                 if (FormMain.ELTMod.ELT_CHB_Treatment_End == true)
                 {

@@ -108,8 +108,8 @@ namespace Zalvibex
         /// <summary>
         /// The menu forms of both channels, between the title bar and the outputs.
         /// </summary>
-        public static Point FormGeneral_Pos = new Point(0, 50);
-        public static int FormGeneral_Height = 360;
+        public static Point FormGeneral_Pos = new Point(0, 40);
+        public static int FormGeneral_Height = 370;
         /// <summary>
         /// The output pictures of channel A and B at the bottom of the screen.
         /// </summary>
@@ -117,8 +117,8 @@ namespace Zalvibex
         public static Rectangle OutputCHB_Rect = new Rectangle(400, 410, 400, 190);
 
         // Memory layouts inside the memory form
-        public static Point Level2_Pos = new Point(5, 5);
-        public static Size WorkScreenSize = new Size(471, 350);
+        public static Point Level2_Pos = new Point(5, 0);
+        public static Size WorkScreenSize = new Size(471, 365);
 
         // Wizard step 6 preview
         public static int StepViewWidth = 800;
@@ -183,19 +183,19 @@ namespace Zalvibex
         public static int ClearSubWindow_Height = 209;
         public static Point ETPL_Pos = new Point(10, 40);
         public static Point Vector_Pos = new Point(20, 40);
-        public static Point Laser_Key_Code_Template_Pos = new Point(140, 60);
-        public static Point Laser_Key_Code_Value_Pos = new Point(200, 70);
+        public static Point Laser_Key_Code_Template_Pos = new Point(30, 35);
+        public static Point Laser_Key_Code_Value_Pos = new Point(260, 90);
         public static int NMES_Time_Width = 30;
 
         // SD curve (diagnostics)
-        public static int SD_Curve_Width = 490;
-        public static int SD_Curve_Height = 240;
-        public static int SD_Y_Min = 220;
-        public static int SD_Y_Max = 40;
-        public static int[] SD_X_Positions = { 50, 70, 90, 110, 130, 150, 170, 190, 210, 230, 250, 270, 290, 310, 330, 350, 370, 390 };
-        public static Point Rheobase_Line_1 = new Point(20, 40);
-        public static Point Rheobase_Line_2 = new Point(20, 60);
-        public static Point Rheobase_Line_3 = new Point(20, 80);
+        public static int SD_Curve_Width = 480;
+        public static int SD_Curve_Height = 300;
+        public static int SD_Y_Min = 250;
+        public static int SD_Y_Max = 30;
+        public static int[] SD_X_Positions = { 40, 62, 84, 106, 128, 150, 172, 194, 216, 238, 260, 282, 304, 326, 348, 370, 392, 414 };
+        public static Point Rheobase_Line_1 = new Point(20, 50);
+        public static Point Rheobase_Line_2 = new Point(20, 80);
+        public static Point Rheobase_Line_3 = new Point(20, 110);
 
         #endregion
     }

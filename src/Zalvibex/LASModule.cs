@@ -84,7 +84,7 @@ namespace Zalvibex
 
             // The same address is passed for both address parameters. The ID reply must return
             // this address in byte 2 before LAS_Detected is set.
-            LaserCommunication = new Communication(LAS_MOD_ADDRESS, LAS_MOD_ADDRESS, Communication.BaudRates.speed38400);
+            LaserCommunication = new Communication(LAS_MOD_ADDRESS, LAS_MOD_ADDRESS, 38400);
             LaserCommunication.ValidMessageRecievedEvent += new EventHandler<EventArgs>(HandleRecievedMessage);
             Wait_for_Ack =false;
             Wait_for_Ack_TimeOut = 0;

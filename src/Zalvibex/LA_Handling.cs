@@ -79,7 +79,7 @@ namespace Zalvibex
 					break;
 			}
 
-			if (ThisChannel.ID == Channel.ChannelID.A)
+			if (ThisChannel.ID == FormMain.Channel_ID.CH_A)
 			{
 				// The changed flag is cleared after use so each knob turn is applied to intensity
 				// once.
@@ -132,7 +132,7 @@ namespace Zalvibex
 		public void Handle_LasConnectionState() 
 		{
 			byte newConnectionState= this.FormMain.LASMod.LasConnectionState;
-			byte pobe = this.FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe;
+			LASModule.LaserPobes pobe = this.FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe;
 			switch (newConnectionState)
 			{
 				case 1:
@@ -242,7 +242,7 @@ namespace Zalvibex
 
 				case 3:
 					// Stays in state 3 until this channel is shown in the channels menu.
-					if ((FormMain.Current_ChannelIndependent_Menu == FormMain.Enum_ChannelIndependent_Menu.Channels) &&
+					if ((FormMain.Current_ChannelIndependent_Menu == FormMain.Channel_Independent_Menu.Channels) &&
 						(FormMain.SelectedChannel.ID == ThisChannel.ID))
 					{
                         // Looks up standard, then custom, then shared programs.

@@ -11,9 +11,32 @@ namespace Zalvibex
         public static void Main()
         {
             System.Windows.Forms.Application.EnableVisualStyles();
+            Bitmaps.SetImageAttr();
+            if (First_Start())
+                System.Windows.Forms.Application.Run(Create_Wizard());
             Read_Data_Files();
             Sounds.Set_Sound_Files();
             System.Windows.Forms.Application.Run(new FormMain());
+        }
+
+        /// <summary>
+        /// A new device has no settings file yet.
+        /// </summary>
+        public static bool First_Start()
+        {
+            return !System.IO.File.Exists(Globals.CustomDir + "SoftwareParams.xml");
+        }
+
+        /// <summary>
+        /// The setup wizard runs on the default settings and the strings of their language; it
+        /// writes the settings file when it finishes.
+        /// </summary>
+        public static FormWizard Create_Wizard()
+        {
+            XmlData.Read_Software_Parameter_File();
+            XmlData.Read_Settings_File();
+            XmlData.Read_String_File(XmlData.XMLSettings.Languages.FindByID(XmlData.SoftwareParams.Par[0].Language_ID).FileName);
+            return new FormWizard();
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
 using System;
-using XmlData;
+using static Zalvibex.XmlData;
 
 namespace Zalvibex.Memory
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using GLib;
-using GLib.Macros;
 using GLib.UI;
 using GLib.UI.Layout;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using GLib.UI;
-using GLib.UI.GDI;
 using GLib.UI.Layout;
 using System.Linq;
 using GLib.UI.Keyboard;

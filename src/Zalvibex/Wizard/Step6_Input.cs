@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using GLib.UI;
-using GLib.Video;
 using GLib.UI.Layout;
 using GLib.UI.Keyboard;
 using Zalvibex.Wizard;
@@ -12,7 +11,6 @@ using System.ComponentModel.Design;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms.VisualStyles;
 using Zalvibex.Properties;
-using Zalvibex.Settings.Pages;
 namespace Zalvibex.Wizard
 {
     // Step 6 - Input

@@ -699,7 +699,7 @@ namespace Zalvibex.Wizard
         {
             XmlData.SoftwareParams.Par[0].Sound_Volume = Convert.ToByte(Convert.ToInt32(this.m_volume.Text));
             XmlData.SoftwareParams.Par[0].AcceptChanges();
-            Application.waveOutSetVolume(IntPtr.Zero, Sounds.Volumes[XmlData.SoftwareParams.Par[0].Sound_Volume]);
+            Zalvibex.Application.waveOutSetVolume(IntPtr.Zero, Sounds.Volumes[XmlData.SoftwareParams.Par[0].Sound_Volume]);
         }
 
         /// <summary>

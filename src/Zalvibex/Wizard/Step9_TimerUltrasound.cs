@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using GLib.UI;
 using GLib.UI.Layout;
-using GLib.Utils;
 
 
 namespace Zalvibex.Wizard

@@ -4,9 +4,8 @@ using GLib.UI;
 using GLib.UI.Layout;
 using System.Drawing;
 using System.Windows.Forms;
-using Zalvibex.Memory.Dialogs;
 using Zalvibex.Datafiles;
-using XmlData;
+using static Zalvibex.XmlData;
 
 namespace Zalvibex.Memory.Layout
 {

@@ -4,7 +4,6 @@ using System.Drawing;
 using GLib.UI.Layout;
 using GLib.UI;
 
-using Zalvibex.Language;
 
 namespace Zalvibex.Memory.Layout
 {

@@ -6,7 +6,6 @@ using GLib;
 using GLib.UI;
 using GLib.UI.Layout;
 
-using Zalvibex.Devices;
 
 
 namespace Zalvibex.Memory.Layout

@@ -6,7 +6,6 @@ using GLib.UI;
 using GLib.UI.Keyboard;
 using GLib.UI.Layout;
 
-using Zalvibex.Graph;
 
 namespace Zalvibex.Memory.Layout
 {

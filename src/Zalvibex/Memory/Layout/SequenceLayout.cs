@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using GLib.UI;
 using GLib.UI.Layout;
 
-using Zalvibex.Graph;
 
 namespace Zalvibex.Memory.Layout
 {
