@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.IO.Ports;
+using System.Threading;
 
 namespace Zalvibex
 {
@@ -34,6 +35,9 @@ namespace Zalvibex
             ComPort.DataReceived += new SerialDataReceivedEventHandler(DataReceivedHandler);   // open event
             ComPort.Open();  // open serial port
             for (Int32 i = 0; i < BUFFER_SIZE; i++) { Comm_rx_buffer[i] = 0; }
+            // Mono never raises DataReceived, so there a thread hands each reply to the handler.
+            if (Type.GetType("Mono.Runtime") != null)
+                new Thread(Poll_Replies) { IsBackground = true }.Start();
         }
 
         public void WriteCommand(Byte[] Command, Int32 NrOfWriteBytes)
@@ -110,6 +114,26 @@ namespace Zalvibex
                 // Any error while reading or checking drops all pending input so the next frame
                 // starts clean.
                 ComPort.DiscardInBuffer();
+            }
+        }
+
+        /// <summary>
+        /// Calls DataReceivedHandler once bytes are pending and their count has stayed the same
+        /// for one 5 ms poll, so a reply is read whole; never with nothing pending.
+        /// </summary>
+        private void Poll_Replies()
+        {
+            Int32 Pending = 0;
+            while (ComPort.IsOpen)
+            {
+                Thread.Sleep(5);
+                Int32 NrOfBytes = ComPort.BytesToRead;
+                if (NrOfBytes > 0 && NrOfBytes == Pending)
+                {
+                    DataReceivedHandler(ComPort, null);
+                    NrOfBytes = 0;
+                }
+                Pending = NrOfBytes;
             }
         }
     }
