@@ -1,0 +1,120 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
+using Xunit;
+
+namespace Zalvibex.Tests
+{
+    /// <summary>
+    /// Runs the stand-ins of stubs/ in a fresh working directory: the module simulator links
+    /// COM1..COM3 there, and the platform library reads its knob and water files there.
+    /// </summary>
+    public class Devices : IDisposable
+    {
+        private static readonly string Stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/"));
+        private readonly string OldDir = Directory.GetCurrentDirectory();
+        private readonly Process Simulator;
+
+        public Devices()
+        {
+            Directory.SetCurrentDirectory(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "zalvibex-" + Path.GetRandomFileName())).FullName);
+            Environment.SetEnvironmentVariable("LD_PRELOAD", null);   // for the test host only
+            Simulator = Process.Start(new ProcessStartInfo("python3", Stubs + "modules.py") { UseShellExecute = false });
+            Until(() => File.Exists("COM3"));
+        }
+
+        public void Dispose()
+        {
+            Simulator.Kill();
+            Directory.SetCurrentDirectory(OldDir);
+        }
+
+        /// <summary>Runs a command of stubs/, e.g. Stub("knob", "A +3").</summary>
+        public static void Stub(string Name, string Arguments)
+        {
+            ProcessStartInfo Start = new ProcessStartInfo("sh", Stubs + Name + " " + Arguments) { UseShellExecute = false };
+            Start.EnvironmentVariables["ZALVIBEX_DIR"] = Directory.GetCurrentDirectory();
+            Process.Start(Start).WaitForExit();
+        }
+
+        public static bool Until(Func<bool> Condition)
+        {
+            for (int i = 0; i < 300 && !Condition(); i++) Thread.Sleep(10);
+            return Condition();
+        }
+    }
+
+    public class DeviceTests : IClassFixture<Devices>
+    {
+        [Fact]
+        public void Communication_receives_the_checked_reply_of_the_electrotherapy_module()
+        {
+            Communication ELT = new Communication(1, 1, 38400);
+            int Replies = 0;
+            ELT.ValidMessageRecievedEvent += (s, e) => Replies++;
+            ELT.WriteCommand(new byte[] { 0x80 }, 0);   // read ID
+            Assert.True(Devices.Until(() => Replies == 1));
+            Assert.Equal(new byte[] { 0x80, 1, 1 }, ELT.Comm_rx_buffer.Take(3));
+        }
+
+        [Fact]
+        public void Communication_drops_a_reply_whose_CRC_is_wrong()
+        {
+            // A module of the test's own on COM9 answers the ID read twice, first with a wrong CRC.
+            int Module = posix_openpt(2 | 0x100);   // O_RDWR | O_NOCTTY
+            grantpt(Module);
+            unlockpt(Module);
+            symlink(Marshal.PtrToStringAnsi(ptsname(Module)), "COM9");
+            Communication Port = new Communication(9, 1, 38400);
+            int Replies = 0;
+            Port.ValidMessageRecievedEvent += (s, e) => Replies++;
+            Port.WriteCommand(new byte[] { 0x80 }, 0);
+            byte CRC = Globals.Calculate_CRC8(Globals.Calculate_CRC8(Globals.Calculate_CRC8(0, 0x80), 1), 1);
+            write(Module, new byte[] { 0x80, 1, 1, (byte)~CRC }, (IntPtr)4);
+            Thread.Sleep(200);
+            write(Module, new byte[] { 0x80, 1, 1, CRC }, (IntPtr)4);
+            Assert.True(Devices.Until(() => Replies == 1));
+            Thread.Sleep(100);
+            Assert.Equal(1, Replies);
+        }
+
+        [Fact]
+        public void Encoders_counts_a_knob_turn_up_and_down_and_never_below_zero()
+        {
+            Encoders Knobs = new Encoders();
+            new Thread(Knobs.CheckEncoders) { IsBackground = true }.Start();
+            Devices.Stub("knob", "A +3");
+            Assert.True(Devices.Until(() => Knobs.RotaryValueA == 3));
+            Devices.Stub("knob", "A -5");
+            Assert.True(Devices.Until(() => Knobs.RotaryValueA == 0));
+            Thread.Sleep(100);
+            Devices.Stub("knob", "A +2");
+            Assert.True(Devices.Until(() => Knobs.RotaryValueA == 2));
+            Assert.Equal(0, Knobs.RotaryValueB);
+        }
+
+        [Fact]
+        public void VacoModule_detects_the_module_starts_its_pump_and_reads_the_water_flag()
+        {
+            VacoModule Vaco = new VacoModule();
+            Vaco.Read_ID();
+            Assert.True(Vaco.VAC_Detected);
+            Vaco.Read_Satus();
+            Assert.False(Vaco.CurrentVacStatus.Pump || Vaco.CurrentVacStatus.H2O);
+            Vaco.Start_Pump();
+            Devices.Stub("water", "on");
+            Vaco.Read_Satus();
+            Assert.True(Vaco.CurrentVacStatus.Pump && Vaco.CurrentVacStatus.H2O);
+        }
+
+        [DllImport("libc")] private static extern int posix_openpt(int flags);
+        [DllImport("libc")] private static extern int grantpt(int fd);
+        [DllImport("libc")] private static extern int unlockpt(int fd);
+        [DllImport("libc")] private static extern IntPtr ptsname(int fd);
+        [DllImport("libc")] private static extern int symlink(string target, string link);
+        [DllImport("libc")] private static extern IntPtr write(int fd, byte[] data, IntPtr count);
+    }
+}
