@@ -125,7 +125,7 @@ namespace Zalvibex
                     // Every command except the ID and version reads stays blocked until a version
                     // reply sets LAS_SW_Version above zero. If that reply never arrives, the loop
                     // sends nothing more, since bRead_ID is true only after Init_LASMod and
-                    // bReadSWVersion is never set in this class.
+                    // bReadSWVersion is set only when the ID reply is received.
                     if (LAS_SW_Version > 0)
                     {
 
@@ -251,7 +251,7 @@ namespace Zalvibex
                     if (LaserCommunication.Comm_rx_buffer[2]==LAS_MOD_ADDRESS)
                     {
                         LAS_Detected = true;
-
+                        bReadSWVersion = true;
                     }
 
                     break;
