@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using GLib.Widgets;
 using System.Drawing;
 using System.Drawing.Imaging;
-using GLib.Util;
 
 
 namespace Zalvibex

@@ -136,24 +136,7 @@ namespace Zalvibex
         /// </summary>
         protected bool IsItemEnabled(ListItem Item)
         {
-            if (Item.ProgNr == -1)
-                return true;
-            Program P = new Program(XmlData.XMLPrograms.Program.FindByID(Item.ProgNr));
-            switch (ThisChannel.Get_TherapyType(P.GetSequenceRows()[0].Ther))
-            {
-                case Channel.TherapyTypes.US:
-                    return XmlData.IsPH(Item.ProgNr) ? ThisChannel.PH_Enabled : ThisChannel.US_Enabled;
-                case Channel.TherapyTypes.LA:
-                    return ThisChannel.LA_Enabled;
-                case Channel.TherapyTypes.CO:
-                    return ThisChannel.CO_Enabled;
-                default:
-                    if (Item.Is2Ch)
-                        return ThisChannel.TWO_CH_Enabled;
-                    if (XmlData.IsIO(P.GetSequenceRows()[0].Ther))
-                        return ThisChannel.IO_Enabled;
-                    return ThisChannel.ET_Enabled;
-            }
+            return Item.ProgNr == -1 || new Program(XmlData.XMLPrograms.Program.FindByID(Item.ProgNr)).IsLoadable(ThisChannel);
         }
 
         protected virtual void GeneralTemplate_MouseDown(object sender, MouseEventArgs e)

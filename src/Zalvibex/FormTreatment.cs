@@ -775,7 +775,7 @@ namespace Zalvibex
             // The steps of a sequence program stay as they are.
             if (NrOfSequences > 1)
             {
-                Handle_Warnings.Pars_Seq_Not_Adjustable_Display_Counter = (byte)Globals.Warning_Duration;
+                Handle_Warnings.Pars_Seq_Not_Adjustable_Display_Counter = Globals.Warning_Duration;
                 return;
             }
             EditedList = List;

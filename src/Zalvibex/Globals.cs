@@ -144,7 +144,7 @@ namespace Zalvibex
         public static Point E_Tot_Pos = new Point(10, 110);
         public static Point E_Pav_Pos = new Point(10, 130);
         public static int Message_Height = 20;
-        public static int Warning_Duration = 30;
+        public const byte Warning_Duration = 30;
 
         #endregion
 

@@ -52,6 +52,32 @@ namespace Zalvibex
             return m_row.GetSequenceRows();
         }
 
+        /// <summary>
+        /// The channel can take the program: its therapy's module and outputs are not held by the
+        /// other channel.
+        /// </summary>
+        public bool IsLoadable(Channel channel)
+        {
+            int ther = GetTherapyNumber(0);
+            switch (channel.Get_TherapyType(ther))
+            {
+                case Channel.TherapyTypes.US:
+                    return XmlData.IsPH(OriginalProgramID) ? channel.PH_Enabled : channel.US_Enabled;
+                case Channel.TherapyTypes.LA:
+                    return channel.LA_Enabled;
+                case Channel.TherapyTypes.CO:
+                    return channel.CO_Enabled;
+                default:
+                    if (XmlData.Get2ChMode(ID))
+                        return channel.TWO_CH_Enabled;
+                    if (XmlData.IsDiagnostic(ther))
+                        return channel.SD_Enabled;
+                    if (XmlData.IsIO(ther))
+                        return channel.IO_Enabled;
+                    return channel.ET_Enabled;
+            }
+        }
+
         public int GetOriginalProgramID(int step)
         {
             return GetSequenceRows()[step].OriginalProgramID;
