@@ -16,11 +16,12 @@ namespace Zalvibex.Tests
     {
         private static readonly string Stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/"));
         private readonly string OldDir = Directory.GetCurrentDirectory();
+        private readonly string Dir = Path.Combine(Path.GetTempPath(), "zalvibex-" + Path.GetRandomFileName());
         private readonly Process Simulator;
 
         public Devices()
         {
-            Directory.SetCurrentDirectory(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "zalvibex-" + Path.GetRandomFileName())).FullName);
+            Directory.SetCurrentDirectory(Directory.CreateDirectory(Dir).FullName);
             Environment.SetEnvironmentVariable("LD_PRELOAD", null);   // for the test host only
             Simulator = Process.Start(new ProcessStartInfo("python3", Stubs + "modules.py") { UseShellExecute = false });
             Until(() => File.Exists("COM3"));
@@ -30,6 +31,7 @@ namespace Zalvibex.Tests
         {
             Simulator.Kill();
             Directory.SetCurrentDirectory(OldDir);
+            Directory.Delete(Dir, true);
         }
 
         /// <summary>Runs a command of stubs/, e.g. Stub("knob", "A +3").</summary>
