@@ -114,11 +114,14 @@ namespace Zalvibex
             AddChannelForms(Channel_A);
             AddChannelForms(Channel_B);
 
+            // Both channels start at Home.
             Channel_A.Init_Channel();
             Channel_B.Init_Channel();
-            Channel_B.GotoMenu(MenuType.Home, true, false, true);
-            Channel_A.GotoMenu(MenuType.Home, true, false, true);
+            Channel_A.FormHome.Show();
+            Channel_B.FormHome.Show();
             BringChannelToFront(Channel_A);
+            DrawTitle(XmlData.Get_String(829));
+            Show_Hide_Navigation_Buttons();
 
             StartThread(ELTMod.Handle_ET_Communication);
             StartThread(USMod.Handle_US_Communication);
@@ -211,7 +214,10 @@ namespace Zalvibex
                             CH.Handle_ELT.Handle_ELT_Events();
                         break;
                 }
+                if (CH.Current_Menu == MenuType.Treatment)
+                    CH.FormTreatment.GenerateOutputWindowData();
             }
+            FormVaco.Handle_Vaco_Status();
 
             if (++BlinkCounter >= 5)
             {
@@ -402,6 +408,7 @@ namespace Zalvibex
             ChannelTitles[SelectedChannel] = Title;
             SelectedChannel = CH;
             BringChannelToFront(CH);
+            FormVaco.DrawLevel_1();
             string ChannelTitle;
             DrawTitle(ChannelTitles.TryGetValue(CH, out ChannelTitle) ? ChannelTitle : XmlData.Get_String(829));
             Show_Hide_Navigation_Buttons();
