@@ -9,7 +9,7 @@ being the program's plain CRC-8 (polynomial 0x07). A frame with a wrong address 
 answer. Write commands are acknowledged as [command, 0, crc]. Treatments run as the modules
 would run them: the electrotherapy board raises the intensity itself and the laser button is
 pressed a moment after the program arms it; the time counts down each second. Stops with
-Ctrl-C or SIGTERM and removes its links.
+Ctrl-C or SIGTERM, or when the process that started it ends, and removes its links.
 """
 import os, pty, select, signal, sys, time, tty
 
@@ -190,9 +190,11 @@ def main():
         links.append(link)
         modules[master] = [module, b"", slave]
     signal.signal(signal.SIGTERM, lambda *a: sys.exit(0))
+    parent = os.getppid()
     next_tick = time.monotonic() + 1
     try:
-        while True:
+        # Ends with the process that started it.
+        while os.getppid() == parent:
             ready, _, _ = select.select(list(modules), [], [], max(next_tick - time.monotonic(), 0))
             for fd in ready:
                 entry = modules[fd]

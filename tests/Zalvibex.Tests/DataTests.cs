@@ -7,19 +7,15 @@ using Xunit;
 
 namespace Zalvibex.Tests
 {
+    [Collection("1 Data")]
     public class DataTests
     {
         [Fact]
-        public void Start_reads_every_data_file_and_opens_the_main_window()
+        public void Start_reads_every_data_file()
         {
             TestData.Load();
-            using (FormMain form = new FormMain())
-            {
-                Assert.Equal(new System.Drawing.Size(800, 600), form.Size);
-                Assert.NotNull(form.OutputCHA.Image);
-                Assert.NotNull(form.OutputCHB.Image);
-            }
             Assert.True(File.Exists(Globals.CustomDir + "DeviceInfo.xml"));
+            Assert.Equal(20, XmlData.XMLPrograms.Program.Count);
         }
 
         [Fact]
@@ -70,7 +66,7 @@ namespace Zalvibex.Tests
             Programs.SequenceRow seq = XmlData.XMLCustomPrograms.Sequence.NewSequenceRow();
             seq.SetParentRow(row);
             seq.OriginalProgramID = 32; seq.Ther = 35; seq.Column_4p = false;
-            seq.P1 = 1000; seq.P2 = 4; seq.P3 = 2; seq.P4 = 5;
+            seq.P1 = 60; seq.P2 = 1000; seq.P3 = 4; seq.P4 = 2; seq.P5 = 5;
             XmlData.XMLCustomPrograms.Sequence.AddSequenceRow(seq);
 
             Program laser = new Program(XmlData.XMLCustomPrograms.Program.FindByID(1001));
@@ -79,7 +75,7 @@ namespace Zalvibex.Tests
             Assert.Equal(32, laser.OriginalProgramID);
             Assert.Equal(32, laser.GetOriginalProgramID(0));
             Assert.Equal("4 J", laser.GetESetValue());
-            Assert.Equal("", laser.GetTreatmentTime(0));
+            Assert.Equal("1:00", laser.GetTreatmentTime(0));
         }
 
         [Fact]

@@ -49,6 +49,7 @@ namespace Zalvibex.Tests
         }
     }
 
+    [Collection("3 Devices")]
     public class DeviceTests : IClassFixture<Devices>
     {
         [Fact]

@@ -1,7 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("Zalvibex.Tests.ByName", "Zalvibex.Tests")]
 
 namespace Zalvibex.Tests
 {
@@ -22,5 +32,109 @@ namespace Zalvibex.Tests
             NewCustomDir();
             Startup.Read_Data_Files();
         }
+
+        /// <summary>
+        /// A touch at a point of a control, as the touch screen gives it.
+        /// </summary>
+        public static void Touch(Control Target, int X, int Y)
+        {
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(Target, new object[] { new MouseEventArgs(MouseButtons.Left, 1, X, Y, 0) });
+        }
+    }
+
+    /// <summary>
+    /// Test collections run in the order of their names: the data and wizard tests before the
+    /// main window, which keeps the modules' loops running until the end.
+    /// </summary>
+    public class ByName : ITestCollectionOrderer
+    {
+        public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> Collections)
+        {
+            return Collections.OrderBy(c => c.DisplayName, StringComparer.Ordinal);
+        }
+    }
+
+    /// <summary>
+    /// The program as it starts after the wizard: the module simulator in a fresh working
+    /// directory, the shipped data, and FormMain running on its own UI thread.
+    /// </summary>
+    public class MainScreen : IDisposable
+    {
+        public static readonly string Stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/"));
+        public FormMain Main;
+        private readonly string OldDir = Directory.GetCurrentDirectory();
+
+        public MainScreen()
+        {
+            string Dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "zalvibex-" + Path.GetRandomFileName())).FullName;
+            Directory.SetCurrentDirectory(Dir);
+            Environment.SetEnvironmentVariable("ZALVIBEX_DIR", Dir);
+            Process.Start(new ProcessStartInfo("python3", Stubs + "modules.py") { UseShellExecute = false });
+            Until(() => File.Exists("COM3"));
+            TestData.Load();
+            ManualResetEvent Started = new ManualResetEvent(false);
+            Thread UI = new Thread(() =>
+            {
+                Main = new FormMain();
+                Main.Load += (s, e) => Started.Set();
+                System.Windows.Forms.Application.Run(Main);
+            });
+            UI.SetApartmentState(ApartmentState.STA);
+            UI.IsBackground = true;
+            UI.Start();
+            Started.WaitOne(20000);
+        }
+
+        /// <summary>
+        /// The simulator ends with the test host; the modules' loops keep talking to it.
+        /// </summary>
+        public void Dispose()
+        {
+            Ui(() => Main.Close());
+            Directory.SetCurrentDirectory(OldDir);
+        }
+
+        public void Ui(Action Action)
+        {
+            Main.Invoke(Action);
+        }
+
+        public T Ui<T>(Func<T> Function)
+        {
+            return (T)Main.Invoke(Function);
+        }
+
+        /// <summary>
+        /// Waits for a condition read on the UI thread.
+        /// </summary>
+        public bool UntilUi(Func<bool> Condition, int Milliseconds = 10000)
+        {
+            return Until(() => Ui(Condition), Milliseconds);
+        }
+
+        public static bool Until(Func<bool> Condition, int Milliseconds = 10000)
+        {
+            for (int i = 0; i < Milliseconds / 20 && !Condition(); i++) Thread.Sleep(20);
+            return Condition();
+        }
+
+        public void Touch(Control Target, int X, int Y)
+        {
+            Ui(() => TestData.Touch(Target, X, Y));
+        }
+
+        /// <summary>
+        /// Runs a command of stubs/, e.g. Stub("knob", "A +3").
+        /// </summary>
+        public static void Stub(string Name, string Arguments)
+        {
+            Process.Start(new ProcessStartInfo("sh", Stubs + Name + " " + Arguments) { UseShellExecute = false }).WaitForExit();
+        }
+    }
+
+    [CollectionDefinition("4 Main screen")]
+    public class MainScreenCollection : ICollectionFixture<MainScreen>
+    {
     }
 }
