@@ -124,6 +124,20 @@ namespace Zalvibex.Tests
             Ui(() => TestData.Touch(Target, X, Y));
         }
 
+        public void Select(Channel CH)
+        {
+            Ui(() => Main.Select_Channel(CH));
+        }
+
+        /// <summary>
+        /// Both channels back at Home, as the Home button leaves them.
+        /// </summary>
+        public void Home()
+        {
+            foreach (Channel CH in new[] { Main.Channel_A, Main.Channel_B })
+                Ui(() => { if (CH.Current_Menu != FormMain.MenuType.Home) CH.GotoMenu(FormMain.MenuType.Home, true, false, true); });
+        }
+
         /// <summary>
         /// Runs a command of stubs/, e.g. Stub("knob", "A +3").
         /// </summary>
