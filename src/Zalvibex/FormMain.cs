@@ -282,7 +282,8 @@ namespace Zalvibex
         {
             MenuType Menu = SelectedChannel.Current_Menu;
             bool Running = SelectedChannel.CurrentLevel == 5 && Menu == MenuType.Treatment;
-            HomeVisible = Menu != MenuType.Home && !Running;
+            // From the memory save the way back is to the treatment, which keeps running.
+            HomeVisible = Menu != MenuType.Home && Menu != MenuType.MemorySave && !Running;
             BackVisible = Menu != MenuType.Home && !Running;
             MemoryLoadVisible = Menu == MenuType.Home;
             MemorySaveVisible = Menu == MenuType.Treatment && SelectedChannel.FormTreatment.IsSaveEnable();
