@@ -179,6 +179,7 @@ namespace Zalvibex
             ThisChannel.SelectedProgramNumber = ProgNr;
             ThisChannel.Previous_Menu = ThisChannel.Current_Menu;
             ThisChannel.GotoMenu(FormMain.MenuType.Treatment, true, false, true);
+            FormMain.Copy_To_Other_Channel(ThisChannel);
         }
 
         /// <summary>

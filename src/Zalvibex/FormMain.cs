@@ -288,6 +288,7 @@ namespace Zalvibex
             MemoryLoadVisible = Menu == MenuType.Home;
             MemorySaveVisible = Menu == MenuType.Treatment && SelectedChannel.FormTreatment.IsSaveEnable();
             Level6Visible = Menu == MenuType.Treatment;
+            FormVaco.DrawLevel_1();
             ShowHideStopIcon();
             EnableDisableListItems();
         }
@@ -451,6 +452,28 @@ namespace Zalvibex
         }
 
         /// <summary>
+        /// With the copy setting, an electrotherapy program of one channel starts on the other
+        /// channel too, with the same values; with the synchronous setting both start together.
+        /// </summary>
+        public void Copy_To_Other_Channel(Channel CH)
+        {
+            Channel Other = OtherChannel(CH);
+            if (!XmlData.SoftwareParams.Par[0].Copy_Channels || CH.SelectedTherapyType != Channel.TherapyTypes.ET ||
+                bALT_Sync_Selected || XmlData.Get2ChMode(CH.SelectedProgramNumber) || Other.Current_Menu == MenuType.Treatment)
+                return;
+            Other.SelectedProgramNumber = CH.SelectedProgramNumber;
+            Other.Previous_Menu = CH.Previous_Menu;
+            Other.GotoMenu(MenuType.Treatment, true, true, true);
+            BringChannelToFront(SelectedChannel);
+            if (XmlData.SoftwareParams.Par[0].Sync_Channels)
+            {
+                ELTMod.bEnable_Synchronic = true;
+                ELTMod.bSynchronic = true;
+                DrawTitleBar();
+            }
+        }
+
+        /// <summary>
         /// A combination picked on channel B runs on channel A.
         /// </summary>
         public void StartOnChannelA(int ProgNr)
@@ -520,9 +543,14 @@ namespace Zalvibex
         /// </summary>
         public void Handle_EOT(Channel CH)
         {
+            // A sequence of the memory runs its steps one after the other.
+            if (CH.FormTreatment.bIsCustom && CH.SelectedSequenceNumber < CH.FormTreatment.NrOfSequences - 1)
+            {
+                CH.FormTreatment.Next_Step();
+                return;
+            }
             Sounds.Loop_Wav_5 = 3;
             Force_RotaryValue(0, CH.ID);
-            CH.FormTreatment.Handle_Warnings.End_Of_Seq = true;
             CH.FormTreatment.DrawLevel_1();
             CH.FormTreatment.ParamsTemplate.Refresh();
             Show_Hide_Navigation_Buttons();

@@ -115,6 +115,7 @@ namespace Zalvibex
             FormParams.Location = new Point(308, 0);
             FormParams.Value_Accepted += new EventHandler(FormParams_Value_Accepted);
             Controls.Add(FormParams);
+            Clean_Treatment();
         }
 
         private SubWindow AddSubWindow(SubWindow Window)
@@ -332,6 +333,13 @@ namespace Zalvibex
             Hide_SubWindows();
             Handle_Warnings.ClearWarnings();
             CombinationTherapyState = 0;
+            // An alternating or synchronous treatment of this channel ends with it.
+            if (ThisChannel.CurrentELTParameters.Alternating_Channels || ThisChannel.CurrentELTParameters.Synchronised_Channels)
+            {
+                FormMain.bALT_Sync_Selected = false;
+                ThisChannel.CurrentELTParameters.Alternating_Channels = false;
+                ThisChannel.CurrentELTParameters.Synchronised_Channels = false;
+            }
             ThisChannel.CurrentLevel = 3;
             ThisChannel.CurrentOutputData.Warning = "";
             ThisChannel.CurrentOutputData.Advice = "";
@@ -372,6 +380,21 @@ namespace Zalvibex
         {
             GetParameterList();
             Handle_Warnings.End_Of_Seq = ThisChannel.SelectedSequenceNumber == NrOfSequences - 1;
+            DrawLevel_1();
+            GenerateOutputWindowData();
+        }
+
+        /// <summary>
+        /// The next step of a memory sequence goes to the module.
+        /// </summary>
+        public void Next_Step()
+        {
+            ThisChannel.SelectedSequenceNumber++;
+            ThisChannel.m_hardwareProgramID = ThisChannel.SelectedProgram.GetOriginalProgramID(ThisChannel.SelectedSequenceNumber);
+            GetParameterList();
+            Apply_Parameters();
+            ThisChannel.CurrentLevel = 3;
+            ThisChannel.Init_HW_Module();
             DrawLevel_1();
             GenerateOutputWindowData();
         }

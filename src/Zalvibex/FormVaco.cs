@@ -111,10 +111,10 @@ namespace Zalvibex
         /// </summary>
         public void Update_Pump_Status()
         {
-            if (Pump_ON && (CHA_VAC || CHB_VAC) && !FormMain.VACMod.CurrentVacStatus.H2O)
-                FormMain.VACMod.bStart_Pump = true;
-            else
-                FormMain.VACMod.bStop_Pump = true;
+            // Only the last wish counts: a start still pending is not followed by an older stop.
+            bool Run = Pump_ON && (CHA_VAC || CHB_VAC) && !FormMain.VACMod.CurrentVacStatus.H2O;
+            FormMain.VACMod.bStart_Pump = Run;
+            FormMain.VACMod.bStop_Pump = !Run;
         }
 
         /// <summary>

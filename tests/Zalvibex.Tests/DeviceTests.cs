@@ -88,7 +88,8 @@ namespace Zalvibex.Tests
         public void Encoders_counts_a_knob_turn_up_and_down_and_never_below_zero()
         {
             Encoders Knobs = new Encoders();
-            new Thread(Knobs.CheckEncoders) { IsBackground = true }.Start();
+            Thread Scanner = new Thread(Knobs.CheckEncoders) { IsBackground = true };
+            Scanner.Start();
             Devices.Stub("knob", "A +3");
             Assert.True(Devices.Until(() => Knobs.RotaryValueA == 3));
             Devices.Stub("knob", "A -5");
@@ -97,6 +98,8 @@ namespace Zalvibex.Tests
             Devices.Stub("knob", "A +2");
             Assert.True(Devices.Until(() => Knobs.RotaryValueA == 2));
             Assert.Equal(0, Knobs.RotaryValueB);
+            // The main window's knob scanner reads the same pins later on.
+            Scanner.Abort();
         }
 
         [Fact]
