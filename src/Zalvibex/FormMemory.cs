@@ -441,8 +441,9 @@ namespace Zalvibex
 
         private void ListLayout_RenameClicked(object sender, EventArgs e)
         {
-            Show_Dialog();
+            // Hiding the list drops its selection: the program is taken first.
             RenameLayout.Program = ListLayout.SelectedProgram;
+            Show_Dialog();
             RenameLayout.Show();
             GeneralTemplate.Refresh();
         }
@@ -456,8 +457,8 @@ namespace Zalvibex
 
         private void ListLayout_DeleteClicked(object sender, EventArgs e)
         {
-            Show_Dialog();
             DeleteLayout.Program = ListLayout.SelectedProgram;
+            Show_Dialog();
             DeleteLayout.Show();
             GeneralTemplate.Refresh();
         }

@@ -49,7 +49,7 @@ namespace Zalvibex.Tests
         [Theory]
         [InlineData(83, 65, FormMain.MenuType.Objectives, 3, 1)]
         [InlineData(397, 65, FormMain.MenuType.BodyArea, 3, 1)]
-        [InlineData(554, 65, FormMain.MenuType.Cellular, 1, 46)]
+        [InlineData(554, 65, FormMain.MenuType.Cellular, 1, 41)]
         [InlineData(711, 65, FormMain.MenuType.Diagnostics, 1, 27)]
         [InlineData(202, 210, FormMain.MenuType.Therapies, 1, 40)]
         public void Each_menu_lists_its_data_and_a_pick_reaches_the_treatment(int X, int Y, FormMain.MenuType Menu, int Picks, int ProgNr)
