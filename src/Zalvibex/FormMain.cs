@@ -586,6 +586,7 @@ namespace Zalvibex
             FormOutputsMaximized.Visible = Enlarged;
             if (Enlarged)
                 FormOutputsMaximized.BringToFront();
+            FormVaco.DrawLevel_1();
             DrawTitleBar();
         }
 

@@ -90,7 +90,7 @@ namespace Zalvibex
             Controls.Add(ParamsTemplate);
 
             ButtonsTemplate = new PictureBox();
-            ButtonsTemplate.Bounds = new Rectangle(308, 250, 480, Height - 250);
+            ButtonsTemplate.Bounds = new Rectangle(308, 302, 480, 32);
             ButtonsTemplate.Image = new Bitmap(ButtonsTemplate.Width, ButtonsTemplate.Height);
             ButtonsTemplate.MouseDown += new MouseEventHandler(ButtonsTemplate_MouseDown);
             Controls.Add(ButtonsTemplate);
@@ -529,7 +529,7 @@ namespace Zalvibex
 
         private Rectangle ButtonRect(int i)
         {
-            return new Rectangle(i * 80, 5, 75, 50);
+            return new Rectangle(i * 80, 0, 75, 32);
         }
 
         #endregion
@@ -891,9 +891,10 @@ namespace Zalvibex
             if (ThisChannel.SelectedTherapyType == Channel.TherapyTypes.LA)
             {
                 LASModule.LasInfo Info = FormMain.LASMod.CurrentLasInfo;
-                ThisChannel.CurrentOutputData.Eset_Value = ThisChannel.CurrentLASParameters.Set_E.ToString("0");
+                // Energies in mJ (average power in mW times seconds), shown in J.
+                ThisChannel.CurrentOutputData.Eset_Value = (ThisChannel.CurrentLASParameters.Set_E / 1000).ToString("0.0");
                 ThisChannel.CurrentOutputData.Eset_Unit = "J";
-                ThisChannel.CurrentOutputData.Etot_Value = Info.Tot_E.ToString();
+                ThisChannel.CurrentOutputData.Etot_Value = (Info.Tot_E / 1000.0).ToString("0.0");
                 ThisChannel.CurrentOutputData.Etot_Unit = "J";
                 ThisChannel.CurrentOutputData.Pav_Value = Info.Average_Power.ToString();
                 ThisChannel.CurrentOutputData.Pav_Unit = "mW";

@@ -20,11 +20,11 @@ namespace Zalvibex
         public bool CHB_VAC;
 
         private FormMain FormMain;
-        private Rectangle PumpButton = new Rectangle(150, 4, 90, 32);
-        private Rectangle CHAButton = new Rectangle(245, 4, 50, 32);
-        private Rectangle CHBButton = new Rectangle(300, 4, 50, 32);
-        private Rectangle MinusButton = new Rectangle(360, 4, 32, 32);
-        private Rectangle PlusButton = new Rectangle(440, 4, 32, 32);
+        private Rectangle PumpButton = new Rectangle(150, 3, 90, 28);
+        private Rectangle CHAButton = new Rectangle(245, 3, 50, 28);
+        private Rectangle CHBButton = new Rectangle(300, 3, 50, 28);
+        private Rectangle MinusButton = new Rectangle(360, 3, 28, 28);
+        private Rectangle PlusButton = new Rectangle(444, 3, 28, 28);
 
         /// <summary>
         /// Pressure in mbar, set and reduced.
@@ -44,7 +44,7 @@ namespace Zalvibex
         public FormVaco(FormMain FormMain)
         {
             this.FormMain = FormMain;
-            Bounds = new Rectangle(308, Globals.FormGeneral_Pos.Y + 315, 480, 40);
+            Bounds = new Rectangle(308, Globals.FormGeneral_Pos.Y + 336, 480, 34);
             Visible = false;
             VacoTemplate = new PictureBox();
             VacoTemplate.Size = Size;
@@ -62,7 +62,7 @@ namespace Zalvibex
         public void DrawLevel_1()
         {
             Channel CH = FormMain.SelectedChannel;
-            bool Shown = FormMain.VACMod.VAC_Detected && CH != null && CH.Current_Menu == FormMain.MenuType.Treatment &&
+            bool Shown = FormMain.VACMod.VAC_Detected && CH != null && CH.Current_Menu == FormMain.MenuType.Treatment && !FormMain.bLevel_6 &&
                 (CH.SelectedTherapyType == Channel.TherapyTypes.ET || FormMain.bCO_Selected);
             Visible = Shown;
             if (!Shown)
@@ -78,7 +78,7 @@ namespace Zalvibex
                 g.DrawString(XmlData.Get_String(6013), Globals.FontTextBoldTxt, new SolidBrush(Globals.ColorText4), new RectangleF(2, 2, 143, Height - 4));
             }
             else
-                g.DrawString(XmlData.Get_String(3148), Globals.FontTextBoldTxt, TextBrush, 6, 11);
+                g.DrawString(XmlData.Get_String(3148), Globals.FontTextBoldTxt, TextBrush, 6, 9);
             DrawButton(g, PumpButton, Pump_ON, FormMain.VACMod.CurrentVacStatus.Pump ? "ON" : "OFF");
             DrawButton(g, CHAButton, CHA_VAC, "A");
             DrawButton(g, CHBButton, CHB_VAC, "B");

@@ -152,17 +152,17 @@ namespace Zalvibex
 
         public static Point L6_Output_Title_Pos = new Point(200, 8);
         public static Point L6_TT_Icon_Pos = new Point(20, 60);
-        public static Point L6_TT_String_Pos = new Point(200, 110);
-        public static Point L6_Circle_1_Pos = new Point(80, 60);
-        public static Point L6_Circle_2_Pos = new Point(80, 290);
+        public static Point L6_TT_String_Pos = new Point(200, 130);
+        public static Point L6_Circle_1_Pos = new Point(80, 50);
+        public static Point L6_Circle_2_Pos = new Point(80, 300);
         public static Point L6_Circle_2_US_PH_Pos = new Point(110, 320);
         public static Point L6_Circle_3_CO_Pos = new Point(110, 320);
-        public static Point L6_Intensity_Pos = new Point(200, 370);
+        public static Point L6_Intensity_Pos = new Point(200, 385);
         public static Point L6_CC_CV_Pos = new Point(20, 300);
         public static Point L6_I_Set_Pos = new Point(20, 470);
-        public static Point L6_I_Set_CO_Pos = new Point(20, 450);
+        public static Point L6_I_Set_CO_Pos = new Point(60, 480);
         public static Point L6_Ppk_Pos = new Point(220, 470);
-        public static Point L6_Ppk_CO_Pos = new Point(220, 450);
+        public static Point L6_Ppk_CO_Pos = new Point(240, 500);
         public static Point L6_Duty_Cycle_Pos = new Point(320, 300);
         public static Point L6_Duty_Cycle_CO_Pos = new Point(320, 260);
         public static Point L6_Contact_Level_Pos = new Point(320, 350);

@@ -46,7 +46,7 @@ namespace Zalvibex.Tests
         /// </summary>
         private void Button(Channel CH, int Index)
         {
-            Screen.Touch(CH.FormTreatment.Controls.OfType<System.Windows.Forms.PictureBox>().Single(p => p.Location.Y == 250), Index * 80 + 30, 30);
+            Screen.Touch(CH.FormTreatment.Controls.OfType<System.Windows.Forms.PictureBox>().Single(p => p.Location.Y == 302), Index * 80 + 30, 16);
         }
 
         /// <summary>
