@@ -62,6 +62,7 @@ namespace Zalvibex
         private Dictionary<Channel, string> ChannelTitles = new Dictionary<Channel, string>();
         private System.Windows.Forms.Timer UITimer;
         private int BlinkCounter;
+        private bool Paused;
 
         // Navigation buttons of the title bar
         private Rectangle HomeButton = new Rectangle(5, 4, 70, 32);
@@ -219,6 +220,11 @@ namespace Zalvibex
             }
             FormVaco.Handle_Vaco_Status();
 
+            if (ELT_Paused(SelectedChannel) != Paused)
+            {
+                Paused = !Paused;
+                Show_Hide_Navigation_Buttons();
+            }
             if (++BlinkCounter >= 5)
             {
                 BlinkCounter = 0;
@@ -281,7 +287,8 @@ namespace Zalvibex
         public void Show_Hide_Navigation_Buttons()
         {
             MenuType Menu = SelectedChannel.Current_Menu;
-            bool Running = SelectedChannel.CurrentLevel == 5 && Menu == MenuType.Treatment;
+            // A paused electrotherapy (still level 5) may be left.
+            bool Running = SelectedChannel.CurrentLevel == 5 && Menu == MenuType.Treatment && !ELT_Paused(SelectedChannel);
             // From the memory save the way back is to the treatment, which keeps running.
             HomeVisible = Menu != MenuType.Home && Menu != MenuType.MemorySave && !Running;
             BackVisible = Menu != MenuType.Home && !Running;
@@ -291,6 +298,12 @@ namespace Zalvibex
             FormVaco.DrawLevel_1();
             ShowHideStopIcon();
             EnableDisableListItems();
+        }
+
+        private bool ELT_Paused(Channel CH)
+        {
+            return CH.SelectedTherapyType == Channel.TherapyTypes.ET &&
+                (CH.ID == Channel_ID.CH_A ? ELTMod.CurrentELTInfo.State_CHA : ELTMod.CurrentELTInfo.State_CHB) == 4;
         }
 
         /// <summary>
