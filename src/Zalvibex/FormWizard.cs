@@ -173,7 +173,7 @@ namespace Zalvibex
         private void ShowPage(GCanvas page)
         {
             if (m_history.Count > 0)
-                m_history.Peek().Visible = false;
+                CurrentPage.Visible = false;
             m_history.Push(page);
             page.Visible = true;
             GeneralTemplate.Refresh();
@@ -187,7 +187,7 @@ namespace Zalvibex
         private void Page_PrevClicked(object sender, MouseEventArgs e)
         {
             m_history.Pop().Visible = false;
-            m_history.Peek().Visible = true;
+            CurrentPage.Visible = true;
             GeneralTemplate.Refresh();
         }
 
