@@ -96,21 +96,14 @@ namespace Zalvibex
                 Layout.Visible = false;
                 GeneralTemplate.Add(Layout);
             }
-            foreach (GCanvas Layout in new GCanvas[] { SaveLayout, OverWriteLayout, SaveDefaultLayout, SequenceLayout, RenameLayout, DeleteLayout })
-                AddCancel(Layout);
+            SaveLayout.CancelClicked += new EventHandler(Layout_CancelClicked);
+            OverWriteLayout.CancelClicked += new EventHandler(Layout_CancelClicked);
+            SaveDefaultLayout.CancelClicked += new EventHandler(Layout_CancelClicked);
+            SequenceLayout.CancelClicked += new EventHandler(Layout_CancelClicked);
+            RenameLayout.CancelClicked += new EventHandler(Layout_CancelClicked);
+            DeleteLayout.CancelClicked += new EventHandler(Layout_CancelClicked);
 
             InitCategoryBar();
-        }
-
-        private void AddCancel(GCanvas Layout)
-        {
-            EventHandler Cancel = new EventHandler(Layout_CancelClicked);
-            if (Layout is SaveLayout) ((SaveLayout)Layout).CancelClicked += Cancel;
-            if (Layout is OverWriteLayout) ((OverWriteLayout)Layout).CancelClicked += Cancel;
-            if (Layout is SaveDefaultLayout) ((SaveDefaultLayout)Layout).CancelClicked += Cancel;
-            if (Layout is SequenceLayout) ((SequenceLayout)Layout).CancelClicked += Cancel;
-            if (Layout is RenameLayout) ((RenameLayout)Layout).CancelClicked += Cancel;
-            if (Layout is DeleteLayout) ((DeleteLayout)Layout).CancelClicked += Cancel;
         }
 
         /// <summary>
