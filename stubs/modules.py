@@ -7,11 +7,13 @@ Run it in the program's working directory: it links COM1..COM3 there to pseudo-t
 [address][command][n][n data bytes][crc] with one write of [command][len][data][crc], the CRC
 being the program's plain CRC-8 (polynomial 0x07). A frame with a wrong address or CRC gets no
 answer. Write commands are acknowledged as [command, 0, crc]. Treatments run as the modules
-would run them: the electrotherapy board raises the intensity itself and the laser button is
-pressed a moment after the program arms it; the time counts down each second. Stops with
+would run them: the electrotherapy board takes a channel's knob (the files that stubs/knob
+writes) and starts when its intensity first rises above 0, the laser button is pressed a moment
+after the program arms it; the time counts down each second. Stops with
 Ctrl-C or SIGTERM, or when the process that started it ends, and removes its links.
 """
-import os, pty, select, signal, sys, time, tty
+import math, os, pty, select, signal, sys, time, tty
+import xml.etree.ElementTree as ET
 
 
 def crc8(data, crc=0):
@@ -26,64 +28,155 @@ def be(value, size):
     return list(value.to_bytes(size, "big"))
 
 
-START_DELAY = 2   # seconds from "ready" until the board's knob or the laser button starts
+START_DELAY = 2   # seconds from "armed" until the laser button is pressed
+TIME_PARAMETERS = (6, 7, 8, 1028)
+
+
+def knob_position(channel):
+    """The position that stubs/knob keeps in the file knobA or knobB, 0 before its first turn."""
+    try:
+        with open("knob" + "AB"[channel]) as f:
+            return int(f.read())
+    except (OSError, ValueError):
+        return 0
+
+
+def program_steps(number):
+    """The steps (therapy, time in s) of a factory program, as the board keeps them: read from the
+    program's data files in Datafiles/ of the working directory."""
+    try:
+        programs = ET.parse("Datafiles/Programs.xml").getroot()
+        positions = ET.parse("Datafiles/ParameterPositions.xml").getroot()
+    except (OSError, ET.ParseError):
+        return []
+    steps = []
+    for row in programs.iter("Sequence"):
+        if int(row.findtext("ProgramID")) == number:
+            ther = int(row.findtext("Ther"))
+            pars = [int(p.findtext("ParNr")) for p in positions.iter("Positions") if int(p.findtext("TherID")) == ther]
+            times = [int(row.findtext("P%d" % (k + 1)) or 0) for k, nr in enumerate(pars) if nr in TIME_PARAMETERS]
+            steps.append((ther, times[0] if times else 0))
+    return steps
+
+
+def maximum_intensity(ther):
+    """The highest set intensity of a therapy, in the program's units (the full intensity bar)."""
+    for limit, therapies in ((10000, (36, 37, 48, 59)), (5000, (38, 39, 60)), (400, (27,)),
+                             (1200, (6, 7, 8, 9, 10, 13, 14, 34, 42, 43, 44, 45, 46)),
+                             (1000, (15, 16, 17, 23, 24, 25, 26, 41, 58))):
+        if ther in therapies:
+            return limit
+    return 800
 
 
 class ELT:
-    """Electrotherapy board, two channels. States: 0 init, 1 ready, 3 running, 4 pause."""
+    """Electrotherapy board, two channels. States: 0 init, 1 ready, 3 running, 4 pause.
+
+    Once the program sends ELT_ROTARY for a channel, the board takes that channel's knob: each
+    step changes the set intensity within the program's maximum, and a ready treatment starts when
+    the intensity first rises above 0. The board runs the steps of its factory programs, reports
+    the NMES phase (1 ramp up, 2 on, 3 ramp down, 4 off; 0 while not running) from the times it was
+    sent, turns the rotation angle from the rotation parameters it was sent, flips bit 3 of its
+    data on each pulse (an NMES contraction, else each second), and steps the S-D curve's pulse
+    time at each Confirm."""
     port, address = 1, 1
+    SD_PULSE_TIMES = [10, 20, 50, 100, 200, 300, 500, 700, 1000, 2000, 5000, 10000, 20000, 50000,
+                      100000, 200000, 500000, 1000000]   # microseconds, the S-D curve's 18 points
 
     def __init__(self):
-        self.ch = [dict(state=0, time=0, intensity=0, start_at=None, hold=False, seq=0, pulse=0)
-                   for _ in range(2)]
+        self.ch = [dict(state=0, time=0, intensity=0, hold=False, seq=0, steps=[], rotary=False,
+                        knob=knob_position(i), pulse=0, sd=0, nmes=[0] * 4, phase=0, tenths=0, data=0)
+                   for i in range(2)]
         self.pcb = list(b"E001\0" b"00000001\0" b"01012020\0")
-        self.synchronous = 0
+        self.synchronous, self.rotation, self.turned = 0, None, 0.0
+
+    def therapy(self, c):
+        return c["steps"][c["seq"] - 1][0] if 0 < c["seq"] <= len(c["steps"]) else 0
 
     def read(self, cmd, d):
         if cmd == 0x80: return [1]
         if cmd == 0x84: return self.pcb
         if cmd == 0x86: return be(0x0100, 2) + be(0x0100, 2)
         if cmd == 0xA1: return [0] * 9
-        if cmd == 0xA2: return be(self.ch[d[0]]["pulse"], 4)
+        if cmd == 0xA2:
+            c = self.ch[d[0]]
+            return be(self.SD_PULSE_TIMES[c["sd"] % 18] if self.therapy(c) == 30 else c["pulse"], 4)
         if cmd == 0xA0:
             a, b = self.ch
+            actual = [c["intensity"] if c["state"] == 3 else 0 for c in self.ch]
+            angle = 0
+            if self.rotation:
+                _, period, start, segment, mode = self.rotation
+                angle = start + segment * math.sin(math.radians(self.turned)) if mode else start + self.turned
             return ([a["state"] << 4 | b["state"]] + be(a["time"], 2) + be(b["time"], 2)
-                    + be(a["intensity"], 2) + be(b["intensity"], 2)
-                    + be(a["intensity"], 2) + be(b["intensity"], 2)
-                    + be(250, 2) + [0] + be(0, 2) + [0, 0, 0] + [a["seq"], b["seq"], self.synchronous])
+                    + be(a["intensity"], 2) + be(b["intensity"], 2) + be(actual[0], 2) + be(actual[1], 2)
+                    + be(250, 2) + [a["data"] << 4 | b["data"]] + be(int(angle) % 360, 2)
+                    + [a["phase"], b["phase"], 0] + [a["seq"], b["seq"], self.synchronous])
         return None
 
     def write(self, cmd, d):
-        if cmd == 0x0C: self.pcb = d
         if cmd == 0x15: self.synchronous = d[0]
-        if cmd not in (0x01, 0x04, 0x07, 0x08, 0x0A, 0x0B, 0x13): return
+        if cmd not in (0x01, 0x02, 0x03, 0x04, 0x07, 0x08, 0x0A, 0x0B, 0x10, 0x11, 0x13): return
         c = self.ch[d[0]]
-        if cmd == 0x01:
+        if cmd == 0x0B:
+            c.update(seq=d[3], steps=program_steps(d[1] << 8 | d[2]), sd=0)
+        elif cmd == 0x01:
             c["seq"], c["pulse"] = d[3], int.from_bytes(bytes(d[6:10]), "big")
-        elif cmd == 0x0B:
-            c["seq"] = d[3]
+            c["nmes"] = [int.from_bytes(bytes(d[i:i + 2]), "big") for i in (32, 36, 34, 38)]
+        elif cmd == 0x03:
+            value = int.from_bytes(bytes(d[3:3 + d[2]]), "big")
+            if d[1] == 2: c["pulse"] = value
+            # up (12), down (13), on (14) and off (15) time: the NMES phases 1, 3, 2 and 4
+            if 12 <= d[1] <= 15: c["nmes"][(0, 2, 1, 3)[d[1] - 12]] = value
+        elif cmd == 0x02:
+            self.rotation = (d[0], d[1], d[3] << 8 | d[4], d[5] << 8 | d[6], d[7])
+            self.turned = 0.0
         elif cmd == 0x04:
             c["time"] = d[1] << 8 | d[2]
-            if c["state"] in (0, 1):
-                c["state"], c["start_at"] = 1, time.monotonic() + START_DELAY
+            if c["state"] in (0, 1): c["state"] = 1
         elif cmd == 0x07:
-            if c["state"]:
-                c.update(state=1, intensity=0, start_at=None)
+            if c["state"]: c.update(state=1, intensity=0)
         elif cmd == 0x0A:
-            c.update(state=0, time=0, intensity=0, start_at=None)
+            c.update(state=0, time=0, intensity=0)
         elif cmd == 0x08:
             c["state"] = {3: 4, 4: 3}.get(c["state"], c["state"])
+        elif cmd == 0x10:
+            c["rotary"] = d[1] == 1
+        elif cmd == 0x11:
+            c["sd"] += 1
         elif cmd == 0x13:
             c["hold"] = d[1] == 1
 
+    def poll(self):
+        """Every tenth of a second: the knobs, the NMES phases and the rotation."""
+        for i, c in enumerate(self.ch):
+            knob = knob_position(i)
+            if c["rotary"] and c["state"] in (1, 3):
+                limit = maximum_intensity(self.therapy(c))
+                c["intensity"] = max(0, min(limit, c["intensity"] + knob - c["knob"]))
+                if c["state"] == 1 and c["intensity"] > 0 and c["time"] > 0:
+                    c.update(state=3, tenths=0)
+            c["knob"] = knob
+            phase = 0
+            if c["state"] == 3 and sum(c["nmes"]):
+                at = c["tenths"] % sum(c["nmes"])
+                phase = next(k + 1 for k in range(4) if at < sum(c["nmes"][:k + 1]))
+                c["tenths"] += 1
+                if phase == 1 and c["phase"] != 1: c["data"] ^= 8
+            c["phase"] = phase
+        if self.rotation and self.rotation[1] and self.ch[self.rotation[0]]["state"] == 3:
+            self.turned += 36.0 / self.rotation[1]
+
     def tick(self, now):
         for c in self.ch:
-            if c["state"] == 1 and c["start_at"] and now >= c["start_at"] and c["time"] > 0:
-                c.update(state=3, intensity=10, start_at=None)   # the board's own knob stage
-            elif c["state"] == 3 and not c["hold"]:
+            if c["state"] == 3 and not c["hold"]:
+                if not sum(c["nmes"]): c["data"] ^= 8
                 c["time"] -= 1
-                if c["time"] == 0:
-                    c.update(state=1, intensity=0)
+                if c["time"] <= 0 and c["seq"] < len(c["steps"]):
+                    c["seq"] += 1   # the program's next step
+                    c["time"] = c["steps"][c["seq"] - 1][1]
+                elif c["time"] <= 0:
+                    c.update(state=1, time=0, intensity=0)
 
 
 class US:
@@ -92,12 +185,12 @@ class US:
 
     def __init__(self):
         self.state, self.time, self.timer, self.intensity = 0, 0, 1, 0
-        self.hw_code, self.statuses = list(b"U001"), 0
+        self.statuses = 0
 
     def read(self, cmd, d):
         if cmd == 128: return [2]
         if cmd == 97: return [1, 0, 0, 0, 3]
-        if cmd == 130: return list(b"00000002\0") + self.hw_code + list(b"\0" b"01012020")
+        if cmd == 130: return list(b"00000002\0" b"U001\0" b"01012020")
         if cmd == 161: return [0, 0]
         if cmd == 160:
             self.statuses += 1
@@ -107,8 +200,7 @@ class US:
         return None
 
     def write(self, cmd, d):
-        if cmd == 67: self.hw_code = d[:4]
-        elif cmd == 4:
+        if cmd == 4:
             self.timer, self.time = d[0], d[1] << 8 | d[2]
             if self.state == 0: self.state = 1
         elif cmd == 10: self.intensity = d[0]
@@ -133,7 +225,7 @@ class LAS:
 
     def __init__(self):
         self.state, self.time, self.energy, self.total = 0, 0, 0, 0
-        self.button, self.enabled, self.press_at, self.owner = 0, 1, None, 0
+        self.button, self.press_at, self.owner = 0, None, 0
 
     def read(self, cmd, d):
         if cmd == 0x80: return [3]
@@ -141,7 +233,7 @@ class LAS:
         if cmd == 0xA1: return [0, 0]
         if cmd == 0xA0:
             return ([self.state] + be(self.time, 2) + be(self.POWER, 4) + be(self.total, 4)
-                    + be(0, 2) + [self.PROBE, self.owner, self.button, 0, self.enabled]
+                    + be(0, 2) + [self.PROBE, self.owner, self.button, 0, 1]
                     + be(self.EPULSE, 2))
         return None
 
@@ -152,10 +244,9 @@ class LAS:
         elif cmd == 2: self.state, self.press_at = 1, time.monotonic() + START_DELAY
         elif cmd == 3: self.state, self.button, self.press_at = 0, 0, None
         elif cmd == 4: self.total = 0
-        elif cmd in (5, 6): self.enabled = cmd - 5
 
     def tick(self, now):
-        if self.state == 1 and self.press_at and now >= self.press_at and self.time > 0 and self.enabled:
+        if self.state == 1 and self.press_at and now >= self.press_at and self.time > 0:
             self.state, self.button, self.press_at = 2, 1, None   # the button is pressed
         elif self.state == 2:
             self.time -= 1
@@ -191,11 +282,11 @@ def main():
         modules[master] = [module, b"", slave]
     signal.signal(signal.SIGTERM, lambda *a: sys.exit(0))
     parent = os.getppid()
-    next_tick = time.monotonic() + 1
+    next_poll, polls = time.monotonic() + 0.1, 0
     try:
         # Ends with the process that started it.
         while os.getppid() == parent:
-            ready, _, _ = select.select(list(modules), [], [], max(next_tick - time.monotonic(), 0))
+            ready, _, _ = select.select(list(modules), [], [], max(next_poll - time.monotonic(), 0))
             for fd in ready:
                 entry = modules[fd]
                 entry[1] += os.read(fd, 256)
@@ -209,10 +300,13 @@ def main():
                         os.write(fd, reply)
                 entry[1] = buf
             now = time.monotonic()
-            if now >= next_tick:
-                next_tick += 1
+            if now >= next_poll:
+                next_poll, polls = next_poll + 0.1, polls + 1
                 for entry in modules.values():
-                    entry[0].tick(now)
+                    if hasattr(entry[0], "poll"):
+                        entry[0].poll()
+                    if polls % 10 == 0:
+                        entry[0].tick(now)
     finally:
         for link in links:
             if os.path.lexists(link):

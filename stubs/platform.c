@@ -1,14 +1,13 @@
 /* Stands in for the device's platform libraries behind Zalvibex.Application and Zalvibex.GPIO:
  * the Windows CE calls of coredll.dll (keybd_event, waveOutSetVolume) and the board's library
- * (GetCPUType, Eeprom_*, GPIO pins). Mono finds it through the dllmap in Zalvibex.exe.config.
+ * (GPIO pins). Mono finds it through the dllmap in Zalvibex.exe.config.
  *
  * - keybd_event types the key into the X display with XTest.
  * - The knobs: pins 138/127 (knob A) and 140/133 (knob B) give one quadrature step per read of
  *   pin 138 or 140 until the knob reaches the position in the file knobA or knobB (a whole
  *   number, changed by stubs/knob) of the working directory.
  * - The vacuum module answers on the bit-banged I2C lines at bus address 2; its water flag is the
- *   file water (1 or 0, changed by stubs/water) of the working directory.
- * - The board has no EEPROM chip: GetCPUType is not the EEPROM board's type. */
+ *   file water (1 or 0, changed by stubs/water) of the working directory. */
 #include <stdio.h>
 #include <string.h>
 #include <X11/Xlib.h>
@@ -81,19 +80,6 @@ void keybd_event(unsigned char vk, unsigned char scan, int flags, int extra)
     XFlush(display);
 }
 
-/* ---- Board ------------------------------------------------------------------------------ */
-
-int GetCPUType(void)
-{
-    return 0;
-}
-
-/* Without the chip nothing is read or written; Eeprom.cs then gives its fallback values. */
-void Eeprom_Read_MFG_Date(char *date) {}
-void Eeprom_Read_HW_Code(char *code) {}
-void Eeprom_Read_SN_Number(char *number) {}
-void Eeprom_Write_HW_Code(const unsigned char *code) {}
-
 /* ---- Knobs ------------------------------------------------------------------------------ */
 
 static int knob_base[2], knob_at[2], knob_known[2];
@@ -128,8 +114,7 @@ static struct {
     unsigned char rx[16], tx[16];
     int rx_len, tx_index;
     int pump;
-    unsigned char hw_code[4];
-} bus = { 1, 1, 1, IDLE, 0, 0, 0, {0}, {0}, 0, 0, 0, { 'V', '0', '0', '1' } };
+} bus = { 1, 1, 1, IDLE, 0, 0, 0, {0}, {0}, 0, 0, 0 };
 
 static unsigned char crc8(unsigned char crc, const unsigned char *data, int length)
 {
@@ -144,7 +129,7 @@ static unsigned char crc8(unsigned char crc, const unsigned char *data, int leng
 /* A whole frame [command][n][data][crc] arrived; the CRC is seeded with the module address 4. */
 static void vaco_frame(void)
 {
-    unsigned char seed = 4, *d = bus.rx + 2, *reply = bus.tx + 2;
+    unsigned char seed = 4, *reply = bus.tx + 2;
     int n = 0;
 
     if (crc8(crc8(0, &seed, 1), bus.rx, bus.rx_len - 1) != bus.rx[bus.rx_len - 1])
@@ -153,9 +138,8 @@ static void vaco_frame(void)
     case 0x80: reply[n++] = 4; break;
     case 0x02: bus.pump = 1; break;
     case 0x03: bus.pump = 0; break;
-    case 0x04: memcpy(bus.hw_code, d, 4); break;
     case 0x82: reply[n++] = 1; reply[n++] = 0; break;
-    case 0x83: memcpy(reply, bus.hw_code, 4); n = 4; break;
+    case 0x83: memcpy(reply, "V001", 4); n = 4; break;
     case 0x84: memcpy(reply, "00000004", 8); n = 8; break;
     case 0x85: memcpy(reply, "01012020", 8); n = 8; break;
     case 0xA0:

@@ -60,9 +60,10 @@ namespace Zalvibex
         private int EditedIndex;
 
         /// <summary>
-        /// Pulse times of the eighteen S-D curve points in microseconds.
+        /// Pulse times of the eighteen rectangular S-D curve points in microseconds, as the board
+        /// reported them.
         /// </summary>
-        public static readonly int[] SD_PulseTimes = { 10, 20, 50, 100, 200, 300, 500, 700, 1000, 2000, 5000, 10000, 20000, 50000, 100000, 200000, 500000, 1000000 };
+        private int[] SD_PulseTimes = new int[18];
 
         private const int ParamsWidth = 300;
         private const int RowHeight = 40;
@@ -656,12 +657,13 @@ namespace Zalvibex
         }
 
         /// <summary>
-        /// Redraws per phase of the NMES curve: the phase's time in tenths of a second.
+        /// Redraws per phase of the NMES curve: the phase's time in tenths of a second. The board
+        /// numbers the phases from 1 (ramp up, on, ramp down, off), 0 while not running.
         /// </summary>
         private int NMES_Steps()
         {
             int Phase = ThisChannel.ID == FormMain.Channel_ID.CH_A ? FormMain.ELTMod.CurrentELTInfo.NMES_State_CHA : FormMain.ELTMod.CurrentELTInfo.NMES_State_CHB;
-            return Phase < ExpertTimeList.Length ? Math.Max(1, (int)ExpertTimeList[Phase].Value) : 1;
+            return Phase > 0 && Phase <= ExpertTimeList.Length ? Math.Max(1, (int)ExpertTimeList[Phase - 1].Value) : 1;
         }
 
         private void NMESWindow_SelectionIndex_Changed(object sender, EventArgs e)
@@ -705,6 +707,19 @@ namespace Zalvibex
             SDWindow.Last_Valid_Index_Trian = -1;
             SDWindow.SD_RH = SDWindow.SD_CHR = SDWindow.SD_AQ = SDWindow.SD_Intensity = -1;
             SDWindow.SD_OPT = -1;
+            if (bIsDiagnostics)
+                Read_SD_PulseTime();
+        }
+
+        /// <summary>
+        /// The board's pulse time of the point to confirm next (ELTModule.Current_SD_PulseTime).
+        /// </summary>
+        private void Read_SD_PulseTime()
+        {
+            if (ThisChannel.ID == FormMain.Channel_ID.CH_A)
+                FormMain.ELTMod.bRead_Pulse_Time_CHA = true;
+            else
+                FormMain.ELTMod.bRead_Pulse_Time_CHB = true;
         }
 
         /// <summary>
@@ -738,6 +753,7 @@ namespace Zalvibex
             if (Index < 18)
             {
                 SDWindow.SD_Intensities_Rect[Index] = Set_Intensity();
+                SD_PulseTimes[Index] = FormMain.ELTMod.Current_SD_PulseTime;
                 SDWindow.Last_Valid_Index_Rect = Index;
             }
             else
@@ -750,6 +766,8 @@ namespace Zalvibex
                 FormMain.ELTMod.bConfirm_CHA = true;
             else
                 FormMain.ELTMod.bConfirm_CHB = true;
+            // The board goes on to the next point's pulse time.
+            Read_SD_PulseTime();
 
             if (Index == 17)
             {

@@ -57,7 +57,7 @@ namespace Zalvibex.Tests
 
     /// <summary>
     /// The program as it starts after the wizard: the module simulator in a fresh working
-    /// directory, the shipped data, and FormMain running on its own UI thread.
+    /// directory, a copy of the shipped data there, and FormMain running on its own UI thread.
     /// </summary>
     public class MainScreen : IDisposable
     {
@@ -69,6 +69,10 @@ namespace Zalvibex.Tests
         {
             string Dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "zalvibex-" + Path.GetRandomFileName())).FullName;
             Directory.SetCurrentDirectory(Dir);
+            Directory.CreateDirectory("Datafiles");
+            foreach (string File in Directory.GetFiles(Globals.DatafilesDir))
+                System.IO.File.Copy(File, Path.Combine("Datafiles", Path.GetFileName(File)));
+            Globals.DatafilesDir = Path.Combine(Dir, "Datafiles") + Path.DirectorySeparatorChar;
             Environment.SetEnvironmentVariable("ZALVIBEX_DIR", Dir);
             Process.Start(new ProcessStartInfo("python3", Stubs + "modules.py") { UseShellExecute = false });
             Until(() => File.Exists("COM3"));

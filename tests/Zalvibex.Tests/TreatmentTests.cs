@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Zalvibex.Datafiles;
 using Xunit;
 
 namespace Zalvibex.Tests
@@ -64,6 +65,8 @@ namespace Zalvibex.Tests
         {
             Pick(B, 1);
             Set_Parameter(B, 0, 10);
+            Assert.True(Screen.UntilUi(() => B.CurrentLevel == 4));
+            MainScreen.Stub("knob", "B +5");
             Assert.True(Screen.UntilUi(() => B.CurrentLevel == 5));
             Assert.True(Screen.UntilUi(() => B.CurrentOutputData.TreatmentTime_Tot == "0:08"));
             Screen.Touch(Main.TitleTemplate, 610, 20);                  // pause
@@ -89,39 +92,82 @@ namespace Zalvibex.Tests
         }
 
         [Fact]
-        public void NMES_shows_its_times_on_the_curve_and_animates_while_running()
+        public void NMES_starts_with_the_knob_and_its_marker_runs_along_the_curve()
         {
             Pick(A, 5);
             Assert.True(Screen.Ui(() => A.FormTreatment.NMESWindow.Visible && A.FormTreatment.NMESWindow._WindowType == NMESWindow.WindowType.ExpertTimes));
             Screen.Touch(A.FormTreatment.NMESWindow.SubWindowTemplate, 175, 55);   // the on time
             Assert.True(Screen.Ui(() => A.FormTreatment.FormParams.Visible));
             Screen.Touch(A.FormTreatment.FormParams.ParamTemplate, 240, 195);
-            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5));
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4));
+            Assert.Equal(1, Screen.Ui(() => Main.ELTMod.CurrentELTInfo.State_CHA));   // ready, not started
+            MainScreen.Stub("knob", "A +5");
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5 && A.CurrentOutputData.Intensity_Value == "0.5"));
             Assert.True(Screen.UntilUi(() => A.FormTreatment.NMESWindow._WindowType == NMESWindow.WindowType.Animation));
-        }
-
-        [Theory]
-        [InlineData(2)]   // iontophoresis
-        [InlineData(6)]   // diadynamic
-        [InlineData(8)]   // rotating vector
-        public void Electrotherapy_kinds_run_on_the_module(int ProgNr)
-        {
-            Pick(A, ProgNr);
-            Assert.Equal(Channel.TherapyTypes.ET, Screen.Ui(() => A.SelectedTherapyType));
-            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5));
-            Assert.Equal(ProgNr == 8, Screen.Ui(() => A.FormTreatment.VectWindow.Visible));
+            // In the on phase the marker runs along the top of the curve (y 80, from x 100 to 250).
+            Assert.True(Screen.UntilUi(() =>
+            {
+                System.Drawing.Bitmap Curve = (System.Drawing.Bitmap)A.FormTreatment.NMESWindow.SubWindowTemplate.Image;
+                return Main.ELTMod.CurrentELTInfo.NMES_State_CHA == 2 &&
+                    Enumerable.Range(95, 160).Any(X => Curve.GetPixel(X, 77).ToArgb() == Globals.ColorText1.ToArgb());
+            }));
         }
 
         [Fact]
-        public void The_S_D_curve_gives_its_results()
+        public void The_rotating_vector_turns_while_it_runs()
+        {
+            Pick(A, 8);
+            Assert.True(Screen.UntilUi(() => A.FormTreatment.VectWindow.Visible && A.CurrentLevel == 4));
+            MainScreen.Stub("knob", "A +5");
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5));
+            int Angle = Screen.Ui(() => Main.ELTMod.CurrentELTInfo.Rotation_Angle);
+            Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.Rotation_Angle != Angle));
+        }
+
+        [Fact]
+        public void A_sequence_program_goes_on_to_its_second_step_when_the_first_is_over()
+        {
+            // A program of two TENS steps, the first of five seconds, for the program and the board.
+            Screen.Ui(() =>
+            {
+                Programs.ProgramRow Row = XmlData.XMLPrograms.Program.AddProgramRow(11, "Default", "", -1, 11, "", "", "", "");
+                foreach (int Time in new[] { 5, 600 })
+                {
+                    Programs.SequenceRow Step = XmlData.XMLPrograms.Sequence.NewSequenceRow();
+                    Step.SetParentRow(Row);
+                    Step.OriginalProgramID = 11; Step.Ther = 1; Step.P1 = Time; Step.P2 = 100; Step.P3 = 200; Step.P4 = 2;
+                    XmlData.XMLPrograms.Sequence.AddSequenceRow(Step);
+                }
+                XmlData.XMLPrograms.WriteXml(Globals.DatafilesDir + "Programs.xml");
+            });
+            Pick(A, 11);
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4));
+            MainScreen.Stub("knob", "A +5");
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5 && A.CurrentOutputData.TreatmentTime_Seq == "1/2"));
+            Assert.True(Screen.UntilUi(() => A.CurrentOutputData.TreatmentTime_Seq == "2/2" && A.CurrentLevel == 5, 15000));
+        }
+
+        [Fact]
+        public void The_S_D_curve_takes_each_point_at_the_boards_pulse_time()
         {
             Pick(A, 30);
             Assert.True(Screen.Ui(() => A.FormTreatment.SDWindow.Visible));
-            Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.Set_Intensity_CHA > 0));
-            for (int i = 0; i < 18; i++)
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4 && Main.ELTMod.Current_SD_PulseTime == 10));
+            // 4.0 mA for the eight shortest pulses, then 1.5 mA from 1 ms on (RH, and CHR 1000 µs at
+            // twice RH), and 3.0 mA for the longest triangular pulse (AQ 2).
+            MainScreen.Stub("knob", "A +40");
+            for (int i = 0; i < 36; i++)
+            {
+                if (i == 8) MainScreen.Stub("knob", "A -25");
+                if (i == 35) MainScreen.Stub("knob", "A +15");
+                int Intensity = i < 8 ? 40 : i < 35 ? 15 : 30;
+                Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.Set_Intensity_CHA == Intensity));
+                int PulseTime = Screen.Ui(() => Main.ELTMod.Current_SD_PulseTime);
                 Button(A, 3);                                          // confirm
-            Assert.True(Screen.Ui(() => A.FormTreatment.SDWindow.SD_RH > 0 && A.FormTreatment.SDWindow.SD_CHR == 10));
-            Assert.True(Screen.Ui(() => A.FormTreatment.DiagResultWindow.Visible && A.FormTreatment.DiagResultWindow._WindowContent[0].StartsWith("RH: ")));
+                Assert.True(Screen.UntilUi(() => Main.ELTMod.Current_SD_PulseTime != PulseTime));
+            }
+            Assert.True(Screen.Ui(() => A.FormTreatment.SDWindow.SD_RH == 15 && A.FormTreatment.SDWindow.SD_CHR == 1000 && A.FormTreatment.SDWindow.SD_AQ == 2));
+            Assert.Equal("CHR: 1000 µs", Screen.Ui(() => A.FormTreatment.DiagResultWindow.Visible ? A.FormTreatment.DiagResultWindow._WindowContent[1] : ""));
         }
 
         [Fact]
