@@ -32,13 +32,14 @@ START_DELAY = 2   # seconds from "armed" until the laser button is pressed
 TIME_PARAMETERS = (6, 7, 8, 1028)
 
 
-def knob_position(channel):
-    """The position that stubs/knob keeps in the file knobA or knobB, 0 before its first turn."""
+def knob_position(channel, position=0):
+    """The position that stubs/knob keeps in the file knobA or knobB; the one given while the file
+    is missing or being written."""
     try:
         with open("knob" + "AB"[channel]) as f:
             return int(f.read())
     except (OSError, ValueError):
-        return 0
+        return position
 
 
 def program_steps(number):
@@ -150,7 +151,7 @@ class ELT:
     def poll(self):
         """Every tenth of a second: the knobs, the NMES phases and the rotation."""
         for i, c in enumerate(self.ch):
-            knob = knob_position(i)
+            knob = knob_position(i, c["knob"])
             if c["rotary"] and c["state"] in (1, 3):
                 limit = maximum_intensity(self.therapy(c))
                 c["intensity"] = max(0, min(limit, c["intensity"] + knob - c["knob"]))
