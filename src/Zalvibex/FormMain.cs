@@ -477,6 +477,8 @@ namespace Zalvibex
             Other.SelectedProgramNumber = CH.SelectedProgramNumber;
             Other.Previous_Menu = CH.Previous_Menu;
             Other.GotoMenu(MenuType.Treatment, true, true, true);
+            // The other channel's treatment drew its title: it is kept for its selection.
+            ChannelTitles[Other] = Title;
             BringChannelToFront(SelectedChannel);
             if (XmlData.SoftwareParams.Par[0].Sync_Channels)
             {

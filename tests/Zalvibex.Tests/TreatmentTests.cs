@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using Xunit;
 
@@ -57,6 +58,15 @@ namespace Zalvibex.Tests
             Screen.Touch(CH.FormTreatment.ParamsTemplate, 100, 100 + Row * 40);
             Screen.Ui(() => CH.FormTreatment.FormParams.EditedValue = Value);
             Screen.Touch(CH.FormTreatment.FormParams.ParamTemplate, 240, 195);
+        }
+
+        /// <summary>
+        /// The colours of a part of a drawn image, to compare what two screens show.
+        /// </summary>
+        private string Pixels(Image Image, Rectangle Part)
+        {
+            return Screen.Ui(() => string.Join(",", Enumerable.Range(0, Part.Width * Part.Height)
+                .Select(i => ((Bitmap)Image).GetPixel(Part.X + i % Part.Width, Part.Y + i / Part.Width).ToArgb())));
         }
 
         [Fact]
@@ -172,12 +182,19 @@ namespace Zalvibex.Tests
         [Fact]
         public void Copied_channels_start_the_same_program_together()
         {
+            Pick(B, 2);
+            Screen.Home();                                              // B shows Home again
+            Screen.Select(A);
             Screen.Ui(() => { XmlData.SoftwareParams.Par[0].Copy_Channels = true; XmlData.SoftwareParams.Par[0].Sync_Channels = true; });
             Screen.Touch(A.FormHome.GeneralTemplate, 70, 210);          // electrotherapy
             Screen.Touch(A.FormTherapy.GeneralTemplate, 100, 30);       // low frequency
             Screen.Touch(A.FormTherapy.GeneralTemplate, 100, 30);       // TENS
             Assert.Equal(1, Screen.Ui(() => B.SelectedProgramNumber));
             Assert.True(Screen.Ui(() => B.Current_Menu == FormMain.MenuType.Treatment && Main.ELTMod.bEnable_Synchronic && Main.SyncVisible));
+            Rectangle Title = new Rectangle(155, 0, 295, 40);
+            string TitleA = Pixels(Main.TitleTemplate.Image, Title);
+            Screen.Select(B);
+            Assert.Equal(TitleA, Pixels(Main.TitleTemplate.Image, Title));
         }
 
         [Fact]
