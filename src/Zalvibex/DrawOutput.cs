@@ -684,12 +684,15 @@ namespace Zalvibex {
                 // The unit follows the value's measured width plus 17 px.
                 Intensity_Unit_Pos = new Point((int)(Globals.IntensityBar_Pos.X + g.MeasureString(CH.CurrentOutputData.Intensity_Value, Globals.FontBigTextTxt).Width + 17), Globals.IntensityBar_Pos.Y + 7);
             }
-            // In alternating/sync mode each channel shows the other channel's polarity when that
-            // other channel has a therapy. Otherwise it shows its own polarity.
+            // In alternating/sync mode each channel shows the other channel's polarity and CC/CV
+            // when that other channel has a therapy. Otherwise it shows its own.
+            string CC_CV = CH.CurrentOutputData.CC_CV;
             if (FormMain.bALT_Sync_Selected && FormMain.Channel_A.SelectedTherapyType != Channel.TherapyTypes.None && CH.ID == FormMain.Channel_ID.CH_B) {
                 Current_Path_Polarity = "Pics_Output\\" + FormMain.Channel_A.CurrentOutputData.Polarity + Selection + ".jpg";
+                CC_CV = FormMain.Channel_A.CurrentOutputData.CC_CV;
             } else if (FormMain.bALT_Sync_Selected && FormMain.Channel_B.SelectedTherapyType != Channel.TherapyTypes.None && CH.ID == FormMain.Channel_ID.CH_A) {
                 Current_Path_Polarity = "Pics_Output\\" + FormMain.Channel_B.CurrentOutputData.Polarity + Selection + ".jpg";
+                CC_CV = FormMain.Channel_B.CurrentOutputData.CC_CV;
             } else {
                 Current_Path_Polarity = "Pics_Output\\" + CH.CurrentOutputData.Polarity + Selection + ".jpg";
             }
@@ -711,7 +714,7 @@ namespace Zalvibex {
                 g.DrawImage(Circle_2, Globals.L6_Circle_2_Pos.X, Globals.L6_Circle_2_Pos.Y);
             }
 
-            g.DrawString(CH.CurrentOutputData.CC_CV, Globals.FontListTxt, BrushText, CC_CV_Pos.X, CC_CV_Pos.Y);
+            g.DrawString(CC_CV, Globals.FontListTxt, BrushText, CC_CV_Pos.X, CC_CV_Pos.Y);
             g.DrawString(CH.CurrentOutputData.Intensity_Value, CC_CV_Font, TextBrush, Intensity_Value_Pos.X, Intensity_Value_Pos.Y);
             g.DrawString(CH.CurrentOutputData.Intensity_Unit, Intensity_Unit_Font, TextBrush, Intensity_Unit_Pos.X, Intensity_Unit_Pos.Y);
         }

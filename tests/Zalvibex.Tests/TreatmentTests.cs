@@ -203,6 +203,9 @@ namespace Zalvibex.Tests
             Pick(B, 1);
             Pick(A, 4);
             Assert.True(Screen.Ui(() => Main.bALT_Sync_Selected && B.SelectedProgramNumber == -1 && B.Current_Menu == FormMain.MenuType.Home));
+            // Output B shows A's CV, not the CC of its own TENS before.
+            Rectangle CC_CV = new Rectangle(Globals.CC_CV_Pos, new Size(50, 20));
+            Assert.True(MainScreen.Until(() => Pixels(Main.OutputCHB.Image, CC_CV) == Pixels(Main.OutputCHA.Image, CC_CV)));
             Screen.Home();
             Assert.False(Screen.Ui(() => Main.bALT_Sync_Selected));
         }
