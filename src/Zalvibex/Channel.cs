@@ -586,8 +586,12 @@ namespace Zalvibex
                             // because that call is made only while the flag is still set.
                             FormMain.bCO_Selected = false;
 
+                            // No reduction of the vacuum stays pending or in force, and the pump
+                            // runs on only for the other channel.
+                            FormMain.FormVaco.Disable_VacoReduce_Delay(ID);
                             FormTreatment.Clean_Treatment();
                             FormTreatment.Leave_Treatment();
+                            FormMain.FormVaco.Update_Pump_Status();
                             FormMain.FormVaco.DrawLevel_1();
                         }
                         break;

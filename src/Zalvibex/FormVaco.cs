@@ -27,17 +27,20 @@ namespace Zalvibex
         private Rectangle PlusButton = new Rectangle(444, 3, 28, 28);
 
         /// <summary>
-        /// Pressure in mbar, set and reduced.
+        /// Pressure in mbar: the first set level, and the reduced one of that level.
         /// </summary>
         private const int PRESSURE = 300;
         private const int PRESSURE_REDUCED = 100;
         private const int PRESSURE_STEP = 50;
         /// <summary>
+        /// The level the user set; a reduction comes back to it.
+        /// </summary>
+        private int Pressure_Set = PRESSURE;
+        /// <summary>
         /// Seconds a paused channel keeps its full vacuum.
         /// </summary>
         private const int REDUCE_DELAY = 30;
         private System.Threading.Timer[] ReduceTimers = new System.Threading.Timer[2];
-        private bool Previous_H2O;
 
         #endregion
 
@@ -75,7 +78,7 @@ namespace Zalvibex
             if (FormMain.VACMod.CurrentVacStatus.H2O)
             {
                 g.FillRectangle(new SolidBrush(Globals.Color_LA), 0, 0, 145, Height);
-                g.DrawString(XmlData.Get_String(6013), Globals.FontTextBoldTxt, new SolidBrush(Globals.ColorText4), new RectangleF(2, 2, 143, Height - 4));
+                g.DrawString(XmlData.Get_String(6013), Globals.FontTextBoldTxt, new SolidBrush(Globals.ColorText4), new RectangleF(2, 0, 143, Height));
             }
             else
                 g.DrawString(XmlData.Get_String(3148), Globals.FontTextBoldTxt, TextBrush, 6, 9);
@@ -88,8 +91,8 @@ namespace Zalvibex
             // The dashboard look shows the pressure as a bar between the buttons.
             if (XmlData.SoftwareParams.Par[0].Vaco_Dashboard)
             {
-                g.FillRectangle(new SolidBrush(Globals.Color_ET_Dark), 394, 30, 44, 6);
-                g.FillRectangle(new SolidBrush(Globals.Color_ET_Light), 394, 30, 44 * FormMain.VACMod.CurrentVacParameters.Pressure / 600, 6);
+                g.FillRectangle(new SolidBrush(Globals.Color_ET_Dark), 394, 26, 44, 6);
+                g.FillRectangle(new SolidBrush(Globals.Color_ET_Light), 394, 26, 44 * FormMain.VACMod.CurrentVacParameters.Pressure / 600, 6);
             }
             g.DrawString(Pressure, Globals.FontTextTxt, TextBrush, 416 - g.MeasureString(Pressure, Globals.FontTextTxt).Width / 2, 8);
             g.Dispose();
@@ -112,22 +115,35 @@ namespace Zalvibex
         public void Update_Pump_Status()
         {
             // Only the last wish counts: a start still pending is not followed by an older stop.
-            bool Run = Pump_ON && (CHA_VAC || CHB_VAC) && !FormMain.VACMod.CurrentVacStatus.H2O;
+            bool Run = Pump_ON && (CHA_VAC && Treats(FormMain.Channel_A) || CHB_VAC && Treats(FormMain.Channel_B)) && !FormMain.VACMod.CurrentVacStatus.H2O;
             FormMain.VACMod.bStart_Pump = Run;
             FormMain.VACMod.bStop_Pump = !Run;
         }
 
         /// <summary>
-        /// Follows the module's status: the water flag stops the pump and sounds the alarm.
+        /// A channel on an electrotherapy or combination, or the partner of an alternating or
+        /// synchronous one, may treat with vacuum.
+        /// </summary>
+        private bool Treats(Channel CH)
+        {
+            return CH.SelectedTherapyType == Channel.TherapyTypes.ET || CH.SelectedTherapyType == Channel.TherapyTypes.CO || FormMain.bALT_Sync_Selected;
+        }
+
+        /// <summary>
+        /// Follows the module's status: the water flag stops the pump and sounds the alarm; the
+        /// bar shows the pump and the pressure as they change.
         /// </summary>
         public void Handle_Vaco_Status()
         {
-            bool H2O = FormMain.VACMod.CurrentVacStatus.H2O;
-            Sounds.Loop_Wav_4_H2O = H2O;
-            if (H2O != Previous_H2O)
-            {
-                Previous_H2O = H2O;
+            VacoModule VAC = FormMain.VACMod;
+            VacoModule.VacStatus Status = VAC.CurrentVacStatus;
+            Sounds.Loop_Wav_4_H2O = Status.H2O;
+            if (Status.H2O != VAC.PreviousVacStatus.H2O)
                 Update_Pump_Status();
+            if (!Status.Equals(VAC.PreviousVacStatus) || VAC.CurrentVacParameters.Pressure != VAC.PreviousVacParameters.Pressure)
+            {
+                VAC.PreviousVacStatus = Status;
+                VAC.PreviousVacParameters = VAC.CurrentVacParameters;
                 DrawLevel_1();
             }
         }
@@ -146,7 +162,7 @@ namespace Zalvibex
             if (CH.FormTreatment.Handle_Warnings.bVacoReduced)
             {
                 CH.FormTreatment.Handle_Warnings.bVacoReduced = false;
-                Set_Pressure(PRESSURE);
+                Set_Pressure(Pressure_Set);
             }
         }
 
@@ -161,7 +177,7 @@ namespace Zalvibex
             ReduceTimers[(int)ID] = new System.Threading.Timer(delegate (object State)
             {
                 CH.FormTreatment.Handle_Warnings.bVacoReduced = true;
-                Set_Pressure(PRESSURE_REDUCED);
+                Set_Pressure(Pressure_Set * PRESSURE_REDUCED / PRESSURE);
             }, null, REDUCE_DELAY * 1000, System.Threading.Timeout.Infinite);
         }
 
@@ -180,9 +196,9 @@ namespace Zalvibex
             else if (CHBButton.Contains(e.Location))
                 CHB_VAC = !CHB_VAC;
             else if (MinusButton.Contains(e.Location))
-                Set_Pressure(Math.Max(PRESSURE_STEP, FormMain.VACMod.CurrentVacParameters.Pressure - PRESSURE_STEP));
+                Set_Pressure(Pressure_Set = Math.Max(PRESSURE_STEP, Pressure_Set - PRESSURE_STEP));
             else if (PlusButton.Contains(e.Location))
-                Set_Pressure(Math.Min(600, FormMain.VACMod.CurrentVacParameters.Pressure + PRESSURE_STEP));
+                Set_Pressure(Pressure_Set = Math.Min(600, Pressure_Set + PRESSURE_STEP));
             else
                 return;
             Update_Pump_Status();

@@ -221,18 +221,56 @@ namespace Zalvibex.Tests
         }
 
         [Fact]
-        public void The_vacuum_pump_runs_with_electrotherapy_and_stops_for_water()
+        public void The_vacuum_pump_runs_with_electrotherapy_stops_for_water_and_with_the_treatment()
         {
+            Screen.Ui(() => XmlData.SoftwareParams.Par[0].Vaco_Dashboard = true);
             Pick(A, 1);
             Assert.True(Screen.UntilUi(() => Main.FormVaco.Visible));
             Screen.Touch(Main.FormVaco.VacoTemplate, 190, 20);           // pump
             Screen.Touch(Main.FormVaco.VacoTemplate, 270, 20);           // channel A
+            Bitmap Bar = (Bitmap)Main.FormVaco.VacoTemplate.Image;
+            // The dashboard's pressure bar shows whole, all its 6 rows.
+            Assert.Equal(6, Screen.Ui(() => Enumerable.Range(0, Bar.Height).Count(y => Bar.GetPixel(395, y).ToArgb() == Globals.Color_ET_Light.ToArgb())));
+            Rectangle Pump = new Rectangle(150, 3, 90, 28);
+            string Off = Pixels(Bar, Pump);
             Assert.True(Screen.UntilUi(() => Main.VACMod.CurrentVacStatus.Pump));
+            Assert.True(MainScreen.Until(() => Pixels(Bar, Pump) != Off));         // ON
             MainScreen.Stub("water", "on");
             Assert.True(Screen.UntilUi(() => Sounds.Loop_Wav_4_H2O && !Main.VACMod.CurrentVacStatus.Pump));
+            Assert.True(MainScreen.Until(() => Pixels(Bar, Pump) == Off));
             MainScreen.Stub("water", "off");
-            Assert.True(Screen.UntilUi(() => !Sounds.Loop_Wav_4_H2O));
+            Assert.True(Screen.UntilUi(() => !Sounds.Loop_Wav_4_H2O && Main.VACMod.CurrentVacStatus.Pump));
+            Screen.Home();
+            Assert.True(Screen.UntilUi(() => !Main.VACMod.CurrentVacStatus.Pump));
+            Screen.Ui(() => Main.FormVaco.Pump_ON = Main.FormVaco.CHA_VAC = XmlData.SoftwareParams.Par[0].Vaco_Dashboard = false);
+        }
+
+        [Fact]
+        public void The_vacuum_is_reduced_from_the_set_level_after_the_end_and_restored_at_the_next_start()
+        {
+            Pick(A, 1);
+            Set_Parameter(A, 0, 5);
+            Assert.True(Screen.UntilUi(() => Main.FormVaco.Visible));
+            Screen.Touch(Main.FormVaco.VacoTemplate, 190, 20);           // pump
+            Screen.Touch(Main.FormVaco.VacoTemplate, 270, 20);           // channel A
+            Screen.Touch(Main.FormVaco.VacoTemplate, 374, 17);           // 250 mbar
+            Screen.Touch(Main.FormVaco.VacoTemplate, 374, 17);           // 200 mbar
+            Bitmap Bar = (Bitmap)Main.FormVaco.VacoTemplate.Image;
+            Rectangle Pressure = new Rectangle(394, 3, 44, 22);
+            string Set = Pixels(Bar, Pressure);
+            MainScreen.Stub("knob", "A +5");
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5));
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4, 15000));            // the end
+            Assert.True(Screen.UntilUi(() => Main.VACMod.CurrentVacParameters.Pressure == 200 / 3, 40000));
+            Assert.True(MainScreen.Until(() => Pixels(Bar, Pressure) != Set));
+            Set_Parameter(A, 0, 5);
+            MainScreen.Stub("knob", "A +5");
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5 && Main.VACMod.CurrentVacParameters.Pressure == 200));
+            Assert.True(MainScreen.Until(() => Pixels(Bar, Pressure) == Set));
+            Screen.Touch(Main.FormVaco.VacoTemplate, 458, 17);           // 250 mbar
+            Screen.Touch(Main.FormVaco.VacoTemplate, 458, 17);           // 300 mbar
             Screen.Touch(Main.FormVaco.VacoTemplate, 190, 20);
+            Screen.Touch(Main.FormVaco.VacoTemplate, 270, 20);
         }
     }
 }
