@@ -3,6 +3,7 @@
  * (GetCPUType, Eeprom_*, GPIO pins). Mono finds it through the dllmap in Zalvibex.exe.config.
  *
  * - keybd_event types the key into the X display with XTest.
+ * - waveOutSetVolume keeps the level, which waveOutGetVolume gives back.
  * - The knobs: pins 138/127 (knob A) and 140/133 (knob B) give one quadrature step per read of
  *   pin 138 or 140 until the knob reaches the position in the file knobA or knobB (a whole
  *   number, changed by stubs/knob) of the working directory.
@@ -38,6 +39,12 @@ static unsigned int volume;
 int waveOutSetVolume(void *device, unsigned int level)
 {
     volume = level;
+    return 0;
+}
+
+int waveOutGetVolume(void *device, unsigned int *level)
+{
+    *level = volume;
     return 0;
 }
 

@@ -5,7 +5,7 @@ namespace Zalvibex
   public static class Sounds
   {
     /// <summary>
-    /// Only sets the paths; each player loads its file on the first Play.
+    /// Sets the paths, each player loading its file on the first Play, and the stored volume.
     /// </summary>
     public static void Set_Sound_Files() // Place after Load_All
     {
@@ -14,6 +14,7 @@ namespace Zalvibex
       Wav_3.SoundLocation = Globals.SoundsDir + @"WAV3.wav";
       Wav_4.SoundLocation = Globals.SoundsDir + @"WAV4.wav";
       Wav_5.SoundLocation = Globals.SoundsDir + @"WAV5.wav";
+      Application.waveOutSetVolume(System.IntPtr.Zero, Volumes[XmlData.SoftwareParams.Par[0].Sound_Volume]);
     }
 
     public static int[] Volumes = new int[6] { 0, 0x33333333, 0x66666666, -(0x66666667), -(0x33333334), -1, };

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using Zalvibex.Datafiles;
 using Xunit;
 
@@ -94,6 +95,23 @@ namespace Zalvibex.Tests
             XmlData.Read_Software_Parameter_File();
             Assert.Equal(4, XmlData.SoftwareParams.Par[0].Sound_Volume);
             Assert.Equal(1, XmlData.SoftwareParams.Par.Count);
+        }
+
+        [DllImport("libplatform.so")]
+        private static extern int waveOutGetVolume(IntPtr Device, out int Volume);
+
+        [Fact]
+        public void The_start_sets_the_stored_volume()
+        {
+            TestData.NewCustomDir();
+            XmlData.Read_Software_Parameter_File();
+            XmlData.SoftwareParams.Par[0].Sound_Volume = 4;
+            XmlData.Write_Software_Parameter_File();
+            Startup.Read_Data_Files();
+            Sounds.Set_Sound_Files();
+            int Volume;
+            waveOutGetVolume(IntPtr.Zero, out Volume);
+            Assert.Equal(Sounds.Volumes[4], Volume);
         }
 
         [Fact]
