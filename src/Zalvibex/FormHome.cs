@@ -90,7 +90,6 @@ namespace Zalvibex
             {
                 if (MenuTileRects[i].Contains(e.Location))
                 {
-                    Sounds.PlaySound(1);
                     // Body areas lead to the indications of one area; the full list starts over.
                     if (MenuTiles[i] == FormMain.MenuType.Indications)
                         ThisChannel.FormIndications.UseBodyAreaList = false;
@@ -103,7 +102,6 @@ namespace Zalvibex
             {
                 if (TherapyTileRects[i].Contains(e.Location))
                 {
-                    Sounds.PlaySound(1);
                     ThisChannel.FormTherapy.SelectedTherapyID = i;
                     ThisChannel.Previous_Menu = FormMain.MenuType.Home;
                     ThisChannel.GotoMenu(FormMain.MenuType.Therapies, true, false, true);

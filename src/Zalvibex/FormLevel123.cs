@@ -154,10 +154,12 @@ namespace Zalvibex
             if (e.Y < ListTop)
                 return;
             int Index = ScrollIndex + (e.Y - ListTop) / RowHeight;
-            if (Index < Items.Count && (e.Y - ListTop) / RowHeight < VisibleRows && IsItemEnabled(Items[Index]))
+            if (Index < Items.Count && (e.Y - ListTop) / RowHeight < VisibleRows)
             {
-                Sounds.PlaySound(1);
-                if (Items[Index].ProgNr != -1)
+                // A greyed item answers with the disabled item sound.
+                if (!IsItemEnabled(Items[Index]))
+                    Sounds.PlaySound(1);
+                else if (Items[Index].ProgNr != -1)
                     StartProgram(Items[Index].ProgNr);
                 else
                     Item_Click(Items[Index]);

@@ -54,7 +54,7 @@ namespace Zalvibex
       {        
         switch (WavNr)
         {
-          case 1: // on input
+          case 1: // on a disabled item
             // Wav 1 plays once only; it stays silent until Enable_Wav_1 is set true again.
             if (XmlData.SoftwareParams.Par[0].Sound_Dis_Item && Enable_Wav_1)
             {
@@ -92,7 +92,7 @@ namespace Zalvibex
       if (XmlData.SoftwareParams.Par[0].Sound_Volume != 0)
         switch (WavNr)
         {
-          case 1: // on input
+          case 1: // on a disabled item
             Wav_1.Play();
             break;
           case 2: // on in-breath (Looping - possibly disabled)

@@ -272,5 +272,19 @@ namespace Zalvibex.Tests
             Screen.Touch(Main.FormVaco.VacoTemplate, 190, 20);
             Screen.Touch(Main.FormVaco.VacoTemplate, 270, 20);
         }
+
+        [Fact]
+        public void A_greyed_program_asks_for_the_disabled_item_sound_and_an_enabled_one_does_not()
+        {
+            Pick(B, 1);
+            Screen.Select(A);
+            Screen.Ui(() => Sounds.Enable_Wav_1 = true);
+            Screen.Touch(A.FormHome.GeneralTemplate, 70, 210);          // electrotherapy
+            Screen.Touch(A.FormTherapy.GeneralTemplate, 100, 70);       // medium frequency
+            Assert.True(Screen.Ui(() => Sounds.Enable_Wav_1));
+            Screen.Touch(A.FormTherapy.GeneralTemplate, 100, 30);       // 4-pole, on both outputs
+            Assert.False(Screen.Ui(() => Sounds.Enable_Wav_1));
+            Assert.Equal(FormMain.MenuType.Therapies, Screen.Ui(() => A.Current_Menu));
+        }
     }
 }
