@@ -119,8 +119,12 @@ class US:
         elif cmd == 9: self.state, self.intensity = 1, 0
 
     def tick(self, now):
-        # The timer flag 0 stops the time only on bad contact; this head always has contact.
-        if self.state == 2:
+        # A running head loses its contact (state 3) while the file contact of the working
+        # directory holds 0 (stubs/contact); the timer flag 0 stops the time only then.
+        if self.state in (2, 3):
+            lost = os.path.exists("contact") and open("contact").read().strip() == "0"
+            self.state = 3 if lost else 2
+        if self.state == 2 or self.state == 3 and self.timer:
             self.time = max(self.time - 1, 0)
             if self.time == 0:
                 self.state, self.intensity = 1, 0

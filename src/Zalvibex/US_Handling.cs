@@ -36,6 +36,8 @@ namespace Zalvibex
             // This is a snapshot. Later writes to USMod in this pass do not change the value
             // tested below.
             byte Current_US_State = FormMain.USMod.CurrentUSInfo.State;
+            // State 3: the treatment runs while the head has lost its contact.
+            Sounds.Loop_Wav_4_US = Current_US_State == 3;
 
             // Get Level value according to the active channels:
             if (FormMain.bCO_Selected)

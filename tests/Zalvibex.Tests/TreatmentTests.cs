@@ -143,6 +143,10 @@ namespace Zalvibex.Tests
             MainScreen.Stub("knob", "A +5");
             Assert.True(Screen.UntilUi(() => A.CurrentUSParameters.Set_Intensity == 5 && A.CurrentLevel == 5));
             Assert.True(Screen.UntilUi(() => Main.USMod.CurrentUSInfo.TreatmentTimeHandling));
+            MainScreen.Stub("contact", "off");                          // the head is lifted
+            Assert.True(Screen.UntilUi(() => Sounds.Loop_Wav_4_US && A.CurrentLevel == 5));
+            MainScreen.Stub("contact", "on");
+            Assert.True(Screen.UntilUi(() => !Sounds.Loop_Wav_4_US));
             MainScreen.Stub("knob", "A -5");
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4));
             Screen.Ui(() => XmlData.SoftwareParams.Par[0].Stop_US_Timer = true);
