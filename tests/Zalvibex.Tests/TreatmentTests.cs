@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using Zalvibex.Datafiles;
 using Xunit;
@@ -60,12 +61,21 @@ namespace Zalvibex.Tests
             Screen.Touch(CH.FormTreatment.FormParams.ParamTemplate, 240, 195);
         }
 
+        /// <summary>
+        /// The colours of a part of a drawn image, to compare what two screens show.
+        /// </summary>
+        private string Pixels(Image Image, Rectangle Part)
+        {
+            return Screen.Ui(() => string.Join(",", Enumerable.Range(0, Part.Width * Part.Height)
+                .Select(i => ((Bitmap)Image).GetPixel(Part.X + i % Part.Width, Part.Y + i / Part.Width).ToArgb())));
+        }
+
         [Fact]
         public void Electrotherapy_on_channel_B_counts_down_pauses_and_ends()
         {
             Pick(B, 1);
-            Set_Parameter(B, 0, 10);
             Assert.True(Screen.UntilUi(() => B.CurrentLevel == 4));
+            Set_Parameter(B, 0, 10);
             MainScreen.Stub("knob", "B +5");
             Assert.True(Screen.UntilUi(() => B.CurrentLevel == 5));
             Assert.True(Screen.UntilUi(() => B.CurrentOutputData.TreatmentTime_Tot == "0:08"));
@@ -176,6 +186,10 @@ namespace Zalvibex.Tests
             MainScreen.Stub("knob", "A +5");
             Assert.True(Screen.UntilUi(() => A.CurrentUSParameters.Set_Intensity == 5 && A.CurrentLevel == 5));
             Assert.True(Screen.UntilUi(() => Main.USMod.CurrentUSInfo.TreatmentTimeHandling));
+            MainScreen.Stub("contact", "off");                          // the head is lifted
+            Assert.True(Screen.UntilUi(() => Sounds.Loop_Wav_4_US && A.CurrentLevel == 5));
+            MainScreen.Stub("contact", "on");
+            Assert.True(Screen.UntilUi(() => !Sounds.Loop_Wav_4_US));
             MainScreen.Stub("knob", "A -5");
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4));
             Screen.Ui(() => XmlData.SoftwareParams.Par[0].Stop_US_Timer = true);
@@ -215,12 +229,19 @@ namespace Zalvibex.Tests
         [Fact]
         public void Copied_channels_start_the_same_program_together()
         {
+            Pick(B, 2);
+            Screen.Home();                                              // B shows Home again
+            Screen.Select(A);
             Screen.Ui(() => { XmlData.SoftwareParams.Par[0].Copy_Channels = true; XmlData.SoftwareParams.Par[0].Sync_Channels = true; });
             Screen.Touch(A.FormHome.GeneralTemplate, 70, 210);          // electrotherapy
             Screen.Touch(A.FormTherapy.GeneralTemplate, 100, 30);       // low frequency
             Screen.Touch(A.FormTherapy.GeneralTemplate, 100, 30);       // TENS
             Assert.Equal(1, Screen.Ui(() => B.SelectedProgramNumber));
             Assert.True(Screen.Ui(() => B.Current_Menu == FormMain.MenuType.Treatment && Main.ELTMod.bEnable_Synchronic && Main.SyncVisible));
+            Rectangle Title = new Rectangle(155, 0, 295, 40);
+            string TitleA = Pixels(Main.TitleTemplate.Image, Title);
+            Screen.Select(B);
+            Assert.Equal(TitleA, Pixels(Main.TitleTemplate.Image, Title));
         }
 
         [Fact]
@@ -229,6 +250,9 @@ namespace Zalvibex.Tests
             Pick(B, 1);
             Pick(A, 4);
             Assert.True(Screen.Ui(() => Main.bALT_Sync_Selected && B.SelectedProgramNumber == -1 && B.Current_Menu == FormMain.MenuType.Home));
+            // Output B shows A's CV, not the CC of its own TENS before.
+            Rectangle CC_CV = new Rectangle(Globals.CC_CV_Pos, new Size(50, 20));
+            Assert.True(MainScreen.Until(() => Pixels(Main.OutputCHB.Image, CC_CV) == Pixels(Main.OutputCHA.Image, CC_CV)));
             Screen.Home();
             Assert.False(Screen.Ui(() => Main.bALT_Sync_Selected));
         }
@@ -244,18 +268,70 @@ namespace Zalvibex.Tests
         }
 
         [Fact]
-        public void The_vacuum_pump_runs_with_electrotherapy_and_stops_for_water()
+        public void The_vacuum_pump_runs_with_electrotherapy_stops_for_water_and_with_the_treatment()
         {
+            Screen.Ui(() => XmlData.SoftwareParams.Par[0].Vaco_Dashboard = true);
             Pick(A, 1);
             Assert.True(Screen.UntilUi(() => Main.FormVaco.Visible));
             Screen.Touch(Main.FormVaco.VacoTemplate, 190, 20);           // pump
             Screen.Touch(Main.FormVaco.VacoTemplate, 270, 20);           // channel A
+            Bitmap Bar = (Bitmap)Main.FormVaco.VacoTemplate.Image;
+            // The dashboard's pressure bar shows whole, all its 6 rows.
+            Assert.Equal(6, Screen.Ui(() => Enumerable.Range(0, Bar.Height).Count(y => Bar.GetPixel(395, y).ToArgb() == Globals.Color_ET_Light.ToArgb())));
+            Rectangle Pump = new Rectangle(150, 3, 90, 28);
+            string Off = Pixels(Bar, Pump);
             Assert.True(Screen.UntilUi(() => Main.VACMod.CurrentVacStatus.Pump));
+            Assert.True(MainScreen.Until(() => Pixels(Bar, Pump) != Off));         // ON
             MainScreen.Stub("water", "on");
             Assert.True(Screen.UntilUi(() => Sounds.Loop_Wav_4_H2O && !Main.VACMod.CurrentVacStatus.Pump));
+            Assert.True(MainScreen.Until(() => Pixels(Bar, Pump) == Off));
             MainScreen.Stub("water", "off");
-            Assert.True(Screen.UntilUi(() => !Sounds.Loop_Wav_4_H2O));
+            Assert.True(Screen.UntilUi(() => !Sounds.Loop_Wav_4_H2O && Main.VACMod.CurrentVacStatus.Pump));
+            Screen.Home();
+            Assert.True(Screen.UntilUi(() => !Main.VACMod.CurrentVacStatus.Pump));
+            Screen.Ui(() => Main.FormVaco.Pump_ON = Main.FormVaco.CHA_VAC = XmlData.SoftwareParams.Par[0].Vaco_Dashboard = false);
+        }
+
+        [Fact]
+        public void The_vacuum_is_reduced_from_the_set_level_after_the_end_and_restored_at_the_next_start()
+        {
+            Pick(A, 1);
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4 && Main.FormVaco.Visible));
+            Set_Parameter(A, 0, 5);
+            Screen.Touch(Main.FormVaco.VacoTemplate, 190, 20);           // pump
+            Screen.Touch(Main.FormVaco.VacoTemplate, 270, 20);           // channel A
+            Screen.Touch(Main.FormVaco.VacoTemplate, 374, 17);           // 250 mbar
+            Screen.Touch(Main.FormVaco.VacoTemplate, 374, 17);           // 200 mbar
+            Bitmap Bar = (Bitmap)Main.FormVaco.VacoTemplate.Image;
+            Rectangle Pressure = new Rectangle(394, 3, 44, 22);
+            string Set = Pixels(Bar, Pressure);
+            MainScreen.Stub("knob", "A +5");
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5));
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4, 15000));            // the end
+            Assert.True(Screen.UntilUi(() => Main.VACMod.CurrentVacParameters.Pressure == 200 / 3, 40000));
+            Assert.True(MainScreen.Until(() => Pixels(Bar, Pressure) != Set));
+            Set_Parameter(A, 0, 5);
+            MainScreen.Stub("knob", "A +5");
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5 && Main.VACMod.CurrentVacParameters.Pressure == 200));
+            Assert.True(MainScreen.Until(() => Pixels(Bar, Pressure) == Set));
+            Screen.Touch(Main.FormVaco.VacoTemplate, 458, 17);           // 250 mbar
+            Screen.Touch(Main.FormVaco.VacoTemplate, 458, 17);           // 300 mbar
             Screen.Touch(Main.FormVaco.VacoTemplate, 190, 20);
+            Screen.Touch(Main.FormVaco.VacoTemplate, 270, 20);
+        }
+
+        [Fact]
+        public void A_greyed_program_asks_for_the_disabled_item_sound_and_an_enabled_one_does_not()
+        {
+            Pick(B, 1);
+            Screen.Select(A);
+            Screen.Ui(() => Sounds.Enable_Wav_1 = true);
+            Screen.Touch(A.FormHome.GeneralTemplate, 70, 210);          // electrotherapy
+            Screen.Touch(A.FormTherapy.GeneralTemplate, 100, 70);       // medium frequency
+            Assert.True(Screen.Ui(() => Sounds.Enable_Wav_1));
+            Screen.Touch(A.FormTherapy.GeneralTemplate, 100, 30);       // 4-pole, on both outputs
+            Assert.False(Screen.Ui(() => Sounds.Enable_Wav_1));
+            Assert.Equal(FormMain.MenuType.Therapies, Screen.Ui(() => A.Current_Menu));
         }
     }
 }
