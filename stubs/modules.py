@@ -85,7 +85,7 @@ class ELT:
                       100000, 200000, 500000, 1000000]   # microseconds, the S-D curve's 18 points
 
     def __init__(self):
-        self.ch = [dict(state=0, time=0, intensity=0, hold=False, seq=0, steps=[], rotary=False,
+        self.ch = [dict(state=0, time=0, set=0, intensity=0, hold=False, seq=0, steps=[], rotary=False,
                         knob=knob_position(i), pulse=0, sd=0, nmes=[0] * 4, phase=0, tenths=0, data=0)
                    for i in range(2)]
         self.pcb = list(b"E001\0" b"00000001\0" b"01012020\0")
@@ -133,7 +133,7 @@ class ELT:
             self.rotation = (d[0], d[1], d[3] << 8 | d[4], d[5] << 8 | d[6], d[7])
             self.turned = 0.0
         elif cmd == 0x04:
-            c["time"] = d[1] << 8 | d[2]
+            c["time"] = c["set"] = d[1] << 8 | d[2]
             if c["state"] in (0, 1): c["state"] = 1
         elif cmd == 0x07:
             if c["state"]: c.update(state=1, intensity=0)
@@ -155,7 +155,9 @@ class ELT:
             if c["rotary"] and c["state"] in (1, 3):
                 limit = maximum_intensity(self.therapy(c))
                 c["intensity"] = max(0, min(limit, c["intensity"] + knob - c["knob"]))
-                if c["state"] == 1 and c["intensity"] > 0 and c["time"] > 0:
+                if c["state"] == 1 and c["intensity"] > 0 and c["set"] > 0:
+                    if not c["time"]:
+                        c.update(time=c["set"], seq=1)   # the program once more, after its end
                     c.update(state=3, tenths=0)
             c["knob"] = knob
             phase = 0
