@@ -141,6 +141,9 @@ namespace Zalvibex
 
         protected virtual void GeneralTemplate_MouseDown(object sender, MouseEventArgs e)
         {
+            // The second touch of a double tap may come after a pick has left the list.
+            if (!Visible)
+                return;
             if (Items.Count > VisibleRows && e.X >= Width - SliderWidth - 5)
             {
                 if (e.Y < Height / 2)

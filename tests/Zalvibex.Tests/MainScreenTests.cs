@@ -114,6 +114,23 @@ namespace Zalvibex.Tests
         }
 
         [Fact]
+        public void A_double_tap_on_a_program_opens_one_treatment_that_home_ends()
+        {
+            Screen.Touch(A.FormHome.GeneralTemplate, 70, 210);    // electrotherapy
+            Screen.Touch(A.FormTherapy.GeneralTemplate, 100, 30); // low frequency
+            // The second touch waits in the queue while the first one opens the treatment.
+            Screen.Ui(() =>
+            {
+                TestData.Touch(A.FormTherapy.GeneralTemplate, 100, 30);
+                TestData.Touch(A.FormTherapy.GeneralTemplate, 100, 30);
+            });
+            Assert.True(Screen.Ui(() => A.FormTreatment.Visible && A.SelectedTherapyType == Channel.TherapyTypes.ET));
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4));
+            Screen.Touch(Main.TitleTemplate, 40, 20);             // home
+            Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.State_CHA == 0));
+        }
+
+        [Fact]
         public void Touching_output_B_shows_the_menu_of_channel_B()
         {
             Screen.Touch(A.FormHome.GeneralTemplate, 730, 210);   // phonophoresis on A
