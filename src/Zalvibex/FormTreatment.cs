@@ -808,8 +808,12 @@ namespace Zalvibex
 
         private void FormParams_Value_Accepted(object sender, EventArgs e)
         {
-            EditedList[EditedIndex].Value = FormParams.EditedValue;
-            ThisChannel.Update_HW_Module_Parameter(EditedList[EditedIndex].ParNr, FormParams.EditedValue, true);
+            // A treatment that started while the panel was open keeps its parameters too.
+            if (ThisChannel.CurrentLevel != 5)
+            {
+                EditedList[EditedIndex].Value = FormParams.EditedValue;
+                ThisChannel.Update_HW_Module_Parameter(EditedList[EditedIndex].ParNr, FormParams.EditedValue, true);
+            }
             GenerateOutputWindowData();
             DrawLevel_1();
             Show_Default_Window();

@@ -77,6 +77,20 @@ namespace Zalvibex.Tests
         }
 
         [Fact]
+        public void A_value_accepted_after_the_start_leaves_the_treatment_as_it_runs()
+        {
+            Pick(A, 1);
+            double Time = Screen.Ui(() => A.FormTreatment.NormalParameterList[0].Value);
+            Screen.Touch(A.FormTreatment.ParamsTemplate, 100, 100);
+            Screen.Ui(() => A.FormTreatment.FormParams.EditedValue = 320);
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4));
+            MainScreen.Stub("knob", "A +5");
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5));
+            Screen.Touch(A.FormTreatment.FormParams.ParamTemplate, 240, 195);   // OK
+            Assert.Equal(Time, Screen.Ui(() => A.CurrentELTParameters.SetTreatmentTime));   // the time for the board
+        }
+
+        [Fact]
         public void The_treatment_screen_shows_its_help_info_and_electrode_windows()
         {
             Pick(A, 1);
