@@ -84,6 +84,8 @@ namespace Zalvibex
 
         private void SearchBox_TextChanged(object sender, EventArgs e)
         {
+            // Without a match the list moves past its end: no entry shows.
+            ScrollIndex = Items.Count;
             for (int i = 0; i < Items.Count; i++)
             {
                 if (Items[i].Text.StartsWith(SearchBox.Text, StringComparison.CurrentCultureIgnoreCase))

@@ -114,6 +114,16 @@ namespace Zalvibex.Tests
         }
 
         [Fact]
+        public void A_search_without_a_match_shows_no_entry()
+        {
+            Screen.Touch(A.FormHome.GeneralTemplate, 240, 65);
+            TextBox Search = Screen.Ui(() => A.FormIndications.Controls.OfType<TextBox>().Single());
+            Screen.Ui(() => Search.Text = "x");
+            Screen.Touch(A.FormIndications.GeneralTemplate, 100, 70);
+            Assert.False(Screen.Ui(() => A.FormIndications.ShowLevel2List));
+        }
+
+        [Fact]
         public void A_double_tap_on_a_program_opens_one_treatment_that_home_ends()
         {
             Screen.Touch(A.FormHome.GeneralTemplate, 70, 210);    // electrotherapy
