@@ -342,6 +342,9 @@ namespace Zalvibex
                                 this.FormIndications.DisplayKeyboard();
                             }
                         }
+                        // A lower level keeps its own title.
+                        if (this.FormIndications.LevelTitle != null)
+                            FormMain.DrawTitle(this.FormIndications.LevelTitle);
                         break;
                     }
                 #endregion
@@ -430,6 +433,8 @@ namespace Zalvibex
                                     break;
                                 }
                         }
+                        if (FormTherapy.LevelTitle != null)
+                            FormMain.DrawTitle(FormTherapy.LevelTitle);
                         break;
                     }
                 #endregion

@@ -43,6 +43,7 @@ namespace Zalvibex
         {
             ShowLevel2List = false;
             ShowLevel2Icons = false;
+            LevelTitle = null;
             HideKeyboard();
             Items.Clear();
             if (UseBodyAreaList)
@@ -133,6 +134,7 @@ namespace Zalvibex
                 foreach (Datafiles.Indications.SubIndicationRow Row in XmlData.XMLIndications.Indication.FindByID(Item.ID).GetSubIndicationRows())
                     Items.Add(NewItem(Row));
             }
+            LevelTitle = Item.Text;
             FormMain.DrawTitle(Item.Text);
             base.InitLevel123Form();
         }

@@ -40,6 +40,10 @@ namespace Zalvibex
         /// Top of the first row; a form with a search field moves it down.
         /// </summary>
         protected int ListTop = 10;
+        /// <summary>
+        /// Title of the lower level shown, null at the top level.
+        /// </summary>
+        public string LevelTitle;
 
         protected const int RowHeight = 40;
         protected const int SliderWidth = 40;

@@ -17,6 +17,7 @@ namespace Zalvibex
         public void InitTherapiesForm()
         {
             ShowLevel2 = false;
+            LevelTitle = null;
             Items.Clear();
             foreach (Datafiles.Therapies.SubTherapyRow Row in XmlData.XMLTherapies.Therapy.FindByID(SelectedTherapyID).GetSubTherapyRows())
             {
@@ -34,6 +35,7 @@ namespace Zalvibex
             Items.Clear();
             foreach (Datafiles.Therapies.CurrentFormRow Row in XmlData.XMLTherapies.SubTherapy.FindByID(Item.ID).GetCurrentFormRows())
                 Items.Add(NewItem(Row));
+            LevelTitle = Item.Text;
             FormMain.DrawTitle(Item.Text);
             InitLevel123Form();
         }

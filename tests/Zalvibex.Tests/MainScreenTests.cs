@@ -24,6 +24,11 @@ namespace Zalvibex.Tests
 
         private Channel A { get { return Main.Channel_A; } }
 
+        private string Title
+        {
+            get { return Screen.Ui(() => (string)typeof(FormMain).GetField("Title", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Main)); }
+        }
+
         private FormLevel123 ListOf(FormMain.MenuType Menu)
         {
             switch (Menu)
@@ -138,6 +143,22 @@ namespace Zalvibex.Tests
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4));
             Screen.Touch(Main.TitleTemplate, 40, 20);             // home
             Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.State_CHA == 0));
+        }
+
+        [Fact]
+        public void Back_from_a_treatment_shows_the_lower_level_with_its_title()
+        {
+            Screen.Touch(A.FormHome.GeneralTemplate, 70, 210);    // electrotherapy
+            Screen.Touch(A.FormTherapy.GeneralTemplate, 100, 30); // low frequency
+            Screen.Touch(A.FormTherapy.GeneralTemplate, 100, 30); // TENS
+            Screen.Touch(Main.TitleTemplate, 115, 20);            // back
+            Assert.Equal("Low frequency", Title);
+            Screen.Touch(Main.TitleTemplate, 40, 20);
+            Screen.Touch(A.FormHome.GeneralTemplate, 240, 65);    // indications
+            Screen.Touch(A.FormIndications.GeneralTemplate, 100, 70);
+            Screen.Touch(A.FormIndications.GeneralTemplate, 100, 30);
+            Screen.Touch(Main.TitleTemplate, 115, 20);
+            Assert.Equal("Arthrosis", Title);
         }
 
         [Fact]
