@@ -300,6 +300,18 @@ namespace Zalvibex
             EnableDisableListItems();
         }
 
+        /// <summary>
+        /// The save button of the selected channel's treatment, as its IsSaveEnable finds it.
+        /// </summary>
+        public void Show_Hide_SaveButton(Channel CH, bool Enable)
+        {
+            bool Visible = CH.Current_Menu == MenuType.Treatment && Enable;
+            if (CH != SelectedChannel || Visible == MemorySaveVisible)
+                return;
+            MemorySaveVisible = Visible;
+            DrawTitleBar();
+        }
+
         private bool ELT_Paused(Channel CH)
         {
             return CH.SelectedTherapyType == Channel.TherapyTypes.ET &&

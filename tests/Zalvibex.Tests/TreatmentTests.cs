@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Zalvibex.Datafiles;
 using Xunit;
 
 namespace Zalvibex.Tests
@@ -171,6 +172,24 @@ namespace Zalvibex.Tests
             Assert.True(Screen.UntilUi(() => Main.EncoderCheck.RotaryValueA == 60));
             MainScreen.Stub("knob", "A +3");
             Assert.True(Screen.UntilUi(() => A.CurrentLASParameters.Set_E == 63 * Main.LASMod.CurrentLasInfo.Average_Power));
+        }
+
+        [Fact]
+        public void A_laser_program_for_the_other_probe_offers_no_saving()
+        {
+            Screen.Ui(() =>
+            {
+                XmlData.Clear_Complete_Memory();
+                Programs.ProgramRow Row = XmlData.XMLCustomPrograms.Program.AddProgramRow(1000, "OwnProgram", "Quad", -1, 46, "", "", "", "");
+                Programs.SequenceRow Step = XmlData.XMLCustomPrograms.Sequence.NewSequenceRow();
+                Step.ItemArray = XmlData.XMLPrograms.Program.FindByID(46).GetSequenceRows()[0].ItemArray;
+                Step.SetParentRow(Row);
+                XmlData.XMLCustomPrograms.Sequence.AddSequenceRow(Step);
+            });
+            Pick(B, 1000);
+            Assert.True(Screen.UntilUi(() => B.Handle_LA.WrongProbe_Quad));   // the mono probe is plugged
+            Screen.Touch(Main.TitleTemplate, 685, 20);                        // save
+            Assert.Equal(FormMain.MenuType.Treatment, Screen.Ui(() => B.Current_Menu));
         }
 
         [Fact]
