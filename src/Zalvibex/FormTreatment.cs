@@ -221,37 +221,19 @@ namespace Zalvibex
         }
 
         /// <summary>
-        /// The value of a parameter as the screen shows it: options by their text, times as
-        /// minutes and seconds, duty cycles in percent, other values with their unit.
+        /// The value of a parameter as the screen shows it: options (DpMode 2) by their text, all
+        /// else as the memory rows show it.
         /// </summary>
         public string ConstuctParamValueString(FormParams.ParameterStructure[] ParameterList, int ParameterIndex, FormParams.ValueType Value_Type)
         {
             FormParams.ParameterStructure Par = ParameterList[ParameterIndex];
             double Value = Value_Type == FormParams.ValueType.Min ? Par.Var_Min : Value_Type == FormParams.ValueType.Max ? Par.Var_Max : Par.Value;
-            switch (Par.DpMode)
-            {
-                case 2:
-                    foreach (SpecialParameters.OptionRow Row in XmlData.XMLSpecialParameters.Option.Rows)
-                        if (Row.ParNr == Par.ParNr && Row.Value == (int)Value)
-                            return XmlData.Get_String(Row.StrNr);
-                    return Value.ToString();
-                case 10:
-                    return ((int)Value / 60) + ":" + ((int)Value % 60).ToString("D2");
-                case 12:
-                    return (Value >= 6 ? 100 : (int)Value * 10) + XmlData.Get_String(3001);
-                case 1:
-                    if (Par.Unit == 18 && Value >= 1000)
-                        return (Value / 1000) + " " + XmlData.Get_String(3004);
-                    if (Par.Unit == 18)
-                        return Value + " " + XmlData.Get_String(3005);
-                    if (Par.Unit == 20)
-                        return (Value / 10).ToString("0.0") + " " + XmlData.Get_String(3018);
-                    return Value + " " + XmlData.Get_String(3000 + Par.Unit);
-                case 6:
-                    return Value + " " + XmlData.Get_String(3000 + Par.Unit);
-                default:
-                    return Value.ToString();
-            }
+            if (Par.DpMode != 2)
+                return Memory.MemoryRowLayout.ConstuctParamValueString(ParameterList, ParameterIndex, Value_Type);
+            foreach (SpecialParameters.OptionRow Row in XmlData.XMLSpecialParameters.Option.Rows)
+                if (Row.ParNr == Par.ParNr && Row.Value == (int)Value)
+                    return XmlData.Get_String(Row.StrNr);
+            return Value.ToString();
         }
 
         #endregion

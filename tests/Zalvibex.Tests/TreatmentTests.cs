@@ -115,6 +115,15 @@ namespace Zalvibex.Tests
             Assert.True(Screen.UntilUi(() => A.FormTreatment.NMESWindow._WindowType == NMESWindow.WindowType.Animation));
         }
 
+        [Fact]
+        public void The_treatment_screen_shows_values_as_the_memory_rows_do()
+        {
+            Pick(A, 5);
+            Assert.Equal("12 s", Screen.Ui(() => A.NMES_Values[3]));          // the rest time, 120 tenths
+            Button(A, 1);
+            Assert.Contains("Channels: One channel,", Screen.Ui(() => A.FormTreatment.InfoWindow._WindowContent));
+        }
+
         [Theory]
         [InlineData(2)]   // iontophoresis
         [InlineData(6)]   // diadynamic

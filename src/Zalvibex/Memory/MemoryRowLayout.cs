@@ -1357,7 +1357,7 @@ namespace Zalvibex.Memory
         /// labels come from XmlData strings numbered 3000 + Unit. Modes and units not handled below
         /// return an empty string.
         /// </summary>
-        public string ConstuctParamValueString(FormParams.ParameterStructure[] ParameterList, int ParameterIndex, FormParams.ValueType Value_Type)
+        public static string ConstuctParamValueString(FormParams.ParameterStructure[] ParameterList, int ParameterIndex, FormParams.ValueType Value_Type)
         {
             string sValue = "";
             double dValue = 0.0;
