@@ -52,6 +52,22 @@ namespace Zalvibex.Tests
         }
 
         [Fact]
+        public void Every_factory_program_value_lies_within_its_parameter_limits()
+        {
+            TestData.Load();
+            foreach (Programs.SequenceRow seq in XmlData.XMLPrograms.Sequence)
+            {
+                ParameterPositions.PositionsRow[] positions = XmlData.XMLParameterPositions.Ther.FindByID(seq.Ther).GetPositionsRows();
+                for (int k = 0; k < positions.Length; k++)
+                {
+                    ProgramParameters.ParameterRow par = XmlData.XMLProgramParameters.Parameter.FindByID(positions[k].ParNr);
+                    int value = (int)seq[k + 4];
+                    Assert.True(value >= par.Var_Min && value <= par.Var_Max, "program " + seq.ProgramID + ", parameter " + par.ID + ": " + value);
+                }
+            }
+        }
+
+        [Fact]
         public void Program_wraps_a_factory_and_a_custom_program()
         {
             TestData.Load();
