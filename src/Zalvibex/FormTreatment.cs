@@ -373,9 +373,23 @@ namespace Zalvibex
         {
             ThisChannel.SelectedSequenceNumber++;
             ThisChannel.m_hardwareProgramID = ThisChannel.SelectedProgram.GetOriginalProgramID(ThisChannel.SelectedSequenceNumber);
+            // A step of another therapy runs on its own module, cleared as a new treatment's.
+            Channel.TherapyTypes Type = ThisChannel.Get_TherapyType(ThisChannel.SelectedTherapyNumber);
+            if (Type != ThisChannel.SelectedTherapyType)
+            {
+                ThisChannel.Disable_HW_Module();
+                ThisChannel.SelectedTherapyType = Type;
+                if (Type == Channel.TherapyTypes.LA)
+                    ThisChannel.Clear_LAS_Parameters();
+                if (Type == Channel.TherapyTypes.US)
+                    ThisChannel.Clear_US_Parameters();
+                if (Type == Channel.TherapyTypes.ET)
+                    ThisChannel.Clear_ELT_Parameters();
+                FormMain.Show_Hide_Navigation_Buttons();
+            }
             GetParameterList();
             Apply_Parameters();
-            ThisChannel.CurrentLevel = 3;
+            ThisChannel.CurrentLevel = (byte)(ThisChannel.SelectedTherapyType == Channel.TherapyTypes.ET || FormMain.bCO_Selected ? 3 : 4);
             ThisChannel.Init_HW_Module();
             DrawLevel_1();
             GenerateOutputWindowData();

@@ -202,6 +202,32 @@ namespace Zalvibex.Tests
         }
 
         [Fact]
+        public void A_memory_sequence_runs_each_step_on_its_own_module()
+        {
+            Screen.Ui(() =>
+            {
+                XmlData.Clear_Complete_Memory();
+                Programs.ProgramRow Row = XmlData.XMLCustomPrograms.Program.AddProgramRow(1501, "Sequential", "US and TENS", -1, 40, "", "", "", "");
+                foreach (int ProgNr in new[] { 40, 1 })
+                {
+                    Programs.SequenceRow Step = XmlData.XMLCustomPrograms.Sequence.NewSequenceRow();
+                    Step.ItemArray = XmlData.XMLPrograms.Program.FindByID(ProgNr).GetSequenceRows()[0].ItemArray;
+                    Step.SetParentRow(Row);
+                    XmlData.XMLCustomPrograms.Sequence.AddSequenceRow(Step);
+                }
+                Row.GetSequenceRows()[0].P1 = 2;                                // two seconds of ultrasound
+            });
+            Pick(A, 1501);
+            Assert.True(Screen.UntilUi(() => Main.USMod.CurrentUSInfo.Connected_USHead_Active_CH != USModule.USHeads.None));
+            MainScreen.Stub("knob", "A +5");
+            Assert.True(Screen.UntilUi(() => A.SelectedSequenceNumber == 1, 15000));
+            Assert.Equal(Channel.TherapyTypes.ET, Screen.Ui(() => A.SelectedTherapyType));
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4));
+            MainScreen.Stub("knob", "A +5");
+            Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.State_CHA == 3));
+        }
+
+        [Fact]
         public void A_combination_picked_on_channel_B_runs_on_channel_A()
         {
             Pick(B, 50);
