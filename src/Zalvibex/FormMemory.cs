@@ -160,9 +160,9 @@ namespace Zalvibex
         {
             this.State = State;
             SelectedType = Categories[Math.Min(XmlData.SoftwareParams.Par[0].Mem_Path, (byte)(Categories.Length - 1))];
-            // Only own programs, favourites and sequences take a saved program.
+            // A saved program goes to the first category that takes it.
             if (State == States.SaveState && !CanSaveTo(SelectedType))
-                SelectedType = XmlData.CustomProgramTypes.OwnProgram;
+                SelectedType = Array.Find(Categories, CanSaveTo);
             ShowList();
         }
 
@@ -173,8 +173,14 @@ namespace Zalvibex
             GeneralTemplate.Refresh();
         }
 
-        private static bool CanSaveTo(XmlData.CustomProgramTypes Type)
+        /// <summary>
+        /// A diagnostics measurement is saved to the diagnostics, any other program to the own
+        /// programs, favourites or sequences.
+        /// </summary>
+        private bool CanSaveTo(XmlData.CustomProgramTypes Type)
         {
+            if (ThisChannel.FormTreatment.bIsDiagnostics)
+                return Type == XmlData.CustomProgramTypes.Diagnostics;
             return Type == XmlData.CustomProgramTypes.OwnProgram || Type == XmlData.CustomProgramTypes.Favourites || Type == XmlData.CustomProgramTypes.Sequential;
         }
 
@@ -247,13 +253,14 @@ namespace Zalvibex
 
         /// <summary>
         /// The channel's program with the values of its treatment screen, as a new program of a
-        /// dataset: in the memory's own programs to keep it, or in a scratch dataset to show it.
+        /// dataset: in the memory to keep it, or in a scratch dataset to show it. A diagnostics
+        /// program carries the day it was made.
         /// </summary>
         private Programs.ProgramRow Copy_Current_Program(Programs Target, int ID, XmlData.CustomProgramTypes Type, string Name)
         {
             Program Current = ThisChannel.SelectedProgram;
             Programs.ProgramRow Row = Target.Program.AddProgramRow(ID, Type.ToString(), Name, -1, ThisChannel.m_hardwareProgramID,
-                "", "", "", "");
+                "", "", "", Type == XmlData.CustomProgramTypes.Diagnostics ? DateTime.Now.ToString("dd.MM.yy") : "");
             Programs.SequenceRow[] Steps = Current.GetSequenceRows();
             for (int Step = 0; Step < Steps.Length; Step++)
             {
@@ -364,7 +371,7 @@ namespace Zalvibex
                 NewSequence = null;
             }
             else
-                Row = Copy_Current_Program(XmlData.XMLCustomPrograms, (int)SaveLayout.ProgramID, SaveLayout.ProgramType, SaveLayout.ProgramName);
+                Row = Copy_Current_Program(ProgramsOf(SelectedType), (int)SaveLayout.ProgramID, SaveLayout.ProgramType, SaveLayout.ProgramName);
             Row.WaveType = SaveLayout.WaveType ?? "";
             Row.WaveDetails = SaveLayout.WaveDetails ?? "";
             Row.ESet = SaveLayout.ESet ?? "";
@@ -374,10 +381,11 @@ namespace Zalvibex
 
         private void OverWriteLayout_ApplyClicked(object sender, EventArgs e)
         {
-            Programs.ProgramRow Old = XmlData.XMLCustomPrograms.Program.FindByID((int)OverWriteLayout.ProgramID);
+            Programs Data = ProgramsOf(SelectedType);
+            Programs.ProgramRow Old = Data.Program.FindByID((int)OverWriteLayout.ProgramID);
             string Name = Old.CustomProgramName;
-            Delete_Program(XmlData.XMLCustomPrograms, Old);
-            Programs.ProgramRow Row = Copy_Current_Program(XmlData.XMLCustomPrograms, (int)OverWriteLayout.ProgramID, OverWriteLayout.ProgramType, Name);
+            Delete_Program(Data, Old);
+            Programs.ProgramRow Row = Copy_Current_Program(Data, (int)OverWriteLayout.ProgramID, OverWriteLayout.ProgramType, Name);
             Row.WaveType = OverWriteLayout.WaveType ?? "";
             Row.WaveDetails = OverWriteLayout.WaveDetails ?? "";
             Row.ESet = OverWriteLayout.ESet ?? "";

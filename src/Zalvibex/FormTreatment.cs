@@ -396,14 +396,14 @@ namespace Zalvibex
         }
 
         /// <summary>
-        /// A program that may be saved to the memory: any but a diagnostics measurement, a laser
-        /// program with its probe, an ultrasound one with a head. The save button follows at once.
+        /// A program that may be saved to the memory: a laser program with its probe, an ultrasound
+        /// one with a head, any other. The save button follows at once.
         /// </summary>
         public bool IsSaveEnable()
         {
             Channel.TherapyTypes Type = ThisChannel.SelectedTherapyType;
             USModule.USInfo US = FormMain.USMod.CurrentUSInfo;
-            bool Enable = ThisChannel.SelectedProgram != null && !bIsDiagnostics &&
+            bool Enable = ThisChannel.SelectedProgram != null &&
                 (Type != Channel.TherapyTypes.LA || (LaserProbeEnabled && FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe != LASModule.LaserPobes.None)) &&
                 (Type != Channel.TherapyTypes.US && !FormMain.bCO_Selected || US.Connected_USHead_CHA != USModule.USHeads.None || US.Connected_USHead_CHB != USModule.USHeads.None);
             FormMain.Show_Hide_SaveButton(ThisChannel, Enable);

@@ -103,6 +103,33 @@ namespace Zalvibex.Tests
         }
 
         [Fact]
+        public void A_diagnostics_program_is_saved_with_its_date_to_the_diagnostics_and_loads_back()
+        {
+            Screen.Ui(() =>
+            {
+                A.SelectedProgramNumber = 30;                   // S-D curve
+                A.GotoMenu(FormMain.MenuType.Treatment, true, false, true);
+            });
+            Screen.Touch(Main.TitleTemplate, 685, 20);          // save
+            Assert.Equal(XmlData.CustomProgramTypes.Diagnostics, Screen.Ui(() => Memory.SelectedType));
+            Touch(150, 32);
+            Type("AB");
+            Touch(423, 337);
+            Programs File = new Programs();
+            File.ReadXml(Globals.CustomDir + "DiagnosticsPrograms.xml");
+            Assert.Equal(System.DateTime.Now.ToString("dd.MM.yy"), File.Program.FindByID(1800).CreationDate);
+            Screen.Touch(Main.TitleTemplate, 115, 20);          // back to the treatment
+            Screen.Touch(Main.TitleTemplate, 40, 20);           // home
+            Screen.Touch(Main.TitleTemplate, 760, 20);          // memory
+            Touch(650, 135);                                    // diagnostics
+            Touch(150, 32);
+            Assert.Equal(File.Program.FindByID(1800).CreationDate, Screen.Ui(() => Memory.ListLayout.SelectedProgram.GetDiagnosticsCreationDate()));
+            Touch(310, 342);                                    // load
+            Assert.Equal(1800, Screen.Ui(() => A.SelectedProgramNumber));
+            Assert.True(Screen.Ui(() => A.FormTreatment.bIsDiagnostics && A.FormTreatment.Visible));
+        }
+
+        [Fact]
         public void A_save_without_a_name_is_refused()
         {
             Treat_And_Open_Save(300);
