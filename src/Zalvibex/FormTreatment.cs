@@ -382,7 +382,10 @@ namespace Zalvibex
                 if (Type == Channel.TherapyTypes.LA)
                     ThisChannel.Clear_LAS_Parameters();
                 if (Type == Channel.TherapyTypes.US)
+                {
                     ThisChannel.Clear_US_Parameters();
+                    ThisChannel.Handle_US.ScanForValidUSHead();
+                }
                 if (Type == Channel.TherapyTypes.ET)
                     ThisChannel.Clear_ELT_Parameters();
                 FormMain.Show_Hide_Navigation_Buttons();

@@ -207,24 +207,24 @@ namespace Zalvibex.Tests
             Screen.Ui(() =>
             {
                 XmlData.Clear_Complete_Memory();
-                Programs.ProgramRow Row = XmlData.XMLCustomPrograms.Program.AddProgramRow(1501, "Sequential", "US and TENS", -1, 40, "", "", "", "");
-                foreach (int ProgNr in new[] { 40, 1 })
+                Programs.ProgramRow Row = XmlData.XMLCustomPrograms.Program.AddProgramRow(1501, "Sequential", "TENS and US", -1, 1, "", "", "", "");
+                foreach (int ProgNr in new[] { 1, 40 })
                 {
                     Programs.SequenceRow Step = XmlData.XMLCustomPrograms.Sequence.NewSequenceRow();
                     Step.ItemArray = XmlData.XMLPrograms.Program.FindByID(ProgNr).GetSequenceRows()[0].ItemArray;
                     Step.SetParentRow(Row);
                     XmlData.XMLCustomPrograms.Sequence.AddSequenceRow(Step);
                 }
-                Row.GetSequenceRows()[0].P1 = 2;                                // two seconds of ultrasound
+                Row.GetSequenceRows()[0].P1 = 2;                                // two seconds of TENS
             });
             Pick(A, 1501);
-            Assert.True(Screen.UntilUi(() => Main.USMod.CurrentUSInfo.Connected_USHead_Active_CH != USModule.USHeads.None));
-            MainScreen.Stub("knob", "A +5");
-            Assert.True(Screen.UntilUi(() => A.SelectedSequenceNumber == 1, 15000));
-            Assert.Equal(Channel.TherapyTypes.ET, Screen.Ui(() => A.SelectedTherapyType));
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4));
             MainScreen.Stub("knob", "A +5");
-            Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.State_CHA == 3));
+            Assert.True(Screen.UntilUi(() => A.SelectedSequenceNumber == 1, 15000));
+            Assert.Equal(Channel.TherapyTypes.US, Screen.Ui(() => A.SelectedTherapyType));
+            MainScreen.Stub("knob", "A +5");
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5 && Main.USMod.CurrentUSInfo.State == 2));
+            Assert.Equal(0, Screen.Ui(() => Main.ELTMod.CurrentELTInfo.State_CHA));
         }
 
         [Fact]
