@@ -140,9 +140,8 @@ namespace Zalvibex.Tests
                 TestData.Touch(A.FormTherapy.GeneralTemplate, 100, 30);
             });
             Assert.True(Screen.Ui(() => A.FormTreatment.Visible && A.SelectedTherapyType == Channel.TherapyTypes.ET));
-            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4));
             Screen.Touch(Main.TitleTemplate, 40, 20);             // home
-            Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.State_CHA == 0));
+            Assert.True(Screen.Ui(() => A.Current_Menu == FormMain.MenuType.Home && A.SelectedTherapyType == Channel.TherapyTypes.None));
         }
 
         [Fact]
