@@ -408,7 +408,7 @@ namespace Zalvibex
             USModule.USInfo US = FormMain.USMod.CurrentUSInfo;
             bool Enable = ThisChannel.SelectedProgram != null &&
                 (Type != Channel.TherapyTypes.LA || (LaserProbeEnabled && FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe != LASModule.LaserPobes.None)) &&
-                (Type != Channel.TherapyTypes.US && !FormMain.bCO_Selected || US.Connected_USHead_CHA != USModule.USHeads.None || US.Connected_USHead_CHB != USModule.USHeads.None);
+                ((Type != Channel.TherapyTypes.US && !FormMain.bCO_Selected) || US.Connected_USHead_CHA != USModule.USHeads.None || US.Connected_USHead_CHB != USModule.USHeads.None);
             FormMain.Show_Hide_SaveButton(ThisChannel, Enable);
             return Enable;
         }
