@@ -43,6 +43,7 @@ namespace Zalvibex
         {
             ShowLevel2List = false;
             ShowLevel2Icons = false;
+            LevelTitle = null;
             HideKeyboard();
             Items.Clear();
             if (UseBodyAreaList)
@@ -84,6 +85,8 @@ namespace Zalvibex
 
         private void SearchBox_TextChanged(object sender, EventArgs e)
         {
+            // Without a match the list moves past its end: no entry shows.
+            ScrollIndex = Items.Count;
             for (int i = 0; i < Items.Count; i++)
             {
                 if (Items[i].Text.StartsWith(SearchBox.Text, StringComparison.CurrentCultureIgnoreCase))
@@ -131,6 +134,7 @@ namespace Zalvibex
                 foreach (Datafiles.Indications.SubIndicationRow Row in XmlData.XMLIndications.Indication.FindByID(Item.ID).GetSubIndicationRows())
                     Items.Add(NewItem(Row));
             }
+            LevelTitle = Item.Text;
             FormMain.DrawTitle(Item.Text);
             base.InitLevel123Form();
         }

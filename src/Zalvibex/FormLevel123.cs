@@ -40,6 +40,10 @@ namespace Zalvibex
         /// Top of the first row; a form with a search field moves it down.
         /// </summary>
         protected int ListTop = 10;
+        /// <summary>
+        /// Title of the lower level shown, null at the top level.
+        /// </summary>
+        public string LevelTitle;
 
         protected const int RowHeight = 40;
         protected const int SliderWidth = 40;
@@ -141,6 +145,9 @@ namespace Zalvibex
 
         protected virtual void GeneralTemplate_MouseDown(object sender, MouseEventArgs e)
         {
+            // The second touch of a double tap may come after a pick has left the list.
+            if (!Visible)
+                return;
             if (Items.Count > VisibleRows && e.X >= Width - SliderWidth - 5)
             {
                 if (e.Y < Height / 2)

@@ -222,37 +222,19 @@ namespace Zalvibex
         }
 
         /// <summary>
-        /// The value of a parameter as the screen shows it: options by their text, times as
-        /// minutes and seconds, duty cycles in percent, other values with their unit.
+        /// The value of a parameter as the screen shows it: options (DpMode 2) by their text, all
+        /// else as the memory rows show it.
         /// </summary>
         public string ConstuctParamValueString(FormParams.ParameterStructure[] ParameterList, int ParameterIndex, FormParams.ValueType Value_Type)
         {
             FormParams.ParameterStructure Par = ParameterList[ParameterIndex];
             double Value = Value_Type == FormParams.ValueType.Min ? Par.Var_Min : Value_Type == FormParams.ValueType.Max ? Par.Var_Max : Par.Value;
-            switch (Par.DpMode)
-            {
-                case 2:
-                    foreach (SpecialParameters.OptionRow Row in XmlData.XMLSpecialParameters.Option.Rows)
-                        if (Row.ParNr == Par.ParNr && Row.Value == (int)Value)
-                            return XmlData.Get_String(Row.StrNr);
-                    return Value.ToString();
-                case 10:
-                    return ((int)Value / 60) + ":" + ((int)Value % 60).ToString("D2");
-                case 12:
-                    return (Value >= 6 ? 100 : (int)Value * 10) + XmlData.Get_String(3001);
-                case 1:
-                    if (Par.Unit == 18 && Value >= 1000)
-                        return (Value / 1000) + " " + XmlData.Get_String(3004);
-                    if (Par.Unit == 18)
-                        return Value + " " + XmlData.Get_String(3005);
-                    if (Par.Unit == 20)
-                        return (Value / 10).ToString("0.0") + " " + XmlData.Get_String(3018);
-                    return Value + " " + XmlData.Get_String(3000 + Par.Unit);
-                case 6:
-                    return Value + " " + XmlData.Get_String(3000 + Par.Unit);
-                default:
-                    return Value.ToString();
-            }
+            if (Par.DpMode != 2)
+                return Memory.MemoryRowLayout.ConstuctParamValueString(ParameterList, ParameterIndex, Value_Type);
+            foreach (SpecialParameters.OptionRow Row in XmlData.XMLSpecialParameters.Option.Rows)
+                if (Row.ParNr == Par.ParNr && Row.Value == (int)Value)
+                    return XmlData.Get_String(Row.StrNr);
+            return Value.ToString();
         }
 
         #endregion
@@ -392,20 +374,44 @@ namespace Zalvibex
         {
             ThisChannel.SelectedSequenceNumber++;
             ThisChannel.m_hardwareProgramID = ThisChannel.SelectedProgram.GetOriginalProgramID(ThisChannel.SelectedSequenceNumber);
+            // A step of another therapy runs on its own module, cleared as a new treatment's.
+            Channel.TherapyTypes Type = ThisChannel.Get_TherapyType(ThisChannel.SelectedTherapyNumber);
+            if (Type != ThisChannel.SelectedTherapyType)
+            {
+                ThisChannel.Disable_HW_Module();
+                ThisChannel.SelectedTherapyType = Type;
+                if (Type == Channel.TherapyTypes.LA)
+                    ThisChannel.Clear_LAS_Parameters();
+                if (Type == Channel.TherapyTypes.US)
+                {
+                    ThisChannel.Clear_US_Parameters();
+                    ThisChannel.Handle_US.ScanForValidUSHead();
+                }
+                if (Type == Channel.TherapyTypes.ET)
+                    ThisChannel.Clear_ELT_Parameters();
+                FormMain.Show_Hide_Navigation_Buttons();
+            }
             GetParameterList();
             Apply_Parameters();
-            ThisChannel.CurrentLevel = 3;
+            ThisChannel.CurrentLevel = (byte)(ThisChannel.SelectedTherapyType == Channel.TherapyTypes.ET || FormMain.bCO_Selected ? 3 : 4);
             ThisChannel.Init_HW_Module();
             DrawLevel_1();
             GenerateOutputWindowData();
         }
 
         /// <summary>
-        /// A program that may be saved to the memory: any but a diagnostics measurement.
+        /// A program that may be saved to the memory: a laser program with its probe, an ultrasound
+        /// one with a head, any other. The save button follows at once.
         /// </summary>
         public bool IsSaveEnable()
         {
-            return ThisChannel.SelectedProgram != null && !bIsDiagnostics;
+            Channel.TherapyTypes Type = ThisChannel.SelectedTherapyType;
+            USModule.USInfo US = FormMain.USMod.CurrentUSInfo;
+            bool Enable = ThisChannel.SelectedProgram != null &&
+                (Type != Channel.TherapyTypes.LA || (LaserProbeEnabled && FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe != LASModule.LaserPobes.None)) &&
+                ((Type != Channel.TherapyTypes.US && !FormMain.bCO_Selected) || US.Connected_USHead_CHA != USModule.USHeads.None || US.Connected_USHead_CHB != USModule.USHeads.None);
+            FormMain.Show_Hide_SaveButton(ThisChannel, Enable);
+            return Enable;
         }
 
         /// <summary>
@@ -826,8 +832,12 @@ namespace Zalvibex
 
         private void FormParams_Value_Accepted(object sender, EventArgs e)
         {
-            EditedList[EditedIndex].Value = FormParams.EditedValue;
-            ThisChannel.Update_HW_Module_Parameter(EditedList[EditedIndex].ParNr, FormParams.EditedValue, true);
+            // A treatment that started while the panel was open keeps its parameters too.
+            if (ThisChannel.CurrentLevel != 5)
+            {
+                EditedList[EditedIndex].Value = FormParams.EditedValue;
+                ThisChannel.Update_HW_Module_Parameter(EditedList[EditedIndex].ParNr, FormParams.EditedValue, true);
+            }
             GenerateOutputWindowData();
             DrawLevel_1();
             Show_Default_Window();

@@ -24,6 +24,11 @@ namespace Zalvibex.Tests
 
         private Channel A { get { return Main.Channel_A; } }
 
+        private string Title
+        {
+            get { return Screen.Ui(() => (string)typeof(FormMain).GetField("Title", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Main)); }
+        }
+
         private FormLevel123 ListOf(FormMain.MenuType Menu)
         {
             switch (Menu)
@@ -111,6 +116,48 @@ namespace Zalvibex.Tests
             Screen.Touch(A.FormIndications.GeneralTemplate, 100, 70);
             Assert.True(Screen.Ui(() => A.FormIndications.ShowLevel2List));
             Assert.Equal(new[] { "Ultrasound", "Phonophoresis" }, Screen.Ui(() => A.FormIndications.Items.Select(i => i.Text).ToArray()));
+        }
+
+        [Fact]
+        public void A_search_without_a_match_shows_no_entry()
+        {
+            Screen.Touch(A.FormHome.GeneralTemplate, 240, 65);
+            TextBox Search = Screen.Ui(() => A.FormIndications.Controls.OfType<TextBox>().Single());
+            Screen.Ui(() => Search.Text = "x");
+            Screen.Touch(A.FormIndications.GeneralTemplate, 100, 70);
+            Assert.False(Screen.Ui(() => A.FormIndications.ShowLevel2List));
+        }
+
+        [Fact]
+        public void A_double_tap_on_a_program_opens_one_treatment_that_home_ends()
+        {
+            Screen.Touch(A.FormHome.GeneralTemplate, 70, 210);    // electrotherapy
+            Screen.Touch(A.FormTherapy.GeneralTemplate, 100, 30); // low frequency
+            // The second touch waits in the queue while the first one opens the treatment.
+            Screen.Ui(() =>
+            {
+                TestData.Touch(A.FormTherapy.GeneralTemplate, 100, 30);
+                TestData.Touch(A.FormTherapy.GeneralTemplate, 100, 30);
+            });
+            Assert.True(Screen.Ui(() => A.FormTreatment.Visible && A.SelectedTherapyType == Channel.TherapyTypes.ET));
+            Screen.Touch(Main.TitleTemplate, 40, 20);             // home
+            Assert.True(Screen.Ui(() => A.Current_Menu == FormMain.MenuType.Home && A.SelectedTherapyType == Channel.TherapyTypes.None));
+        }
+
+        [Fact]
+        public void Back_from_a_treatment_shows_the_lower_level_with_its_title()
+        {
+            Screen.Touch(A.FormHome.GeneralTemplate, 70, 210);    // electrotherapy
+            Screen.Touch(A.FormTherapy.GeneralTemplate, 100, 30); // low frequency
+            Screen.Touch(A.FormTherapy.GeneralTemplate, 100, 30); // TENS
+            Screen.Touch(Main.TitleTemplate, 115, 20);            // back
+            Assert.Equal("Low frequency", Title);
+            Screen.Touch(Main.TitleTemplate, 40, 20);
+            Screen.Touch(A.FormHome.GeneralTemplate, 240, 65);    // indications
+            Screen.Touch(A.FormIndications.GeneralTemplate, 100, 70);
+            Screen.Touch(A.FormIndications.GeneralTemplate, 100, 30);
+            Screen.Touch(Main.TitleTemplate, 115, 20);
+            Assert.Equal("Arthrosis", Title);
         }
 
         [Fact]

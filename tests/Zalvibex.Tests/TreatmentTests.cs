@@ -87,6 +87,20 @@ namespace Zalvibex.Tests
         }
 
         [Fact]
+        public void A_value_accepted_after_the_start_leaves_the_treatment_as_it_runs()
+        {
+            Pick(A, 1);
+            double Time = Screen.Ui(() => A.FormTreatment.NormalParameterList[0].Value);
+            Screen.Touch(A.FormTreatment.ParamsTemplate, 100, 100);
+            Screen.Ui(() => A.FormTreatment.FormParams.EditedValue = 320);
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4));
+            MainScreen.Stub("knob", "A +5");
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5));
+            Screen.Touch(A.FormTreatment.FormParams.ParamTemplate, 240, 195);   // OK
+            Assert.Equal(Time, Screen.Ui(() => A.CurrentELTParameters.SetTreatmentTime));   // the time for the board
+        }
+
+        [Fact]
         public void The_treatment_screen_shows_its_help_info_and_electrode_windows()
         {
             Pick(A, 1);
@@ -118,6 +132,15 @@ namespace Zalvibex.Tests
                 return Main.ELTMod.CurrentELTInfo.NMES_State_CHA == 2 &&
                     Enumerable.Range(95, 160).Any(X => Curve.GetPixel(X, 77).ToArgb() == Globals.ColorText1.ToArgb());
             }));
+        }
+
+        [Fact]
+        public void The_treatment_screen_shows_values_as_the_memory_rows_do()
+        {
+            Pick(A, 5);
+            Assert.Equal("12 s", Screen.Ui(() => A.NMES_Values[3]));          // the rest time, 120 tenths
+            Button(A, 1);
+            Assert.Contains("Channels: One channel,", Screen.Ui(() => A.FormTreatment.InfoWindow._WindowContent));
         }
 
         [Fact]
@@ -214,6 +237,50 @@ namespace Zalvibex.Tests
             Assert.True(Screen.UntilUi(() => Main.EncoderCheck.RotaryValueA == 60));
             MainScreen.Stub("knob", "A +3");
             Assert.True(Screen.UntilUi(() => A.CurrentLASParameters.Set_E == 63 * Main.LASMod.CurrentLasInfo.Average_Power));
+        }
+
+        [Fact]
+        public void A_laser_program_for_the_other_probe_offers_no_saving()
+        {
+            Screen.Ui(() =>
+            {
+                XmlData.Clear_Complete_Memory();
+                Programs.ProgramRow Row = XmlData.XMLCustomPrograms.Program.AddProgramRow(1000, "OwnProgram", "Quad", -1, 46, "", "", "", "");
+                Programs.SequenceRow Step = XmlData.XMLCustomPrograms.Sequence.NewSequenceRow();
+                Step.ItemArray = XmlData.XMLPrograms.Program.FindByID(46).GetSequenceRows()[0].ItemArray;
+                Step.SetParentRow(Row);
+                XmlData.XMLCustomPrograms.Sequence.AddSequenceRow(Step);
+            });
+            Pick(B, 1000);
+            Assert.True(Screen.UntilUi(() => B.Handle_LA.WrongProbe_Quad));   // the mono probe is plugged
+            Screen.Touch(Main.TitleTemplate, 685, 20);                        // save
+            Assert.Equal(FormMain.MenuType.Treatment, Screen.Ui(() => B.Current_Menu));
+        }
+
+        [Fact]
+        public void A_memory_sequence_runs_each_step_on_its_own_module()
+        {
+            Screen.Ui(() =>
+            {
+                XmlData.Clear_Complete_Memory();
+                Programs.ProgramRow Row = XmlData.XMLCustomPrograms.Program.AddProgramRow(1501, "Sequential", "TENS and US", -1, 1, "", "", "", "");
+                foreach (int ProgNr in new[] { 1, 40 })
+                {
+                    Programs.SequenceRow Step = XmlData.XMLCustomPrograms.Sequence.NewSequenceRow();
+                    Step.ItemArray = XmlData.XMLPrograms.Program.FindByID(ProgNr).GetSequenceRows()[0].ItemArray;
+                    Step.SetParentRow(Row);
+                    XmlData.XMLCustomPrograms.Sequence.AddSequenceRow(Step);
+                }
+                Row.GetSequenceRows()[0].P1 = 2;                                // two seconds of TENS
+            });
+            Pick(A, 1501);
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4));
+            MainScreen.Stub("knob", "A +5");
+            Assert.True(Screen.UntilUi(() => A.SelectedSequenceNumber == 1, 15000));
+            Assert.Equal(Channel.TherapyTypes.US, Screen.Ui(() => A.SelectedTherapyType));
+            MainScreen.Stub("knob", "A +5");
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5 && Main.USMod.CurrentUSInfo.State == 2));
+            Assert.Equal(0, Screen.Ui(() => Main.ELTMod.CurrentELTInfo.State_CHA));
         }
 
         [Fact]
