@@ -1637,8 +1637,8 @@ namespace Zalvibex
         /// </summary>
         public void Clear_US_Parameters()
         {
-            // Clearing marks the head as disconnected, so intensity stays 0 until the module
-            // reports a head again.
+            // Clearing marks the head as disconnected; the treatment screen takes the attached
+            // head again (FormTreatment.InitParamsForm).
             FormMain.USMod.CurrentUSInfo.Connected_USHead_Active_CH = USModule.USHeads.None;
             this.CurrentUSParameters.Set_TreatmentTime = 0;
             this.CurrentUSParameters.Set_Active_Channel = 0;

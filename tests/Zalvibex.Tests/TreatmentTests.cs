@@ -139,6 +139,18 @@ namespace Zalvibex.Tests
         }
 
         [Fact]
+        public void Ultrasound_programs_one_after_the_other_start_with_the_knob()
+        {
+            foreach (Channel CH in new[] { A, B })
+            {
+                Pick(CH, 40);
+                MainScreen.Stub("knob", (CH == A ? "A" : "B") + " +5");
+                Assert.True(Screen.UntilUi(() => CH.CurrentUSParameters.Set_Intensity == 5 && CH.CurrentLevel == 5));
+                Screen.Home();
+            }
+        }
+
+        [Fact]
         public void Laser_stays_locked_until_the_key_code_and_takes_its_energy_from_the_knob()
         {
             Pick(A, 32);
