@@ -572,6 +572,9 @@ namespace Zalvibex
 
         private void Show_SubWindow(SubWindow Window)
         {
+            // While the laser is locked its key window is the one shown.
+            if (ThisChannel.SelectedTherapyType == Channel.TherapyTypes.LA && !FormMain.LaserKeyOK)
+                Window = LaserKeyWindow;
             Hide_SubWindows();
             int Ther = ThisChannel.SelectedTherapyNumber;
             string Title = XmlData.Get_Ther_String(Ther);

@@ -157,18 +157,28 @@ namespace Zalvibex.Tests
             LasKeyWindow Key = A.FormTreatment.LaserKeyWindow;
             Assert.True(Screen.UntilUi(() => Main.LASMod.CurrentLasInfo.Connected_LaserPobe == LASModule.LaserPobes.Mono && Key.CorrectLaserConnected));
             Assert.True(Screen.UntilUi(() => A.CurrentOutputData.Advice == XmlData.Get_String(6074)));
+            Button(A, 0);                                                // help: the keypad stays
+            Assert.True(Screen.Ui(() => Key.Visible));
             Screen.Touch(Key.SubWindowTemplate, 205, 62);                // 9
             Screen.Touch(Key.SubWindowTemplate, 207, 215);               // enter
             Assert.True(Screen.Ui(() => Key.WrongKeyCode && !Main.LaserKeyOK && Key.Visible));
             Screen.Touch(Key.SubWindowTemplate, 60, 212);                // backspace
-            foreach (int[] Digit in new[] { new[] { 67, 162 }, new[] { 137, 162 }, new[] { 205, 162 }, new[] { 67, 112 } })
-                Screen.Touch(Key.SubWindowTemplate, Digit[0], Digit[1]);
-            Screen.Touch(Key.SubWindowTemplate, 207, 215);
+            Enter_Laser_Key(Key);
             Assert.True(Screen.Ui(() => Main.LaserKeyOK && !Key.Visible));
             // The knob counts seconds of the laser's average power.
             Assert.True(Screen.UntilUi(() => Main.EncoderCheck.RotaryValueA == 60));
             MainScreen.Stub("knob", "A +3");
             Assert.True(Screen.UntilUi(() => A.CurrentLASParameters.Set_E == 63 * Main.LASMod.CurrentLasInfo.Average_Power));
+        }
+
+        /// <summary>
+        /// Types the seed's key code 1234 on the keypad and enter.
+        /// </summary>
+        private void Enter_Laser_Key(LasKeyWindow Key)
+        {
+            foreach (int[] Digit in new[] { new[] { 67, 162 }, new[] { 137, 162 }, new[] { 205, 162 }, new[] { 67, 112 } })
+                Screen.Touch(Key.SubWindowTemplate, Digit[0], Digit[1]);
+            Screen.Touch(Key.SubWindowTemplate, 207, 215);
         }
 
         [Fact]
