@@ -1169,6 +1169,14 @@ namespace Zalvibex
                                 FormMain.EncoderCheck.Force_EncoderValue_CHB(Temp_Max_E);
                             break;
                         }
+                    case 1028:
+                        {
+                            // The energy follows the treatment time (LA_Handling, connection
+                            // state 2).
+                            if (Update_HW)
+                                FormMain.LASMod.LasConnectionState = 2;
+                            break;
+                        }
                     case 111:
                         {
                             this.CurrentLASParameters.Set_E = Value;

@@ -182,6 +182,20 @@ namespace Zalvibex.Tests
         }
 
         [Fact]
+        public void A_laser_runs_for_the_time_set_before_its_start()
+        {
+            Pick(A, 32);
+            LasKeyWindow Key = A.FormTreatment.LaserKeyWindow;
+            Assert.True(Screen.UntilUi(() => A.CurrentOutputData.Eset_Value == "6.0" && Key.CorrectLaserConnected));
+            Set_Parameter(A, 0, 30);                                     // 1:00 -> 0:30
+            Assert.True(Screen.Ui(() => Key.Visible));
+            Assert.True(Screen.UntilUi(() => A.CurrentOutputData.TreatmentTime_Tot == "0:30" && A.CurrentOutputData.Eset_Value == "3.0"));
+            Enter_Laser_Key(Key);
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5));
+            Assert.True(Screen.Ui(() => Main.LASMod.CurrentLasInfo.TreatmentTime <= 30 && A.CurrentLASParameters.Set_E == 30 * Main.LASMod.CurrentLasInfo.Average_Power));
+        }
+
+        [Fact]
         public void A_combination_picked_on_channel_B_runs_on_channel_A()
         {
             Pick(B, 50);
