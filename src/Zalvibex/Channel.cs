@@ -473,6 +473,9 @@ namespace Zalvibex
                             {
                                 FormMain.StartOnChannelA(SelectedProgramNumber);
                                 FormTreatment.Hide();
+                                // Channel A's handlers serve the combination; channel B has no
+                                // therapy of its own, as when the combination is picked on A.
+                                SelectedTherapyType = TherapyTypes.None;
                                 break;
                             }
                             else

@@ -876,7 +876,9 @@ namespace Zalvibex
             ThisChannel.CurrentOutputData.Show_Seq_Time = NrOfSequences > 1;
             ThisChannel.CurrentOutputData.TreatmentTime_Seq = (ThisChannel.SelectedSequenceNumber + 1) + "/" + NrOfSequences;
 
-            if (ThisChannel.SelectedTherapyType == Channel.TherapyTypes.ET || FormMain.bCO_Selected)
+            // In a combination channel A has the electrotherapy; Update_Intensity takes the -1 of
+            // channel B as its ultrasound knob.
+            if (ThisChannel.SelectedTherapyType == Channel.TherapyTypes.ET || FormMain.bCO_Selected && ThisChannel.ID == FormMain.Channel_ID.CH_A)
             {
                 ThisChannel.CurrentOutputData.CC_CV = ThisChannel.CurrentELTParameters.CC_CV ? "CC" : "CV";
                 ThisChannel.CurrentOutputData.Polarity = "Polarity_" + (ThisChannel.CurrentELTParameters.Polarity & 7);

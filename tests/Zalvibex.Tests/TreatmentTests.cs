@@ -203,6 +203,11 @@ namespace Zalvibex.Tests
             Assert.Equal(50, Screen.Ui(() => A.SelectedProgramNumber));
             Assert.Equal(FormMain.MenuType.Treatment, Screen.Ui(() => A.Current_Menu));
             Assert.False(Screen.Ui(() => B.FormTreatment.Visible));
+            // Its ultrasound waits for knob B.
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4 && Main.USMod.CurrentUSInfo.Connected_USHead_Active_CH == USModule.USHeads.Large));
+            Assert.Equal(0, Screen.Ui(() => A.CurrentUSParameters.Set_Intensity));
+            MainScreen.Stub("knob", "B +3");
+            Assert.True(Screen.UntilUi(() => A.CurrentUSParameters.Set_Intensity == 3 && Main.USMod.CurrentUSInfo.State == 2));
         }
 
         [Fact]
