@@ -856,12 +856,13 @@ namespace Zalvibex
         /// </summary>
         public void GenerateOutputWindowData()
         {
-            if (ThisChannel.SelectedProgram == null)
+            // Channel B of a combination shows its ultrasound without a program of its own.
+            if (ThisChannel.SelectedProgram == null && !FormMain.bCO_Selected)
                 return;
             int Ther = ThisChannel.SelectedTherapyNumber;
-            ThisChannel.CurrentOutputData.CurrentForm_Name = ThisChannel.SelectedProgram.StrNr == -1 ? XmlData.Get_Ther_String(Ther) : XmlData.Get_String(ThisChannel.SelectedProgram.StrNr);
-            if (ThisChannel.SelectedProgram.ID >= 1000)
-                ThisChannel.CurrentOutputData.CurrentForm_Name = ThisChannel.SelectedProgram.CustomProgramName;
+            if (ThisChannel.SelectedProgram != null)
+                ThisChannel.CurrentOutputData.CurrentForm_Name = ThisChannel.SelectedProgram.ID >= 1000 ? ThisChannel.SelectedProgram.CustomProgramName :
+                    ThisChannel.SelectedProgram.StrNr == -1 ? XmlData.Get_Ther_String(Ther) : XmlData.Get_String(ThisChannel.SelectedProgram.StrNr);
             ThisChannel.CurrentOutputData.Program_Number = ThisChannel.SelectedProgramNumber.ToString();
 
             // Remaining time from the module; before the run the set time.

@@ -211,6 +211,16 @@ namespace Zalvibex.Tests
         }
 
         [Fact]
+        public void A_combination_on_channel_A_shows_its_ultrasound_on_B()
+        {
+            Screen.Ui(() => B.SelectedProgramNumber = -1);              // as after the start
+            Pick(A, 50);
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4 && Main.USMod.CurrentUSInfo.Connected_USHead_Active_CH == USModule.USHeads.Large));
+            MainScreen.Stub("knob", "B +3");
+            Assert.True(Screen.UntilUi(() => B.CurrentOutputData.Iset == "0.3" && B.CurrentOutputData.Pkp == "0.3"));
+        }
+
+        [Fact]
         public void Copied_channels_start_the_same_program_together()
         {
             Screen.Ui(() => { XmlData.SoftwareParams.Par[0].Copy_Channels = true; XmlData.SoftwareParams.Par[0].Sync_Channels = true; });
