@@ -287,7 +287,7 @@ namespace Zalvibex
         public void Show_Hide_Navigation_Buttons()
         {
             MenuType Menu = SelectedChannel.Current_Menu;
-            // A paused electrotherapy (still level 5) may be left.
+            // A paused electrotherapy or combination (still level 5) may be left.
             bool Running = SelectedChannel.CurrentLevel == 5 && Menu == MenuType.Treatment && !ELT_Paused(SelectedChannel);
             // From the memory save the way back is to the treatment, which keeps running.
             HomeVisible = Menu != MenuType.Home && Menu != MenuType.MemorySave && !Running;
@@ -302,7 +302,10 @@ namespace Zalvibex
 
         private bool ELT_Paused(Channel CH)
         {
-            return CH.SelectedTherapyType == Channel.TherapyTypes.ET &&
+            // A combination runs on while its ultrasound runs (ELT_Handling).
+            if (CH.SelectedTherapyType == Channel.TherapyTypes.CO && (USMod.CurrentUSInfo.State == 2 || USMod.CurrentUSInfo.State == 3))
+                return false;
+            return (CH.SelectedTherapyType == Channel.TherapyTypes.ET || CH.SelectedTherapyType == Channel.TherapyTypes.CO) &&
                 (CH.ID == Channel_ID.CH_A ? ELTMod.CurrentELTInfo.State_CHA : ELTMod.CurrentELTInfo.State_CHB) == 4;
         }
 

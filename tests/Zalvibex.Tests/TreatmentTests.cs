@@ -211,13 +211,17 @@ namespace Zalvibex.Tests
         }
 
         [Fact]
-        public void A_combination_on_channel_A_shows_its_ultrasound_on_B()
+        public void A_combination_on_channel_A_shows_its_ultrasound_on_B_and_may_be_left_paused()
         {
             Screen.Ui(() => B.SelectedProgramNumber = -1);              // as after the start
             Pick(A, 50);
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4 && Main.USMod.CurrentUSInfo.Connected_USHead_Active_CH == USModule.USHeads.Large));
             MainScreen.Stub("knob", "B +3");
             Assert.True(Screen.UntilUi(() => B.CurrentOutputData.Iset == "0.3" && B.CurrentOutputData.Pkp == "0.3"));
+            MainScreen.Stub("knob", "A +5");
+            Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.State_CHA == 3 && A.CurrentLevel == 5));
+            Screen.Touch(Main.TitleTemplate, 610, 20);                  // pause
+            Assert.True(Screen.UntilUi(() => { TestData.Touch(Main.TitleTemplate, 40, 20); return A.Current_Menu == FormMain.MenuType.Home; }));
         }
 
         [Fact]
