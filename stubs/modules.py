@@ -10,6 +10,9 @@ answer. Write commands are acknowledged as [command, 0, crc]. Treatments run as 
 would run them: the electrotherapy board raises the intensity itself and the laser button is
 pressed a moment after the program arms it; the time counts down each second. Stops with
 Ctrl-C or SIGTERM, or when the process that started it ends, and removes its links.
+
+The ultrasound head on output A and the laser probe are the ones that stubs/attach keeps in the
+files head and probe of the working directory (a large head and the mono probe without them).
 """
 import os, pty, select, signal, sys, time, tty
 
@@ -89,10 +92,11 @@ class ELT:
 class US:
     """Ultrasound module. States: 0 init, 1 stopped, 2 running, 4 pause, 5 stopped by Stop."""
     port, address = 2, 2
+    HEADS = {"none": 0, "small": 1, "large": 2}   # of output A
 
     def __init__(self):
         self.state, self.time, self.timer, self.intensity = 0, 0, 1, 0
-        self.hw_code, self.statuses = list(b"U001"), 0
+        self.hw_code, self.head = list(b"U001"), 0
 
     def read(self, cmd, d):
         if cmd == 128: return [2]
@@ -100,10 +104,11 @@ class US:
         if cmd == 130: return list(b"00000002\0") + self.hw_code + list(b"\0" b"01012020")
         if cmd == 161: return [0, 0]
         if cmd == 160:
-            self.statuses += 1
-            head = 0x20 if self.statuses > 1 else 0   # a large head is plugged into output A
+            head = attached("head", self.HEADS, "large")
+            if head != self.head:
+                self.head, head = head, 0   # a changed head is pulled out first
             power = self.intensity if self.state == 2 else 0
-            return [self.state, head, self.timer] + be(self.time, 2) + [0, power]
+            return [self.state, head << 4, self.timer] + be(self.time, 2) + [0, power]
         return None
 
     def write(self, cmd, d):
@@ -127,21 +132,25 @@ class US:
 
 
 class LAS:
-    """Laser module with a mono probe. States: 0 idle, 1 waiting for the button, 2 running."""
+    """Laser module with its probe. States: 0 idle, 1 waiting for the button, 2 running."""
     port, address = 3, 3
-    PROBE, POWER, EPULSE = 5, 100, 50
+    PROBES, POWER, EPULSE = {"mono": 5, "quad": 6}, 100, 50
 
     def __init__(self):
         self.state, self.time, self.energy, self.total = 0, 0, 0, 0
         self.button, self.enabled, self.press_at, self.owner = 0, 1, None, 0
+        self.probe = 10   # none
 
     def read(self, cmd, d):
         if cmd == 0x80: return [3]
         if cmd == 0x86: return be(0x0100, 2)
         if cmd == 0xA1: return [0, 0]
         if cmd == 0xA0:
+            probe = attached("probe", self.PROBES, "mono")
+            if probe != self.probe:
+                self.probe, probe = probe, 10   # a changed probe is pulled out first
             return ([self.state] + be(self.time, 2) + be(self.POWER, 4) + be(self.total, 4)
-                    + be(0, 2) + [self.PROBE, self.owner, self.button, 0, self.enabled]
+                    + be(0, 2) + [probe, self.owner, self.button, 0, self.enabled]
                     + be(self.EPULSE, 2))
         return None
 
@@ -162,6 +171,15 @@ class LAS:
             self.total += self.POWER
             if self.time == 0:
                 self.state, self.button = 1, 0
+
+
+def attached(name, codes, default):
+    """The module's code of the head or probe named in the file name (stubs/attach)."""
+    try:
+        with open(name) as f:
+            return codes[f.read().strip()]
+    except (OSError, KeyError):
+        return codes[default]
 
 
 def answer(module, frame):

@@ -196,6 +196,21 @@ namespace Zalvibex.Tests
         }
 
         [Fact]
+        public void The_quad_probe_program_runs_with_the_quad_probe_and_turns_mono_with_the_mono_probe()
+        {
+            MainScreen.Stub("attach", "probe quad");
+            Assert.True(Screen.UntilUi(() => Main.LASMod.CurrentLasInfo.Connected_LaserPobe == LASModule.LaserPobes.Quad));
+            Pick(A, 46);
+            LasKeyWindow Key = A.FormTreatment.LaserKeyWindow;
+            Assert.True(Screen.UntilUi(() => Key.CorrectLaserConnected));
+            Enter_Laser_Key(Key);
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5));
+            Assert.Equal(46, Screen.Ui(() => A.SelectedProgramNumber));
+            MainScreen.Stub("attach", "probe mono");
+            Assert.True(Screen.UntilUi(() => A.SelectedProgramNumber == 32));
+        }
+
+        [Fact]
         public void A_combination_picked_on_channel_B_runs_on_channel_A()
         {
             Pick(B, 50);
