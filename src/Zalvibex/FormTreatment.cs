@@ -296,7 +296,7 @@ namespace Zalvibex
             LaserProbeEnabled = FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe != LASModule.LaserPobes.None;
             if (ThisChannel.SelectedTherapyType == Channel.TherapyTypes.LA && LaserProbeEnabled)
                 FormMain.LASMod.LasConnectionState = 1;
-            // Clear_US_Parameters forgot the ultrasound head: the attached one is taken again.
+            // Clear_US_Parameters dropped the active ultrasound head: the attached one is taken again.
             if (ThisChannel.SelectedTherapyType == Channel.TherapyTypes.US || FormMain.bCO_Selected)
                 ThisChannel.Handle_US.ScanForValidUSHead();
 
