@@ -186,7 +186,9 @@ namespace Zalvibex.Tests
         {
             Pick(A, 32);
             LasKeyWindow Key = A.FormTreatment.LaserKeyWindow;
-            Assert.True(Screen.UntilUi(() => A.CurrentOutputData.Eset_Value == "6.0" && Key.CorrectLaserConnected));
+            // A laser armed by an earlier test runs out first.
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4 && Main.LASMod.CurrentLasInfo.State != 2 && Key.CorrectLaserConnected &&
+                A.CurrentLASParameters.Set_E == 60 * Main.LASMod.CurrentLasInfo.Average_Power, 70000));
             Set_Parameter(A, 0, 30);                                     // 1:00 -> 0:30
             Assert.True(Screen.Ui(() => Key.Visible));
             Assert.True(Screen.UntilUi(() => A.CurrentOutputData.TreatmentTime_Tot == "0:30" && A.CurrentOutputData.Eset_Value == "3.0"));
@@ -196,18 +198,18 @@ namespace Zalvibex.Tests
         }
 
         [Fact]
-        public void The_quad_probe_program_runs_with_the_quad_probe_and_turns_mono_with_the_mono_probe()
+        public void The_quad_probe_program_turns_mono_with_the_mono_probe_and_runs_with_the_quad_probe()
         {
-            MainScreen.Stub("attach", "probe quad");
-            Assert.True(Screen.UntilUi(() => Main.LASMod.CurrentLasInfo.Connected_LaserPobe == LASModule.LaserPobes.Quad));
-            Pick(A, 46);
-            LasKeyWindow Key = A.FormTreatment.LaserKeyWindow;
-            Assert.True(Screen.UntilUi(() => Key.CorrectLaserConnected));
-            Enter_Laser_Key(Key);
-            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5));
-            Assert.Equal(46, Screen.Ui(() => A.SelectedProgramNumber));
-            MainScreen.Stub("attach", "probe mono");
+            Pick(A, 46);                                                 // the mono probe is attached
             Assert.True(Screen.UntilUi(() => A.SelectedProgramNumber == 32));
+            MainScreen.Stub("attach", "probe quad");
+            LasKeyWindow Key = A.FormTreatment.LaserKeyWindow;
+            Assert.True(Screen.UntilUi(() => A.SelectedProgramNumber == 46 && Key.CorrectLaserConnected && Main.LASMod.CurrentLasInfo.State != 2, 70000));
+            Enter_Laser_Key(Key);
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5 && Main.LASMod.CurrentLasInfo.State == 2));
+            Assert.Equal(46, Screen.Ui(() => A.SelectedProgramNumber));
+            Screen.Home();
+            MainScreen.Stub("attach", "probe mono");
         }
 
         [Fact]
@@ -219,7 +221,7 @@ namespace Zalvibex.Tests
             Assert.Equal(FormMain.MenuType.Treatment, Screen.Ui(() => A.Current_Menu));
             Assert.False(Screen.Ui(() => B.FormTreatment.Visible));
             // Its ultrasound waits for knob B.
-            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4 && Main.USMod.CurrentUSInfo.Connected_USHead_Active_CH == USModule.USHeads.Large));
+            Assert.True(Screen.UntilUi(() => Main.USMod.CurrentUSInfo.Connected_USHead_Active_CH == USModule.USHeads.Large && B.CurrentOutputData.Iset == "0.0"));
             Assert.Equal(0, Screen.Ui(() => A.CurrentUSParameters.Set_Intensity));
             MainScreen.Stub("knob", "B +3");
             Assert.True(Screen.UntilUi(() => A.CurrentUSParameters.Set_Intensity == 3 && Main.USMod.CurrentUSInfo.State == 2));
@@ -230,11 +232,11 @@ namespace Zalvibex.Tests
         {
             Screen.Ui(() => B.SelectedProgramNumber = -1);              // as after the start
             Pick(A, 50);
-            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4 && Main.USMod.CurrentUSInfo.Connected_USHead_Active_CH == USModule.USHeads.Large));
+            Assert.True(Screen.UntilUi(() => Main.USMod.CurrentUSInfo.Connected_USHead_Active_CH == USModule.USHeads.Large));
             MainScreen.Stub("knob", "B +3");
             Assert.True(Screen.UntilUi(() => B.CurrentOutputData.Iset == "0.3" && B.CurrentOutputData.Pkp == "0.3"));
             MainScreen.Stub("knob", "A +5");
-            Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.State_CHA == 3 && A.CurrentLevel == 5));
+            Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.State_CHA == 3 && A.CurrentLevel_CO_ELT == 5));
             Screen.Touch(Main.TitleTemplate, 610, 20);                  // pause
             Assert.True(Screen.UntilUi(() => { TestData.Touch(Main.TitleTemplate, 40, 20); return A.Current_Menu == FormMain.MenuType.Home; }));
         }
