@@ -144,6 +144,8 @@ namespace Zalvibex.Tests
             foreach (Channel CH in new[] { A, B })
             {
                 Pick(CH, 40);
+                // Ready, once the module has ended the run before.
+                Assert.True(Screen.UntilUi(() => CH.CurrentLevel == 4 && Main.USMod.CurrentUSInfo.State != 2));
                 MainScreen.Stub("knob", (CH == A ? "A" : "B") + " +5");
                 Assert.True(Screen.UntilUi(() => CH.CurrentUSParameters.Set_Intensity == 5 && CH.CurrentLevel == 5));
                 Screen.Home();
@@ -221,7 +223,8 @@ namespace Zalvibex.Tests
             Assert.Equal(FormMain.MenuType.Treatment, Screen.Ui(() => A.Current_Menu));
             Assert.False(Screen.Ui(() => B.FormTreatment.Visible));
             // Its ultrasound waits for knob B.
-            Assert.True(Screen.UntilUi(() => Main.USMod.CurrentUSInfo.Connected_USHead_Active_CH == USModule.USHeads.Large && B.CurrentOutputData.Iset == "0.0"));
+            Assert.True(Screen.UntilUi(() => Main.USMod.CurrentUSInfo.Connected_USHead_Active_CH == USModule.USHeads.Large && B.CurrentOutputData.Iset == "0.0" &&
+                A.CurrentLevel_CO_US == 4 && Main.USMod.CurrentUSInfo.State != 2));
             Assert.Equal(0, Screen.Ui(() => A.CurrentUSParameters.Set_Intensity));
             MainScreen.Stub("knob", "B +3");
             Assert.True(Screen.UntilUi(() => A.CurrentUSParameters.Set_Intensity == 3 && Main.USMod.CurrentUSInfo.State == 2));
@@ -232,7 +235,11 @@ namespace Zalvibex.Tests
         {
             Screen.Ui(() => B.SelectedProgramNumber = -1);              // as after the start
             Pick(A, 50);
-            Assert.True(Screen.UntilUi(() => Main.USMod.CurrentUSInfo.Connected_USHead_Active_CH == USModule.USHeads.Large));
+            // Ready, once the modules report the end of the run before (ELT_CHA_Set_To_Zero
+            // zeroes knob B when the electrotherapy drops from running to ready).
+            Assert.True(Screen.UntilUi(() => Main.USMod.CurrentUSInfo.Connected_USHead_Active_CH == USModule.USHeads.Large &&
+                Main.ELTMod.CurrentELTInfo.State_CHA == 1 && !Main.ELTMod.ELT_CHA_Set_To_Zero &&
+                A.CurrentLevel == 4 && A.CurrentLevel_CO_US == 4 && Main.USMod.CurrentUSInfo.State != 2));
             MainScreen.Stub("knob", "B +3");
             Assert.True(Screen.UntilUi(() => B.CurrentOutputData.Iset == "0.3" && B.CurrentOutputData.Pkp == "0.3"));
             MainScreen.Stub("knob", "A +5");
