@@ -11,6 +11,10 @@ would run them: the electrotherapy board takes a channel's knob (the files that 
 writes) and starts when its intensity first rises above 0, the laser button is pressed a moment
 after the program arms it; the time counts down each second. Stops with
 Ctrl-C or SIGTERM, or when the process that started it ends, and removes its links.
+
+The ultrasound head on output A and the laser probe are the ones that stubs/attach keeps in the
+files head and probe of the working directory (a large head and the mono probe without them); the
+head loses its contact while the file contact holds 0 (stubs/contact).
 """
 import math, os, pty, select, signal, sys, time, tty
 import xml.etree.ElementTree as ET
@@ -119,8 +123,8 @@ class ELT:
         if cmd == 0x15: self.synchronous = d[0]
         if cmd not in (0x01, 0x02, 0x03, 0x04, 0x07, 0x08, 0x0A, 0x0B, 0x10, 0x11, 0x13): return
         c = self.ch[d[0]]
-        if cmd == 0x0B:
-            c.update(seq=d[3], steps=program_steps(d[1] << 8 | d[2]), sd=0)
+        if cmd == 0x0B:   # a new program: the channel's last one ends
+            c.update(state=0, time=0, intensity=0, seq=d[3], steps=program_steps(d[1] << 8 | d[2]), sd=0)
         elif cmd == 0x01:
             c["seq"], c["pulse"] = d[3], int.from_bytes(bytes(d[6:10]), "big")
             c["nmes"] = [int.from_bytes(bytes(d[i:i + 2]), "big") for i in (32, 36, 34, 38)]
@@ -185,10 +189,11 @@ class ELT:
 class US:
     """Ultrasound module. States: 0 init, 1 stopped, 2 running, 4 pause, 5 stopped by Stop."""
     port, address = 2, 2
+    HEADS = {"none": 0, "small": 1, "large": 2}   # of output A
 
     def __init__(self):
         self.state, self.time, self.timer, self.intensity = 0, 0, 1, 0
-        self.statuses = 0
+        self.head = 0
 
     def read(self, cmd, d):
         if cmd == 128: return [2]
@@ -196,10 +201,11 @@ class US:
         if cmd == 130: return list(b"00000002\0" b"U001\0" b"01012020")
         if cmd == 161: return [0, 0]
         if cmd == 160:
-            self.statuses += 1
-            head = 0x20 if self.statuses > 1 else 0   # a large head is plugged into output A
+            head = attached("head", self.HEADS, "large")
+            if head != self.head:
+                self.head, head = head, 0   # a changed head is pulled out first
             power = self.intensity if self.state == 2 else 0
-            return [self.state, head, self.timer] + be(self.time, 2) + [0, power]
+            return [self.state, head << 4, self.timer] + be(self.time, 2) + [0, power]
         return None
 
     def write(self, cmd, d):
@@ -226,21 +232,25 @@ class US:
 
 
 class LAS:
-    """Laser module with a mono probe. States: 0 idle, 1 waiting for the button, 2 running."""
+    """Laser module with its probe. States: 0 idle, 1 waiting for the button, 2 running."""
     port, address = 3, 3
-    PROBE, POWER, EPULSE = 5, 100, 50
+    PROBES, POWER, EPULSE = {"mono": 5, "quad": 6}, 100, 50
 
     def __init__(self):
         self.state, self.time, self.energy, self.total = 0, 0, 0, 0
         self.button, self.press_at, self.owner = 0, None, 0
+        self.probe = 10   # none
 
     def read(self, cmd, d):
         if cmd == 0x80: return [3]
         if cmd == 0x86: return be(0x0100, 2)
         if cmd == 0xA1: return [0, 0]
         if cmd == 0xA0:
+            probe = attached("probe", self.PROBES, "mono")
+            if probe != self.probe:
+                self.probe, probe = probe, 10   # a changed probe is pulled out first
             return ([self.state] + be(self.time, 2) + be(self.POWER, 4) + be(self.total, 4)
-                    + be(0, 2) + [self.PROBE, self.owner, self.button, 0, 1]
+                    + be(0, 2) + [probe, self.owner, self.button, 0, 1]
                     + be(self.EPULSE, 2))
         return None
 
@@ -260,6 +270,15 @@ class LAS:
             self.total += self.POWER
             if self.time == 0:
                 self.state, self.button = 1, 0
+
+
+def attached(name, codes, default):
+    """The module's code of the head or probe named in the file name (stubs/attach)."""
+    try:
+        with open(name) as f:
+            return codes[f.read().strip()]
+    except (OSError, KeyError):
+        return codes[default]
 
 
 def answer(module, frame):

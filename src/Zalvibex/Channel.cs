@@ -478,6 +478,9 @@ namespace Zalvibex
                             {
                                 FormMain.StartOnChannelA(SelectedProgramNumber);
                                 FormTreatment.Hide();
+                                // Channel A's handlers serve the combination; channel B has no
+                                // therapy of its own, as when the combination is picked on A.
+                                SelectedTherapyType = TherapyTypes.None;
                                 break;
                             }
                             else
@@ -1178,6 +1181,14 @@ namespace Zalvibex
                                 FormMain.EncoderCheck.Force_EncoderValue_CHB(Temp_Max_E);
                             break;
                         }
+                    case 1028:
+                        {
+                            // The energy follows the treatment time (LA_Handling, connection
+                            // state 2).
+                            if (Update_HW)
+                                FormMain.LASMod.LasConnectionState = 2;
+                            break;
+                        }
                     case 111:
                         {
                             this.CurrentLASParameters.Set_E = Value;
@@ -1291,18 +1302,22 @@ namespace Zalvibex
         {
             // Each module is stopped only for the therapy type it runs. Combination mode stops
             // both electrotherapy and ultrasound.
+            // A start still queued would reach the module after its end: it is dropped.
             if (this.SelectedTherapyType == TherapyTypes.LA)
             {
+                FormMain.LASMod.bStart_Waiting = false;
                 FormMain.LASMod.bEnd = true;
             }
             if ((SelectedTherapyType == TherapyTypes.ET) || (FormMain.bCO_Selected))
             {
                 if (ID == FormMain.Channel_ID.CH_A)
                 {
+                    FormMain.ELTMod.bSelect_Program_CHA = FormMain.ELTMod.bSet_Parameters_CHA = FormMain.ELTMod.bSet_Time_CHA = false;
                     FormMain.ELTMod.bEnd_CHA = true;
                 }
                 else if (ID == FormMain.Channel_ID.CH_B)
                 {
+                    FormMain.ELTMod.bSelect_Program_CHB = FormMain.ELTMod.bSet_Parameters_CHB = FormMain.ELTMod.bSet_Time_CHB = false;
                     FormMain.ELTMod.bEnd_CHB = true;
                 }
             }
@@ -1646,8 +1661,8 @@ namespace Zalvibex
         /// </summary>
         public void Clear_US_Parameters()
         {
-            // Clearing marks the head as disconnected, so intensity stays 0 until the module
-            // reports a head again.
+            // Clearing marks the head as disconnected; the treatment screen takes the attached
+            // head again (FormTreatment.InitParamsForm).
             FormMain.USMod.CurrentUSInfo.Connected_USHead_Active_CH = USModule.USHeads.None;
             this.CurrentUSParameters.Set_TreatmentTime = 0;
             this.CurrentUSParameters.Set_Active_Channel = 0;

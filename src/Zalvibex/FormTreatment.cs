@@ -279,6 +279,9 @@ namespace Zalvibex
             LaserProbeEnabled = FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe != LASModule.LaserPobes.None;
             if (ThisChannel.SelectedTherapyType == Channel.TherapyTypes.LA && LaserProbeEnabled)
                 FormMain.LASMod.LasConnectionState = 1;
+            // Clear_US_Parameters dropped the active ultrasound head: the attached one is taken again.
+            if (ThisChannel.SelectedTherapyType == Channel.TherapyTypes.US || FormMain.bCO_Selected)
+                ThisChannel.Handle_US.ScanForValidUSHead();
 
             Load_Electrode_Placements();
             Init_SD();
@@ -576,6 +579,9 @@ namespace Zalvibex
 
         private void Show_SubWindow(SubWindow Window)
         {
+            // While the laser is locked its key window is the one shown.
+            if (ThisChannel.SelectedTherapyType == Channel.TherapyTypes.LA && !FormMain.LaserKeyOK)
+                Window = LaserKeyWindow;
             Hide_SubWindows();
             int Ther = ThisChannel.SelectedTherapyNumber;
             string Title = XmlData.Get_Ther_String(Ther);
@@ -878,12 +884,13 @@ namespace Zalvibex
         /// </summary>
         public void GenerateOutputWindowData()
         {
-            if (ThisChannel.SelectedProgram == null)
+            // Channel B of a combination shows its ultrasound without a program of its own.
+            if (ThisChannel.SelectedProgram == null && !FormMain.bCO_Selected)
                 return;
             int Ther = ThisChannel.SelectedTherapyNumber;
-            ThisChannel.CurrentOutputData.CurrentForm_Name = ThisChannel.SelectedProgram.StrNr == -1 ? XmlData.Get_Ther_String(Ther) : XmlData.Get_String(ThisChannel.SelectedProgram.StrNr);
-            if (ThisChannel.SelectedProgram.ID >= 1000)
-                ThisChannel.CurrentOutputData.CurrentForm_Name = ThisChannel.SelectedProgram.CustomProgramName;
+            if (ThisChannel.SelectedProgram != null)
+                ThisChannel.CurrentOutputData.CurrentForm_Name = ThisChannel.SelectedProgram.ID >= 1000 ? ThisChannel.SelectedProgram.CustomProgramName :
+                    ThisChannel.SelectedProgram.StrNr == -1 ? XmlData.Get_Ther_String(Ther) : XmlData.Get_String(ThisChannel.SelectedProgram.StrNr);
             ThisChannel.CurrentOutputData.Program_Number = ThisChannel.SelectedProgramNumber.ToString();
 
             // Remaining time from the module; before the run the set time.
@@ -898,7 +905,9 @@ namespace Zalvibex
             ThisChannel.CurrentOutputData.Show_Seq_Time = NrOfSequences > 1;
             ThisChannel.CurrentOutputData.TreatmentTime_Seq = (ThisChannel.SelectedSequenceNumber + 1) + "/" + NrOfSequences;
 
-            if (ThisChannel.SelectedTherapyType == Channel.TherapyTypes.ET || FormMain.bCO_Selected)
+            // In a combination channel A has the electrotherapy; Update_Intensity takes the -1 of
+            // channel B as its ultrasound knob.
+            if (ThisChannel.SelectedTherapyType == Channel.TherapyTypes.ET || FormMain.bCO_Selected && ThisChannel.ID == FormMain.Channel_ID.CH_A)
             {
                 ThisChannel.CurrentOutputData.CC_CV = ThisChannel.CurrentELTParameters.CC_CV ? "CC" : "CV";
                 ThisChannel.CurrentOutputData.Polarity = "Polarity_" + (ThisChannel.CurrentELTParameters.Polarity & 7);

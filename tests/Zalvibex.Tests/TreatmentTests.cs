@@ -219,24 +219,79 @@ namespace Zalvibex.Tests
         }
 
         [Fact]
+        public void Ultrasound_programs_one_after_the_other_start_with_the_knob()
+        {
+            foreach (Channel CH in new[] { A, B })
+            {
+                Pick(CH, 40);
+                // Ready, once the module has ended the run before.
+                Assert.True(Screen.UntilUi(() => CH.CurrentLevel == 4 && Main.USMod.CurrentUSInfo.State != 2));
+                MainScreen.Stub("knob", (CH == A ? "A" : "B") + " +5");
+                Assert.True(Screen.UntilUi(() => CH.CurrentUSParameters.Set_Intensity == 5 && CH.CurrentLevel == 5));
+                Screen.Home();
+            }
+        }
+
+        [Fact]
         public void Laser_stays_locked_until_the_key_code_and_takes_its_energy_from_the_knob()
         {
             Pick(A, 32);
             LasKeyWindow Key = A.FormTreatment.LaserKeyWindow;
             Assert.True(Screen.UntilUi(() => Main.LASMod.CurrentLasInfo.Connected_LaserPobe == LASModule.LaserPobes.Mono && Key.CorrectLaserConnected));
             Assert.True(Screen.UntilUi(() => A.CurrentOutputData.Advice == XmlData.Get_String(6074)));
+            Button(A, 0);                                                // help: the keypad stays
+            Assert.True(Screen.Ui(() => Key.Visible));
             Screen.Touch(Key.SubWindowTemplate, 205, 62);                // 9
             Screen.Touch(Key.SubWindowTemplate, 207, 215);               // enter
             Assert.True(Screen.Ui(() => Key.WrongKeyCode && !Main.LaserKeyOK && Key.Visible));
             Screen.Touch(Key.SubWindowTemplate, 60, 212);                // backspace
-            foreach (int[] Digit in new[] { new[] { 67, 162 }, new[] { 137, 162 }, new[] { 205, 162 }, new[] { 67, 112 } })
-                Screen.Touch(Key.SubWindowTemplate, Digit[0], Digit[1]);
-            Screen.Touch(Key.SubWindowTemplate, 207, 215);
+            Enter_Laser_Key(Key);
             Assert.True(Screen.Ui(() => Main.LaserKeyOK && !Key.Visible));
             // The knob counts seconds of the laser's average power.
             Assert.True(Screen.UntilUi(() => Main.EncoderCheck.RotaryValueA == 60));
             MainScreen.Stub("knob", "A +3");
             Assert.True(Screen.UntilUi(() => A.CurrentLASParameters.Set_E == 63 * Main.LASMod.CurrentLasInfo.Average_Power));
+        }
+
+        /// <summary>
+        /// Types the seed's key code 1234 on the keypad and enter.
+        /// </summary>
+        private void Enter_Laser_Key(LasKeyWindow Key)
+        {
+            foreach (int[] Digit in new[] { new[] { 67, 162 }, new[] { 137, 162 }, new[] { 205, 162 }, new[] { 67, 112 } })
+                Screen.Touch(Key.SubWindowTemplate, Digit[0], Digit[1]);
+            Screen.Touch(Key.SubWindowTemplate, 207, 215);
+        }
+
+        [Fact]
+        public void A_laser_runs_for_the_time_set_before_its_start()
+        {
+            Pick(A, 32);
+            LasKeyWindow Key = A.FormTreatment.LaserKeyWindow;
+            // A laser armed by an earlier test runs out first.
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4 && Main.LASMod.CurrentLasInfo.State != 2 && Key.CorrectLaserConnected &&
+                A.CurrentLASParameters.Set_E == 60 * Main.LASMod.CurrentLasInfo.Average_Power, 70000));
+            Set_Parameter(A, 0, 30);                                     // 1:00 -> 0:30
+            Assert.True(Screen.Ui(() => Key.Visible));
+            Assert.True(Screen.UntilUi(() => A.CurrentOutputData.TreatmentTime_Tot == "0:30" && A.CurrentOutputData.Eset_Value == "3.0"));
+            Enter_Laser_Key(Key);
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5));
+            Assert.True(Screen.Ui(() => Main.LASMod.CurrentLasInfo.TreatmentTime <= 30 && A.CurrentLASParameters.Set_E == 30 * Main.LASMod.CurrentLasInfo.Average_Power));
+        }
+
+        [Fact]
+        public void The_quad_probe_program_turns_mono_with_the_mono_probe_and_runs_with_the_quad_probe()
+        {
+            Pick(A, 46);                                                 // the mono probe is attached
+            Assert.True(Screen.UntilUi(() => A.SelectedProgramNumber == 32));
+            MainScreen.Stub("attach", "probe quad");
+            LasKeyWindow Key = A.FormTreatment.LaserKeyWindow;
+            Assert.True(Screen.UntilUi(() => A.SelectedProgramNumber == 46 && Key.CorrectLaserConnected && Main.LASMod.CurrentLasInfo.State != 2, 70000));
+            Enter_Laser_Key(Key);
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5 && Main.LASMod.CurrentLasInfo.State == 2));
+            Assert.Equal(46, Screen.Ui(() => A.SelectedProgramNumber));
+            Screen.Home();
+            MainScreen.Stub("attach", "probe mono");
         }
 
         [Fact]
@@ -291,6 +346,30 @@ namespace Zalvibex.Tests
             Assert.Equal(50, Screen.Ui(() => A.SelectedProgramNumber));
             Assert.Equal(FormMain.MenuType.Treatment, Screen.Ui(() => A.Current_Menu));
             Assert.False(Screen.Ui(() => B.FormTreatment.Visible));
+            // Its ultrasound waits for knob B.
+            Assert.True(Screen.UntilUi(() => Main.USMod.CurrentUSInfo.Connected_USHead_Active_CH == USModule.USHeads.Large && B.CurrentOutputData.Iset == "0.0" &&
+                A.CurrentLevel_CO_US == 4 && Main.USMod.CurrentUSInfo.State != 2));
+            Assert.Equal(0, Screen.Ui(() => A.CurrentUSParameters.Set_Intensity));
+            MainScreen.Stub("knob", "B +3");
+            Assert.True(Screen.UntilUi(() => A.CurrentUSParameters.Set_Intensity == 3 && Main.USMod.CurrentUSInfo.State == 2));
+        }
+
+        [Fact]
+        public void A_combination_on_channel_A_shows_its_ultrasound_on_B_and_may_be_left_paused()
+        {
+            Screen.Ui(() => B.SelectedProgramNumber = -1);              // as after the start
+            Pick(A, 50);
+            // Ready, once the modules report the end of the run before (ELT_CHA_Set_To_Zero
+            // zeroes knob B when the electrotherapy drops from running to ready).
+            Assert.True(Screen.UntilUi(() => Main.USMod.CurrentUSInfo.Connected_USHead_Active_CH == USModule.USHeads.Large &&
+                Main.ELTMod.CurrentELTInfo.State_CHA == 1 && !Main.ELTMod.ELT_CHA_Set_To_Zero &&
+                A.CurrentLevel == 4 && A.CurrentLevel_CO_US == 4 && Main.USMod.CurrentUSInfo.State != 2));
+            MainScreen.Stub("knob", "B +3");
+            Assert.True(Screen.UntilUi(() => B.CurrentOutputData.Iset == "0.3" && B.CurrentOutputData.Pkp == "0.3"));
+            MainScreen.Stub("knob", "A +5");
+            Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.State_CHA == 3 && A.CurrentLevel_CO_ELT == 5));
+            Screen.Touch(Main.TitleTemplate, 610, 20);                  // pause
+            Assert.True(Screen.UntilUi(() => { TestData.Touch(Main.TitleTemplate, 40, 20); return A.Current_Menu == FormMain.MenuType.Home; }));
         }
 
         [Fact]
