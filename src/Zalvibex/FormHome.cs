@@ -34,12 +34,7 @@ namespace Zalvibex
             Size = new Size(800, Globals.FormGeneral_Height);
             Visible = false;
 
-            GeneralTemplate = new PictureBox();
-            GeneralTemplate.Location = new Point(0, 0);
-            GeneralTemplate.Size = Size;
-            GeneralTemplate.Image = new Bitmap(Width, Height);
-            GeneralTemplate.MouseDown += new MouseEventHandler(GeneralTemplate_MouseDown);
-            Controls.Add(GeneralTemplate);
+            GeneralTemplate = FormMain.AddTemplate(this, new Rectangle(0, 0, Width, Height), GeneralTemplate_MouseDown);
 
             for (int i = 0; i < MenuTileRects.Length; i++)
                 MenuTileRects[i] = new Rectangle(10 + i * 157, 20, 147, 90);

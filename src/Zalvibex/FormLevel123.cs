@@ -59,12 +59,7 @@ namespace Zalvibex
             Size = new Size(800, Globals.FormGeneral_Height);
             Visible = false;
 
-            GeneralTemplate = new PictureBox();
-            GeneralTemplate.Location = new Point(0, 0);
-            GeneralTemplate.Size = Size;
-            GeneralTemplate.Image = new Bitmap(Width, Height);
-            GeneralTemplate.MouseDown += new MouseEventHandler(GeneralTemplate_MouseDown);
-            Controls.Add(GeneralTemplate);
+            GeneralTemplate = FormMain.AddTemplate(this, new Rectangle(0, 0, Width, Height), GeneralTemplate_MouseDown);
         }
 
         #endregion

@@ -89,14 +89,10 @@ namespace Zalvibex
             Bounds = new Rectangle(0, 0, 800, 600);
             BackColor = Color.White;
 
-            TitleTemplate = new PictureBox();
-            TitleTemplate.Bounds = new Rectangle(0, 0, 800, Globals.FormGeneral_Pos.Y);
-            TitleTemplate.Image = new Bitmap(TitleTemplate.Width, TitleTemplate.Height);
-            TitleTemplate.MouseDown += new MouseEventHandler(TitleTemplate_MouseDown);
-            Controls.Add(TitleTemplate);
+            TitleTemplate = AddTemplate(this, new Rectangle(0, 0, 800, Globals.FormGeneral_Pos.Y), TitleTemplate_MouseDown);
 
-            OutputCHA = CreateOutput(Globals.OutputCHA_Rect);
-            OutputCHB = CreateOutput(Globals.OutputCHB_Rect);
+            OutputCHA = AddTemplate(this, Globals.OutputCHA_Rect, Output_MouseDown);
+            OutputCHB = AddTemplate(this, Globals.OutputCHB_Rect, Output_MouseDown);
 
             // The modules open their ports here; their loops start below, once the channels
             // exist.
@@ -136,14 +132,17 @@ namespace Zalvibex
             UITimer.Start();
         }
 
-        private PictureBox CreateOutput(Rectangle bounds)
+        /// <summary>
+        /// A picture box of a form or panel that is drawn into its image and takes its touches.
+        /// </summary>
+        public static PictureBox AddTemplate(Control Parent, Rectangle Bounds, MouseEventHandler MouseDown)
         {
-            PictureBox box = new PictureBox();
-            box.Bounds = bounds;
-            box.Image = new Bitmap(bounds.Width, bounds.Height);
-            box.MouseDown += new MouseEventHandler(Output_MouseDown);
-            Controls.Add(box);
-            return box;
+            PictureBox Template = new PictureBox();
+            Template.Bounds = Bounds;
+            Template.Image = new Bitmap(Bounds.Width, Bounds.Height);
+            Template.MouseDown += MouseDown;
+            Parent.Controls.Add(Template);
+            return Template;
         }
 
         /// <summary>
@@ -271,13 +270,21 @@ namespace Zalvibex
 
         private void DrawButton(Graphics g, Rectangle r, bool Visible, string Text)
         {
-            if (!Visible)
-                return;
+            if (Visible)
+                DrawButton(g, r, Text, Globals.FontTextBoldTxt, false);
+        }
+
+        /// <summary>
+        /// A button of the screens: its text centred on the button colour, or on the selection
+        /// colour while it is on.
+        /// </summary>
+        public static void DrawButton(Graphics g, Rectangle r, string Text, Font Font, bool On)
+        {
             StringFormat Centered = new StringFormat();
             Centered.Alignment = StringAlignment.Center;
             Centered.LineAlignment = StringAlignment.Center;
-            g.FillRectangle(new SolidBrush(Globals.ColorButton), r);
-            g.DrawString(Text, Globals.FontTextBoldTxt, new SolidBrush(Globals.ColorText4), r, Centered);
+            g.FillRectangle(new SolidBrush(On ? Globals.ColorSelection : Globals.ColorButton), r);
+            g.DrawString(Text, Font, new SolidBrush(Globals.ColorText4), r, Centered);
         }
 
         /// <summary>

@@ -159,7 +159,7 @@ namespace Zalvibex
         public void InitMemoryForm(States State)
         {
             this.State = State;
-            SelectedType = Categories[Math.Min(XmlData.SoftwareParams.Par[0].Mem_Path, (byte)(Categories.Length - 1))];
+            SelectedType = Categories[XmlData.SoftwareParams.Par[0].Mem_Path];
             // A saved program goes to the first category that takes it.
             if (State == States.SaveState && !CanSaveTo(SelectedType))
                 SelectedType = Array.Find(Categories, CanSaveTo);

@@ -18,18 +18,8 @@ namespace Zalvibex
             this.FormMain = FormMain;
             Bounds = new Rectangle(Globals.FormGeneral_Pos, new Size(800, 600 - Globals.FormGeneral_Pos.Y));
             Visible = false;
-            OutputCHA = CreateOutput(new Rectangle(0, 0, 400, Height));
-            OutputCHB = CreateOutput(new Rectangle(400, 0, 400, Height));
-        }
-
-        private PictureBox CreateOutput(Rectangle Bounds)
-        {
-            PictureBox Box = new PictureBox();
-            Box.Bounds = Bounds;
-            Box.Image = new Bitmap(Bounds.Width, Bounds.Height);
-            Box.MouseDown += new MouseEventHandler(Output_MouseDown);
-            Controls.Add(Box);
-            return Box;
+            OutputCHA = FormMain.AddTemplate(this, new Rectangle(0, 0, 400, Height), Output_MouseDown);
+            OutputCHB = FormMain.AddTemplate(this, new Rectangle(400, 0, 400, Height), Output_MouseDown);
         }
 
         private void Output_MouseDown(object sender, MouseEventArgs e)

@@ -68,11 +68,7 @@ namespace Zalvibex
             this.FormTreatment = FormTreatment;
             Size = Bitmaps.Window.Size;
             Visible = false;
-            ParamTemplate = new PictureBox();
-            ParamTemplate.Size = Size;
-            ParamTemplate.Image = new Bitmap(Width, Height);
-            ParamTemplate.MouseDown += new MouseEventHandler(ParamTemplate_MouseDown);
-            Controls.Add(ParamTemplate);
+            ParamTemplate = FormMain.AddTemplate(this, new Rectangle(0, 0, Width, Height), ParamTemplate_MouseDown);
         }
 
         /// <summary>
@@ -123,22 +119,13 @@ namespace Zalvibex
                 g.DrawString(FormTreatment.ConstuctParamValueString(Shown, Index, ValueType.Value), Globals.FontUltraBigTextTxt, TextBrush, new RectangleF(0, 45, Width, 70), Centered);
                 g.DrawString(FormTreatment.ConstuctParamValueString(List, Index, ValueType.Min) + "  ...  " + FormTreatment.ConstuctParamValueString(List, Index, ValueType.Max),
                     Globals.FontTextTxt, TextBrush, new RectangleF(0, 115, Width, 25), Centered);
-                DrawButton(g, MinusButton, "-");
-                DrawButton(g, PlusButton, "+");
+                FormMain.DrawButton(g, MinusButton, "-", Globals.FontBigTextTxt, false);
+                FormMain.DrawButton(g, PlusButton, "+", Globals.FontBigTextTxt, false);
             }
-            DrawButton(g, OKButton, "OK");
+            FormMain.DrawButton(g, OKButton, "OK", Globals.FontBigTextTxt, false);
 
             g.Dispose();
             ParamTemplate.Refresh();
-        }
-
-        private void DrawButton(Graphics g, Rectangle r, string Text)
-        {
-            StringFormat Centered = new StringFormat();
-            Centered.Alignment = StringAlignment.Center;
-            Centered.LineAlignment = StringAlignment.Center;
-            g.FillRectangle(new SolidBrush(Globals.ColorButton), r);
-            g.DrawString(Text, Globals.FontBigTextTxt, new SolidBrush(Globals.ColorText4), r, Centered);
         }
 
         private Rectangle OptionRect(int i)

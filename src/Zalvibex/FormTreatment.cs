@@ -84,17 +84,8 @@ namespace Zalvibex
             Visible = false;
             BackColor = Color.White;
 
-            ParamsTemplate = new PictureBox();
-            ParamsTemplate.Bounds = new Rectangle(0, 0, ParamsWidth, Height);
-            ParamsTemplate.Image = new Bitmap(ParamsWidth, Height);
-            ParamsTemplate.MouseDown += new MouseEventHandler(ParamsTemplate_MouseDown);
-            Controls.Add(ParamsTemplate);
-
-            ButtonsTemplate = new PictureBox();
-            ButtonsTemplate.Bounds = new Rectangle(308, 302, 480, 32);
-            ButtonsTemplate.Image = new Bitmap(ButtonsTemplate.Width, ButtonsTemplate.Height);
-            ButtonsTemplate.MouseDown += new MouseEventHandler(ButtonsTemplate_MouseDown);
-            Controls.Add(ButtonsTemplate);
+            ParamsTemplate = FormMain.AddTemplate(this, new Rectangle(0, 0, ParamsWidth, Height), ParamsTemplate_MouseDown);
+            ButtonsTemplate = FormMain.AddTemplate(this, new Rectangle(308, 302, 480, 32), ButtonsTemplate_MouseDown);
 
             Handle_Warnings = new Warnings(ThisChannel, FormMain, this);
 

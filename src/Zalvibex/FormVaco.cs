@@ -49,11 +49,7 @@ namespace Zalvibex
             this.FormMain = FormMain;
             Bounds = new Rectangle(308, Globals.FormGeneral_Pos.Y + 336, 480, 34);
             Visible = false;
-            VacoTemplate = new PictureBox();
-            VacoTemplate.Size = Size;
-            VacoTemplate.Image = new Bitmap(Width, Height);
-            VacoTemplate.MouseDown += new MouseEventHandler(VacoTemplate_MouseDown);
-            Controls.Add(VacoTemplate);
+            VacoTemplate = FormMain.AddTemplate(this, new Rectangle(0, 0, Width, Height), VacoTemplate_MouseDown);
             FormMain.VACMod.CurrentVacParameters.Pressure = PRESSURE;
         }
 
@@ -82,11 +78,11 @@ namespace Zalvibex
             }
             else
                 g.DrawString(XmlData.Get_String(3148), Globals.FontTextBoldTxt, TextBrush, 6, 9);
-            DrawButton(g, PumpButton, Pump_ON, FormMain.VACMod.CurrentVacStatus.Pump ? "ON" : "OFF");
-            DrawButton(g, CHAButton, CHA_VAC, "A");
-            DrawButton(g, CHBButton, CHB_VAC, "B");
-            DrawButton(g, MinusButton, false, "-");
-            DrawButton(g, PlusButton, false, "+");
+            FormMain.DrawButton(g, PumpButton, FormMain.VACMod.CurrentVacStatus.Pump ? "ON" : "OFF", Globals.FontTextBoldTxt, Pump_ON);
+            FormMain.DrawButton(g, CHAButton, "A", Globals.FontTextBoldTxt, CHA_VAC);
+            FormMain.DrawButton(g, CHBButton, "B", Globals.FontTextBoldTxt, CHB_VAC);
+            FormMain.DrawButton(g, MinusButton, "-", Globals.FontTextBoldTxt, false);
+            FormMain.DrawButton(g, PlusButton, "+", Globals.FontTextBoldTxt, false);
             string Pressure = FormMain.VACMod.CurrentVacParameters.Pressure.ToString();
             // The dashboard look shows the pressure as a bar between the buttons.
             if (XmlData.SoftwareParams.Par[0].Vaco_Dashboard)
@@ -97,15 +93,6 @@ namespace Zalvibex
             g.DrawString(Pressure, Globals.FontTextTxt, TextBrush, 416 - g.MeasureString(Pressure, Globals.FontTextTxt).Width / 2, 8);
             g.Dispose();
             VacoTemplate.Refresh();
-        }
-
-        private void DrawButton(Graphics g, Rectangle r, bool On, string Text)
-        {
-            StringFormat Centered = new StringFormat();
-            Centered.Alignment = StringAlignment.Center;
-            Centered.LineAlignment = StringAlignment.Center;
-            g.FillRectangle(new SolidBrush(On ? Globals.ColorSelection : Globals.ColorButton), r);
-            g.DrawString(Text, Globals.FontTextBoldTxt, new SolidBrush(Globals.ColorText4), r, Centered);
         }
 
         /// <summary>

@@ -36,11 +36,6 @@ namespace Zalvibex
         public Image LineEnabled;
         public Image LineDisabled;
 
-        /// <summary>
-        /// True once Finish has written the settings.
-        /// </summary>
-        public bool Finished;
-
         private Step1_Languages m_step1;
         private Step2_DeviceSetup m_step2;
         private Step4_Keyboard m_step4;
@@ -259,7 +254,6 @@ namespace Zalvibex
         private void m_congratulations_FinishClicked(object sender, MouseEventArgs e)
         {
             XmlData.Write_Software_Parameter_File();
-            Finished = true;
             Close();
         }
 

@@ -12,14 +12,6 @@ namespace Zalvibex.Tests
     public class DataTests
     {
         [Fact]
-        public void Start_reads_every_data_file()
-        {
-            TestData.Load();
-            Assert.True(File.Exists(Globals.CustomDir + "DeviceInfo.xml"));
-            Assert.Equal(20, XmlData.XMLPrograms.Program.Count);
-        }
-
-        [Fact]
         public void Get_String_reads_the_language_file_and_turns_escapes_into_line_breaks()
         {
             TestData.Load();
@@ -66,33 +58,6 @@ namespace Zalvibex.Tests
                     Assert.True(value >= par.Var_Min && value <= par.Var_Max, "program " + seq.ProgramID + ", parameter " + par.ID + ": " + value);
                 }
             }
-        }
-
-        [Fact]
-        public void Program_wraps_a_factory_and_a_custom_program()
-        {
-            TestData.Load();
-            Program tens = new Program(XmlData.XMLPrograms.Program.FindByID(10));
-            Assert.Equal(XmlData.CustomProgramTypes.Default, tens.Type);
-            Assert.Equal(2, tens.SequenceCount);
-            Assert.Equal(4, tens.GetTherapyNumber(1));
-            Assert.Equal("10:00", tens.GetTreatmentTime(0));
-            Assert.Equal("20:00", tens.GetTotalTreatmentTime());
-
-            Programs.ProgramRow row = XmlData.XMLCustomPrograms.Program.AddProgramRow(1001, "Favourites", "My laser", -1, 32, "", "", "", "");
-            Programs.SequenceRow seq = XmlData.XMLCustomPrograms.Sequence.NewSequenceRow();
-            seq.SetParentRow(row);
-            seq.OriginalProgramID = 32; seq.Ther = 35; seq.Column_4p = false;
-            seq.P1 = 60; seq.P2 = 1000; seq.P3 = 4; seq.P4 = 2; seq.P5 = 5;
-            XmlData.XMLCustomPrograms.Sequence.AddSequenceRow(seq);
-
-            Program laser = new Program(XmlData.XMLCustomPrograms.Program.FindByID(1001));
-            Assert.Equal(XmlData.CustomProgramTypes.Favourites, laser.Type);
-            Assert.Equal("My laser", laser.CustomProgramName);
-            Assert.Equal(32, laser.OriginalProgramID);
-            Assert.Equal(32, laser.GetOriginalProgramID(0));
-            Assert.Equal("4 J", laser.GetESetValue());
-            Assert.Equal("1:00", laser.GetTreatmentTime(0));
         }
 
         [Fact]

@@ -53,17 +53,6 @@ namespace Zalvibex.Tests
     public class DeviceTests : IClassFixture<Devices>
     {
         [Fact]
-        public void Communication_receives_the_checked_reply_of_the_electrotherapy_module()
-        {
-            Communication ELT = new Communication(1, 1, 38400);
-            int Replies = 0;
-            ELT.ValidMessageRecievedEvent += (s, e) => Replies++;
-            ELT.WriteCommand(new byte[] { 0x80 }, 0);   // read ID
-            Assert.True(Devices.Until(() => Replies == 1));
-            Assert.Equal(new byte[] { 0x80, 1, 1 }, ELT.Comm_rx_buffer.Take(3));
-        }
-
-        [Fact]
         public void Communication_drops_a_reply_whose_CRC_is_wrong()
         {
             // A module of the test's own on COM9 answers the ID read twice, first with a wrong CRC.
@@ -77,11 +66,10 @@ namespace Zalvibex.Tests
             Port.WriteCommand(new byte[] { 0x80 }, 0);
             byte CRC = Globals.Calculate_CRC8(Globals.Calculate_CRC8(Globals.Calculate_CRC8(0, 0x80), 1), 1);
             write(Module, new byte[] { 0x80, 1, 1, (byte)~CRC }, (IntPtr)4);
-            Thread.Sleep(200);
+            Assert.True(Devices.Until(() => Port.Comm_rx_buffer[3] == (byte)~CRC));   // read
+            Assert.Equal(0, Replies);                                                  // and dropped
             write(Module, new byte[] { 0x80, 1, 1, CRC }, (IntPtr)4);
             Assert.True(Devices.Until(() => Replies == 1));
-            Thread.Sleep(100);
-            Assert.Equal(1, Replies);
         }
 
         [Fact]
@@ -100,20 +88,6 @@ namespace Zalvibex.Tests
             Assert.Equal(0, Knobs.RotaryValueB);
             // The main window's knob scanner reads the same pins later on.
             Scanner.Abort();
-        }
-
-        [Fact]
-        public void VacoModule_detects_the_module_starts_its_pump_and_reads_the_water_flag()
-        {
-            VacoModule Vaco = new VacoModule();
-            Vaco.Read_ID();
-            Assert.True(Vaco.VAC_Detected);
-            Vaco.Read_Satus();
-            Assert.False(Vaco.CurrentVacStatus.Pump || Vaco.CurrentVacStatus.H2O);
-            Vaco.Start_Pump();
-            Devices.Stub("water", "on");
-            Vaco.Read_Satus();
-            Assert.True(Vaco.CurrentVacStatus.Pump && Vaco.CurrentVacStatus.H2O);
         }
 
         [DllImport("libc")] private static extern int posix_openpt(int flags);

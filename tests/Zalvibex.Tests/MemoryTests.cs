@@ -182,14 +182,21 @@ namespace Zalvibex.Tests
             Touch(660, 300);
             Assert.True(Screen.Ui(() => Memory.SaveDefaultLayout.Visible));
             Touch(45, 335);
-            Programs Factory = new Programs();
-            Factory.ReadXml(Globals.DatafilesDir + "Programs.xml");
-            Assert.Equal(300, Factory.Program.FindByID(1).GetSequenceRows()[0].P1);
-            Screen.Ui(() =>
+            try
             {
-                XmlData.XMLPrograms.Program.FindByID(1).GetSequenceRows()[0].P1 = 1200;
-                XmlData.Write_DefaultProgram_File();
-            });
+                Programs Factory = new Programs();
+                Factory.ReadXml(Globals.DatafilesDir + "Programs.xml");
+                Assert.Equal(300, Factory.Program.FindByID(1).GetSequenceRows()[0].P1);
+            }
+            finally
+            {
+                // The later tests start TENS as shipped.
+                Screen.Ui(() =>
+                {
+                    XmlData.XMLPrograms.Program.FindByID(1).GetSequenceRows()[0].P1 = 1200;
+                    XmlData.Write_DefaultProgram_File();
+                });
+            }
         }
 
         [Fact]

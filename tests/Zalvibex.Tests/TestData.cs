@@ -16,13 +16,15 @@ using Xunit.Sdk;
 namespace Zalvibex.Tests
 {
     /// <summary>
-    /// Points the program's own folder at a fresh temporary one and reads the shipped data
-    /// files as the start does.
+    /// Points the program's own folder at a fresh temporary one, in place of the one before, and
+    /// reads the shipped data files as the start does.
     /// </summary>
     public static class TestData
     {
         public static string NewCustomDir()
         {
+            if (Globals.CustomDir.StartsWith(Path.GetTempPath()) && Directory.Exists(Globals.CustomDir))
+                Directory.Delete(Globals.CustomDir, true);
             Globals.CustomDir = Path.Combine(Path.GetTempPath(), "zalvibex-" + Path.GetRandomFileName()) + Path.DirectorySeparatorChar;
             return Globals.CustomDir;
         }
@@ -64,10 +66,11 @@ namespace Zalvibex.Tests
         public static readonly string Stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/"));
         public FormMain Main;
         private readonly string OldDir = Directory.GetCurrentDirectory();
+        private readonly string Dir;
 
         public MainScreen()
         {
-            string Dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "zalvibex-" + Path.GetRandomFileName())).FullName;
+            Dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "zalvibex-" + Path.GetRandomFileName())).FullName;
             Directory.SetCurrentDirectory(Dir);
             Directory.CreateDirectory("Datafiles");
             foreach (string File in Directory.GetFiles(Globals.DatafilesDir))
@@ -91,12 +94,15 @@ namespace Zalvibex.Tests
         }
 
         /// <summary>
-        /// The simulator ends with the test host; the modules' loops keep talking to it.
+        /// The simulator ends with the test host; the modules' loops keep talking to it. The
+        /// temporary folders go.
         /// </summary>
         public void Dispose()
         {
             Ui(() => Main.Close());
             Directory.SetCurrentDirectory(OldDir);
+            Directory.Delete(Dir, true);
+            Directory.Delete(Globals.CustomDir, true);
         }
 
         public void Ui(Action Action)

@@ -24,7 +24,7 @@ namespace Zalvibex.Tests
             Screen.Home();
             Screen.Ui(() =>
             {
-                XmlData.SoftwareParams.Par[0].Copy_Channels = false;
+                XmlData.SoftwareParams.Par[0].Copy_Channels = XmlData.SoftwareParams.Par[0].Sync_Channels = false;
                 Main.LaserKeyOK = false;
             });
         }
@@ -388,6 +388,19 @@ namespace Zalvibex.Tests
             string TitleA = Pixels(Main.TitleTemplate.Image, Title);
             Screen.Select(B);
             Assert.Equal(TitleA, Pixels(Main.TitleTemplate.Image, Title));
+        }
+
+        [Fact]
+        public void The_synchronous_button_couples_the_channels_on_the_board_and_parts_them()
+        {
+            Screen.Ui(() => XmlData.SoftwareParams.Par[0].Sync_Channels = true);
+            Pick(A, 1);
+            Pick(B, 1);
+            Assert.True(Screen.Ui(() => Main.SyncVisible));
+            Screen.Touch(Main.TitleTemplate, 545, 20);
+            Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.Synchonic_Status == 1));
+            Screen.Touch(Main.TitleTemplate, 545, 20);
+            Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.Synchonic_Status == 0));
         }
 
         [Fact]

@@ -56,7 +56,6 @@ namespace Zalvibex.Tests
             Touch(442, 500);                                // registration
             Assert.IsType<CongratulationsLayout>(Wizard.CurrentPage);
             Touch(447, 500);                                // finish
-            Assert.True(Wizard.Finished);
             Assert.False(Startup.First_Start());
 
             SoftwareParams Stored = new SoftwareParams();
