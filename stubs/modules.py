@@ -16,7 +16,7 @@ The ultrasound head on output A and the laser probe are the ones that stubs/atta
 files head and probe of the working directory (a large head and the mono probe without them); the
 head loses its contact while the file contact holds 0 (stubs/contact).
 """
-import math, os, pty, select, signal, sys, time, tty
+import os, pty, select, signal, sys, time, tty
 import xml.etree.ElementTree as ET
 
 
@@ -109,10 +109,7 @@ class ELT:
         if cmd == 0xA0:
             a, b = self.ch
             actual = [c["intensity"] if c["state"] == 3 else 0 for c in self.ch]
-            angle = 0
-            if self.rotation:
-                _, period, start, segment, mode = self.rotation
-                angle = start + segment * math.sin(math.radians(self.turned)) if mode else start + self.turned
+            angle = self.rotation[2] + self.turned if self.rotation else 0
             return ([a["state"] << 4 | b["state"]] + be(a["time"], 2) + be(b["time"], 2)
                     + be(a["intensity"], 2) + be(b["intensity"], 2) + be(actual[0], 2) + be(actual[1], 2)
                     + be(250, 2) + [a["data"] << 4 | b["data"]] + be(int(angle) % 360, 2)
@@ -134,7 +131,7 @@ class ELT:
             # up (12), down (13), on (14) and off (15) time: the NMES phases 1, 3, 2 and 4
             if 12 <= d[1] <= 15: c["nmes"][(0, 2, 1, 3)[d[1] - 12]] = value
         elif cmd == 0x02:
-            self.rotation = (d[0], d[1], d[3] << 8 | d[4], d[5] << 8 | d[6], d[7])
+            self.rotation = (d[0], d[1], d[3] << 8 | d[4])   # channel, seconds a turn, start angle
             self.turned = 0.0
         elif cmd == 0x04:
             c["time"] = c["set"] = d[1] << 8 | d[2]
