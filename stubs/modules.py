@@ -83,17 +83,30 @@ class ELT:
     the NMES phase (1 ramp up, 2 on, 3 ramp down, 4 off; 0 while not running) from the times it was
     sent, turns the rotation angle from the rotation parameters it was sent, flips bit 3 of its
     data on each pulse (an NMES contraction, else each second), and steps the S-D curve's pulse
-    time at each Confirm."""
+    time at each Confirm. With the synchronous flag channel B, and with a program set to
+    synchronous or alternating channels its other output, runs on the leading channel's program
+    and time; its own knob sets its intensity while the lead runs."""
     port, address = 1, 1
     SD_PULSE_TIMES = [10, 20, 50, 100, 200, 300, 500, 700, 1000, 2000, 5000, 10000, 20000, 50000,
                       100000, 200000, 500000, 1000000]   # microseconds, the S-D curve's 18 points
 
     def __init__(self):
         self.ch = [dict(state=0, time=0, set=0, intensity=0, hold=False, seq=0, steps=[], rotary=False,
-                        knob=knob_position(i), pulse=0, sd=0, nmes=[0] * 4, phase=0, tenths=0, data=0)
+                        knob=knob_position(i), pulse=0, sd=0, nmes=[0] * 4, phase=0, tenths=0, data=0,
+                        paired=0)   # 1 alternating, 2 synchronous channels
                    for i in range(2)]
         self.pcb = list(b"E001\0" b"00000001\0" b"01012020\0")
         self.synchronous, self.rotation, self.turned = 0, None, 0.0
+
+    def pair(self):
+        """The leading channel and the output that runs on its program, or (None, None)."""
+        a, b = self.ch
+        return (a, b) if self.synchronous or a["paired"] else (b, a) if b["paired"] else (None, None)
+
+    def unpair(self, c, paired=0):
+        """A program that leaves synchronous or alternating channels ends its other output."""
+        if c["paired"] and not paired: self.ch[1 - self.ch.index(c)].update(state=0, time=0, intensity=0)
+        c["paired"] = paired
 
     def therapy(self, c):
         return c["steps"][c["seq"] - 1][0] if 0 < c["seq"] <= len(c["steps"]) else 0
@@ -120,14 +133,18 @@ class ELT:
         if cmd == 0x15: self.synchronous = d[0]
         if cmd not in (0x01, 0x02, 0x03, 0x04, 0x07, 0x08, 0x0A, 0x0B, 0x10, 0x11, 0x13): return
         c = self.ch[d[0]]
+        if cmd == 0x08 and c is self.pair()[1]: c = self.pair()[0]   # it pauses with its lead
         if cmd == 0x0B:   # a new program: the channel's last one ends
+            self.unpair(c)
             c.update(state=0, time=0, intensity=0, seq=d[3], steps=program_steps(d[1] << 8 | d[2]), sd=0)
         elif cmd == 0x01:
+            self.unpair(c, 2 if d[48] & 0x20 else 1 if d[48] & 0x08 else 0)
             c["seq"], c["pulse"] = d[3], int.from_bytes(bytes(d[6:10]), "big")
             c["nmes"] = [int.from_bytes(bytes(d[i:i + 2]), "big") for i in (32, 36, 34, 38)]
         elif cmd == 0x03:
             value = int.from_bytes(bytes(d[3:3 + d[2]]), "big")
             if d[1] == 2: c["pulse"] = value
+            if d[1] == 22: self.unpair(c, value)   # 0 neither, 1 alternating, 2 synchronous
             # up (12), down (13), on (14) and off (15) time: the NMES phases 1, 3, 2 and 4
             if 12 <= d[1] <= 15: c["nmes"][(0, 2, 1, 3)[d[1] - 12]] = value
         elif cmd == 0x02:
@@ -139,6 +156,7 @@ class ELT:
         elif cmd == 0x07:
             if c["state"]: c.update(state=1, intensity=0)
         elif cmd == 0x0A:
+            self.unpair(c)
             c.update(state=0, time=0, intensity=0)
         elif cmd == 0x08:
             c["state"] = {3: 4, 4: 3}.get(c["state"], c["state"])
@@ -151,9 +169,15 @@ class ELT:
 
     def poll(self):
         """Every tenth of a second: the knobs, the NMES phases and the rotation."""
+        lead, follower = self.pair()
         for i, c in enumerate(self.ch):
             knob = knob_position(i, c["knob"])
-            if c["rotary"] and c["state"] in (1, 3):
+            if c is follower:
+                c.update({k: lead[k] for k in ("state", "time", "seq", "steps", "nmes")})
+                # alternating: its contraction starts as the lead's rest does
+                c["tenths"] = lead["tenths"] + (sum(lead["nmes"][:3]) if lead["paired"] == 1 else 0)
+                if c["state"] not in (3, 4): c["intensity"] = 0
+            if c["rotary"] and c["state"] in ((3,) if c is follower else (1, 3)):
                 limit = maximum_intensity(self.therapy(c))
                 c["intensity"] = max(0, min(limit, c["intensity"] + knob - c["knob"]))
                 if c["state"] == 1 and c["intensity"] > 0 and c["set"] > 0:
@@ -175,6 +199,7 @@ class ELT:
         for c in self.ch:
             if c["state"] == 3 and not c["hold"]:
                 if not sum(c["nmes"]): c["data"] ^= 8
+                if c is self.pair()[1]: continue   # its time is the lead's
                 c["time"] -= 1
                 if c["time"] <= 0 and c["seq"] < len(c["steps"]):
                     c["seq"] += 1   # the program's next step
@@ -184,12 +209,13 @@ class ELT:
 
 
 class US:
-    """Ultrasound module. States: 0 init, 1 stopped, 2 running, 4 pause, 5 stopped by Stop."""
+    """Ultrasound module. States: 0 init, 1 stopped, 2 running, 4 pause, 5 stopped by Stop. A start
+    after the end runs the set time once more."""
     port, address = 2, 2
     HEADS = {"none": 0, "small": 1, "large": 2}   # of output A
 
     def __init__(self):
-        self.state, self.time, self.timer, self.intensity = 0, 0, 1, 0
+        self.state, self.time, self.set, self.timer, self.intensity = 0, 0, 0, 1, 0
         self.head = 0
 
     def read(self, cmd, d):
@@ -208,10 +234,11 @@ class US:
     def write(self, cmd, d):
         if cmd == 4:
             self.timer, self.time = d[0], d[1] << 8 | d[2]
+            self.set = self.time
             if self.state == 0: self.state = 1
         elif cmd == 10: self.intensity = d[0]
         elif cmd == 5: self.state = 1
-        elif cmd == 6: self.state = 2
+        elif cmd == 6: self.state, self.time = 2, self.time or self.set
         elif cmd == 7 and self.state in (2, 3): self.state = 4
         elif cmd == 8: self.state, self.intensity = 5, 0
         elif cmd == 9: self.state, self.intensity = 1, 0

@@ -72,7 +72,8 @@ namespace Zalvibex
         private Rectangle StopButton = new Rectangle(585, 0, 50, 40);
         private Rectangle MemorySaveButton = new Rectangle(650, 4, 70, 32);
         private Rectangle MemoryLoadButton = new Rectangle(725, 4, 70, 32);
-        private bool HomeVisible, BackVisible, Level6Visible, StopVisible, MemorySaveVisible, MemoryLoadVisible;
+        private bool HomeVisible, BackVisible, Level6Visible, MemorySaveVisible, MemoryLoadVisible;
+        public bool StopVisible;
 
         #endregion
 
@@ -451,7 +452,7 @@ namespace Zalvibex
             Show_Hide_Navigation_Buttons();
         }
 
-        private Channel OtherChannel(Channel CH)
+        public Channel OtherChannel(Channel CH)
         {
             return CH == Channel_A ? Channel_B : Channel_A;
         }
@@ -484,6 +485,7 @@ namespace Zalvibex
             Other.FormHome.InitHomeForm();
             Other.FormHome.Show();
             ChannelTitles[Other] = XmlData.Get_String(829);
+            ShowHideStopIcon();
         }
 
         /// <summary>
@@ -580,10 +582,11 @@ namespace Zalvibex
         /// </summary>
         public void Handle_EOT(Channel CH)
         {
-            // A sequence of the memory runs its steps one after the other.
+            // A sequence of the memory runs its steps one after the other; the next step follows
+            // once the handler that ended this one has finished with the step's module.
             if (CH.FormTreatment.bIsCustom && CH.SelectedSequenceNumber < CH.FormTreatment.NrOfSequences - 1)
             {
-                CH.FormTreatment.Next_Step();
+                BeginInvoke(new MethodInvoker(CH.FormTreatment.Next_Step));
                 return;
             }
             Sounds.Loop_Wav_5 = 3;

@@ -314,6 +314,7 @@ namespace Zalvibex
             if (ThisChannel.CurrentELTParameters.Alternating_Channels || ThisChannel.CurrentELTParameters.Synchronised_Channels)
             {
                 FormMain.bALT_Sync_Selected = false;
+                FormMain.OtherChannel(ThisChannel).CurrentLevel = 3;   // the other output ran with it
                 ThisChannel.CurrentELTParameters.Alternating_Channels = false;
                 ThisChannel.CurrentELTParameters.Synchronised_Channels = false;
             }
@@ -389,6 +390,8 @@ namespace Zalvibex
             Apply_Parameters();
             ThisChannel.CurrentLevel = (byte)(ThisChannel.SelectedTherapyType == Channel.TherapyTypes.ET || FormMain.bCO_Selected ? 3 : 4);
             ThisChannel.Init_HW_Module();
+            // Its intensity starts from nothing, as a treatment's opened from the list.
+            FormMain.Force_RotaryValue(0, ThisChannel.ID);
             DrawLevel_1();
             GenerateOutputWindowData();
         }
@@ -490,7 +493,7 @@ namespace Zalvibex
             switch (ThisChannel.CurrentLevel)
             {
                 case 5: return XmlData.Get_String(3145);
-                case 4: return XmlData.Get_String(3146);
+                case 4: return XmlData.Get_String(ThisChannel.SelectedTherapyType == Channel.TherapyTypes.LA ? 6075 : 3146);
                 default: return XmlData.Get_String(3147);
             }
         }
@@ -654,8 +657,8 @@ namespace Zalvibex
             bool Running = ThisChannel.CurrentLevel == 5;
             NMESWindow._WindowType = Running ? NMESWindow.WindowType.Animation : NMESWindow.WindowType.ExpertTimes;
             NMESWindow.Set_NMES_Data(ThisChannel.ID, FormMain.bALT_Sync_Selected, XmlData.Get_Ther_String(ThisChannel.SelectedTherapyNumber),
-                ThisChannel.CurrentLevel, 1, FormMain.ELTMod.CurrentELTInfo.NMES_State_CHA, FormMain.ELTMod.CurrentELTInfo.NMES_State_CHB,
-                NMES_Steps(), NMES_Steps(), "NMES", ThisChannel.NMES_Values, ThisChannel.NMES_Editable, ThisChannel.NMES_Visible,
+                ThisChannel.CurrentLevel, FormMain.bALT_Sync_Selected ? 3 : 1, FormMain.ELTMod.CurrentELTInfo.NMES_State_CHA, FormMain.ELTMod.CurrentELTInfo.NMES_State_CHB,
+                NMES_Steps(FormMain.ELTMod.CurrentELTInfo.NMES_State_CHA), NMES_Steps(FormMain.ELTMod.CurrentELTInfo.NMES_State_CHB), "NMES", ThisChannel.NMES_Values, ThisChannel.NMES_Editable, ThisChannel.NMES_Visible,
                 ThisChannel.NMES_Positions, -1, !Running);
         }
 
@@ -663,9 +666,8 @@ namespace Zalvibex
         /// Redraws per phase of the NMES curve: the phase's time in tenths of a second. The board
         /// numbers the phases from 1 (ramp up, on, ramp down, off), 0 while not running.
         /// </summary>
-        private int NMES_Steps()
+        private int NMES_Steps(int Phase)
         {
-            int Phase = ThisChannel.ID == FormMain.Channel_ID.CH_A ? FormMain.ELTMod.CurrentELTInfo.NMES_State_CHA : FormMain.ELTMod.CurrentELTInfo.NMES_State_CHB;
             return Phase > 0 && Phase <= ExpertTimeList.Length ? Math.Max(1, (int)ExpertTimeList[Phase - 1].Value) : 1;
         }
 
@@ -834,6 +836,9 @@ namespace Zalvibex
             {
                 EditedList[EditedIndex].Value = FormParams.EditedValue;
                 ThisChannel.Update_HW_Module_Parameter(EditedList[EditedIndex].ParNr, FormParams.EditedValue, true);
+                // A changed pulse is the pulse time of the next diagnostics point.
+                if (bIsDiagnostics)
+                    Read_SD_PulseTime();
             }
             GenerateOutputWindowData();
             DrawLevel_1();

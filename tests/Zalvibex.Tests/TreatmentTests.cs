@@ -201,6 +201,15 @@ namespace Zalvibex.Tests
         }
 
         [Fact]
+        public void Chronaxie_reads_the_pulse_changed_before_its_first_point()
+        {
+            Pick(B, 27);
+            Assert.True(Screen.UntilUi(() => B.CurrentLevel == 4 && Main.ELTMod.Current_SD_PulseTime == 400));
+            Set_Parameter(B, 1, 50);
+            Assert.True(Screen.UntilUi(() => Main.ELTMod.Current_SD_PulseTime == 50));
+        }
+
+        [Fact]
         public void Ultrasound_starts_with_the_knob_and_pauses_at_zero()
         {
             Screen.Ui(() => XmlData.SoftwareParams.Par[0].Stop_US_Timer = false);
@@ -333,6 +342,8 @@ namespace Zalvibex.Tests
             MainScreen.Stub("knob", "A +5");
             Assert.True(Screen.UntilUi(() => A.SelectedSequenceNumber == 1, 15000));
             Assert.Equal(Channel.TherapyTypes.US, Screen.Ui(() => A.SelectedTherapyType));
+            Screen.Ui(() => A.Handle_US.Handle_US_Events());
+            Assert.Equal(0, Screen.Ui(() => A.CurrentUSParameters.Set_Intensity));   // it waits for its knob
             MainScreen.Stub("knob", "A +5");
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5 && Main.USMod.CurrentUSInfo.State == 2));
             Assert.Equal(0, Screen.Ui(() => Main.ELTMod.CurrentELTInfo.State_CHA));
@@ -398,7 +409,11 @@ namespace Zalvibex.Tests
             Pick(B, 1);
             Assert.True(Screen.Ui(() => Main.SyncVisible));
             Screen.Touch(Main.TitleTemplate, 545, 20);
-            Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.Synchonic_Status == 1));
+            Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.Synchonic_Status == 1 && A.CurrentLevel == 4));
+            MainScreen.Stub("knob", "A +5");                           // B starts with A, on A's time
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5 && B.CurrentLevel == 5));
+            MainScreen.Stub("knob", "B +8");
+            Assert.True(Screen.UntilUi(() => B.CurrentOutputData.Intensity_Value == "0.8"));
             Screen.Touch(Main.TitleTemplate, 545, 20);
             Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.Synchonic_Status == 0));
         }
@@ -407,13 +422,22 @@ namespace Zalvibex.Tests
         public void An_alternating_program_takes_both_outputs()
         {
             Pick(B, 1);
+            Assert.True(Screen.UntilUi(() => B.CurrentLevel == 4));
+            MainScreen.Stub("knob", "B +5");
+            Assert.True(Screen.UntilUi(() => B.CurrentLevel == 5 && Main.StopVisible));
             Pick(A, 4);
-            Assert.True(Screen.Ui(() => Main.bALT_Sync_Selected && B.SelectedProgramNumber == -1 && B.Current_Menu == FormMain.MenuType.Home));
+            Assert.True(Screen.Ui(() => Main.bALT_Sync_Selected && B.SelectedProgramNumber == -1 && B.Current_Menu == FormMain.MenuType.Home && !Main.StopVisible));
             // Output B shows A's CV, not the CC of its own TENS before.
             Rectangle CC_CV = new Rectangle(Globals.CC_CV_Pos, new Size(50, 20));
             Assert.True(MainScreen.Until(() => Pixels(Main.OutputCHB.Image, CC_CV) == Pixels(Main.OutputCHA.Image, CC_CV)));
+            // Output B runs with A's program, at the intensity of knob B.
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4));
+            MainScreen.Stub("knob", "A +5");
+            Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5 && B.CurrentLevel == 5));
+            MainScreen.Stub("knob", "B +8");
+            Assert.True(Screen.UntilUi(() => B.CurrentOutputData.Intensity_Value == "0.8"));
             Screen.Home();
-            Assert.False(Screen.Ui(() => Main.bALT_Sync_Selected));
+            Assert.False(Screen.Ui(() => Main.bALT_Sync_Selected || Main.StopVisible));
         }
 
         [Fact]
