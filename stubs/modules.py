@@ -77,7 +77,7 @@ def maximum_intensity(ther):
 class ELT:
     """Electrotherapy board, two channels. States: 0 init, 1 ready, 3 running, 4 pause.
 
-    Once the program sends ELT_ROTARY for a channel, the board takes that channel's knob: each
+    The board takes each channel's knob unless the program turned it off (ELT_ROTARY): each
     step changes the set intensity within the program's maximum, and a ready treatment starts when
     the intensity first rises above 0. The board runs the steps of its factory programs, reports
     the NMES phase (1 ramp up, 2 on, 3 ramp down, 4 off; 0 while not running) from the times it was
@@ -91,7 +91,7 @@ class ELT:
                       100000, 200000, 500000, 1000000]   # microseconds, the S-D curve's 18 points
 
     def __init__(self):
-        self.ch = [dict(state=0, time=0, set=0, intensity=0, hold=False, seq=0, steps=[], rotary=False,
+        self.ch = [dict(state=0, time=0, set=0, intensity=0, hold=False, seq=0, steps=[], rotary=True,
                         knob=knob_position(i), pulse=0, sd=0, nmes=[0] * 4, phase=0, tenths=0, data=0,
                         paired=0)   # 1 alternating, 2 synchronous channels
                    for i in range(2)]

@@ -641,7 +641,8 @@ namespace Zalvibex
         }
 
         /// <summary>
-        /// NMES curve: the expert times on the curve while ready, the moving marker while running.
+        /// NMES curve: the expert times on the curve while ready, the moving marker while running;
+        /// curve 3 holds both channels' markers of an alternating or synchronous program.
         /// </summary>
         private void Set_NMES_Data()
         {
