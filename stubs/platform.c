@@ -65,8 +65,7 @@ static KeySym vk_keysym(int vk)
     return NoSymbol;
 }
 
-/* Flag 2 releases a key. Shift and Alt stay down until released; any other key is typed
- * (pressed and released), as the keyboard sends it only once. */
+/* Flag 2 releases a key; without it the key is pressed and stays down until released. */
 void keybd_event(unsigned char vk, unsigned char scan, int flags, int extra)
 {
     static Display *display;
@@ -81,8 +80,6 @@ void keybd_event(unsigned char vk, unsigned char scan, int flags, int extra)
         XTestFakeKeyEvent(display, code, False, 0);
     } else {
         XTestFakeKeyEvent(display, code, True, 0);
-        if (vk != 0xA0 && vk != 0x12)
-            XTestFakeKeyEvent(display, code, False, 0);
     }
     XFlush(display);
 }

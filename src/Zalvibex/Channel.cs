@@ -1044,9 +1044,9 @@ namespace Zalvibex
                             {
                                 this.CurrentELTParameters.Single_Parameter_Index = 26;
                                 this.CurrentELTParameters.Single_Parameter_NrOfBytes = 1;
-                                // While bit 4 of the current polarity is set, the new polarity
-                                // keeps it by adding 3: Value 1 becomes 4 and Value 4 becomes 7.
-                                if ((this.CurrentELTParameters.Polarity & 4) > 0)
+                                // While the bipolar variant is on, the new polarity keeps it by
+                                // adding 3: Value 1 becomes 4 and Value 4 becomes 7.
+                                if (this.CurrentELTParameters.Bipolar)
                                 {
                                     this.CurrentELTParameters.Polarity = (byte)(Value + 3);
                                 }
@@ -1066,16 +1066,18 @@ namespace Zalvibex
                                 // Value 2 turns the bipolar offset off and Value 1 turns it on;
                                 // each branch only acts when the state actually changes, so
                                 // repeating the same Value never adds or subtracts 3 twice.
-                                if (((this.CurrentELTParameters.Polarity & 4) > 0) && (Value == 2))
+                                if ((this.CurrentELTParameters.Bipolar) && (Value == 2))
                                 {
-                                    // Subtracting 3 maps the values 4 to 7 back to 1 to 4, so
-                                    // together with the +3 below, bit 4 marks the bipolar variant
-                                    // of a polarity value.
+                                    // Subtracting 3 maps the values 4 to 7 back to 1 to 4. Value 4
+                                    // is both polarity 4 and the bipolar variant of polarity 1, so
+                                    // the variant is kept apart in Bipolar.
                                     this.CurrentELTParameters.Polarity = (byte)(this.CurrentELTParameters.Polarity - 3);
+                                    this.CurrentELTParameters.Bipolar = false;
                                 }
-                                else if (((this.CurrentELTParameters.Polarity & 4) == 0) && (Value == 1))
+                                else if ((!this.CurrentELTParameters.Bipolar) && (Value == 1))
                                 {
                                     this.CurrentELTParameters.Polarity = (byte)(this.CurrentELTParameters.Polarity + 3);
+                                    this.CurrentELTParameters.Bipolar = true;
                                 }
                                 this.CurrentELTParameters.Single_Parameter_Value = this.CurrentELTParameters.Polarity;
                                 break;
@@ -1713,6 +1715,7 @@ namespace Zalvibex
             this.CurrentELTParameters.Pulse_Shape = false;
             this.CurrentELTParameters.CC_CV = false;
             this.CurrentELTParameters.Polarity = 0;
+            this.CurrentELTParameters.Bipolar = false;
             this.CurrentELTParameters.Special_Mode = 0;
             this.CurrentELTParameters.Sweep_Mode = 0;
             this.CurrentELTParameters.Rotation_time = 0;
@@ -1834,6 +1837,7 @@ namespace Zalvibex
             public bool Pulse_Shape; /*0 Square, 1 Sinus*/
             public bool CC_CV; /*0 CV, 1 CC*/
             public byte Polarity; /*0x01 CH1 positive, 0x02 CH2 positive, 0x03 All positive, 0x11  CH1 negative, 0x22  CH2 negative, 0x33  All Negativ*/
+            public bool Bipolar; /*Polarity holds the bipolar variant, its value plus 3*/
             public byte Special_Mode; /*0 none, 1 Dia BIO, 2 HV PS Peak Find, 3 US Peak Find*/
             public byte Sweep_Mode; /*0 none, 1 linear, 2 logarithmic*/
             public byte Rotation_time; //One rotation time in ms

@@ -21,6 +21,7 @@ namespace Zalvibex
         public Boolean Write_Routine_Ready = true;
         public Byte[] Comm_rx_buffer = new Byte[BUFFER_SIZE];
         private Byte Last_Command;
+        private Int32 Received = 0;
 
         public Communication(Int32 ComPortNr, Byte Module_Addess, Int32 Baudrate)
         {
@@ -77,10 +78,16 @@ namespace Zalvibex
 
             try
             {
-                // Reads everything pending at once, which assumes a whole reply arrives in one
-                // event.
-                Int32 NrOfReadBytes = ComPort.BytesToRead;
-                ComPort.Read(Comm_rx_buffer, 0, NrOfReadBytes);
+                // Reads everything pending behind the bytes of a frame begun in an earlier event.
+                Int32 NrOfReadBytes = Received + ComPort.Read(Comm_rx_buffer, Received, ComPort.BytesToRead);
+                Received = 0;
+
+                // A frame of command, length, data and CRC waits for its rest.
+                if ((NrOfReadBytes >= 2) && (NrOfReadBytes < Comm_rx_buffer[1] + 3))
+                {
+                    Received = NrOfReadBytes;
+                    return;
+                }
 
 
                 if (NrOfReadBytes == 1)  // Status response from APEX 404 and NeoDIA module - without CRC - invalid messages only
@@ -113,6 +120,7 @@ namespace Zalvibex
             {
                 // Any error while reading or checking drops all pending input so the next frame
                 // starts clean.
+                Received = 0;
                 ComPort.DiscardInBuffer();
             }
         }

@@ -45,6 +45,9 @@ namespace Zalvibex
                 QB1_Current = GPIO.GetPinLevel(140);
                 QB2_Current = GPIO.GetPinLevel(133);
 
+                // The counters change under the lock that Force_EncoderValue_CHA/CHB take.
+                Monitor.Enter(this);
+
                 // Encodeur A
                 if (QA1_Current == QA2_Current) {
                     // Lines equal and only line 2 changed means a step up, unless Limit_RotaryA
@@ -113,7 +116,7 @@ namespace Zalvibex
 
                 RotaryValueA_Previous = RotaryValueA;
                 RotaryValueB_Previous = RotaryValueB;
-
+                Monitor.Exit(this);
 
                 // The 10 ms poll period limits how fast a knob can turn. Two transitions between
                 // samples are seen as none.
@@ -128,16 +131,20 @@ namespace Zalvibex
         /// </summary>
         public void Force_EncoderValue_CHA(int Value) {
 
-            RotaryValueA = Value;
-            RotaryValueA_Previous = Value;
-            RotaryValueChangedA = false;
+            lock (this) {
+                RotaryValueA = Value;
+                RotaryValueA_Previous = Value;
+                RotaryValueChangedA = false;
+            }
         }
 
         public void Force_EncoderValue_CHB(int Value) {
 
-            RotaryValueB = Value;
-            RotaryValueB_Previous = Value;
-            RotaryValueChangedB = false;
+            lock (this) {
+                RotaryValueB = Value;
+                RotaryValueB_Previous = Value;
+                RotaryValueChangedB = false;
+            }
         }
 
     }

@@ -104,6 +104,9 @@ namespace Zalvibex
         {
             // Also removes any accent panel that is still open, so ExtensionVisible is reset with
             // it.
+            // The old keys go with their pictures.
+            while (Controls.Count > 0)
+                Controls[0].Dispose();
             Controls.Clear();   // Entfernt alles was auf der Form exestiert
             ExtensionVisible = false;
             // Numbers other than 0 to 4 keep this empty layout and leave the keyboard blank.
@@ -356,8 +359,8 @@ namespace Zalvibex
                 Panel_Y = pushed_key.Location.Y - ButtonHeight;
 
             // Überprüft ob die Extension über der Keyboard geht
-            if (pushed_key.Location.X + Extensionpanel.Width > this.Right)
-                Panel_X = this.Right - Extensionpanel.Width - this.Left;
+            if (pushed_key.Location.X + Extensionpanel.Width > this.Width)
+                Panel_X = this.Width - Extensionpanel.Width;
             else
                 Panel_X = pushed_key.Location.X;
 
@@ -409,16 +412,20 @@ namespace Zalvibex
 
             if (s.Equals("ENTER"))
             {
-                // Enter, Backspace and Space are sent as their virtual key codes.
+                // Enter, Backspace and Space are sent as their virtual key codes; flag 0x2
+                // releases each key again.
                 Application.keybd_event(0x0D, 0, 0, 0);
+                Application.keybd_event(0x0D, 0, 0x2, 0);
             }
             else if (s.Equals("BACKSPACE"))
             {
                 Application.keybd_event(0x08, 0, 0, 0);
+                Application.keybd_event(0x08, 0, 0x2, 0);
             }
             else if (s.Equals(" "))
             {
                 Application.keybd_event(0x20, 0, 0, 0);
+                Application.keybd_event(0x20, 0, 0x2, 0);
 
             }
             else if (chr > 96 && chr < 123)
@@ -427,14 +434,16 @@ namespace Zalvibex
                 // is sent as 65 without Shift.
                 chr -= 32;
                 Application.keybd_event((byte)chr, 0, 0, 0);
+                Application.keybd_event((byte)chr, 0, 0x2, 0);
 
             }
             else if (chr > 64 && chr < 91)
             {
                 // Upper case is typed by pressing left Shift around the letter. Flag 0x2 releases
-                // Shift again afterwards.
+                // the letter and Shift again afterwards.
                 Application.keybd_event(0xA0, 0, 0, 0);
                 Application.keybd_event((byte)chr, 0, 0, 0);
+                Application.keybd_event((byte)chr, 0, 0x2, 0);
                 Application.keybd_event(0xA0, 0, 0x2, 0);
 
             }
@@ -442,6 +451,7 @@ namespace Zalvibex
             {
                 // The digits '0' to '9' have the same codes as their virtual keys, 48 to 57.
                 Application.keybd_event((byte)chr, 0, 0, 0);
+                Application.keybd_event((byte)chr, 0, 0x2, 0);
             }
             else
             {
@@ -452,18 +462,24 @@ namespace Zalvibex
                 if (unicode.Length == 2)
                 {
                     // A digit character '4' (52) plus 48 gives 100, the numeric-keypad 4. ',' (44)
-                    // is sent as Alt plus keypad 4 and keypad 4.
+                    // is sent as Alt plus keypad 4 and keypad 4, each pressed and released.
                     Application.keybd_event((byte)(Convert.ToByte(unicode[0]) + 48), 0, 0, 0);
+                    Application.keybd_event((byte)(Convert.ToByte(unicode[0]) + 48), 0, 0x2, 0);
                     Application.keybd_event((byte)(Convert.ToByte(unicode[1]) + 48), 0, 0, 0);
+                    Application.keybd_event((byte)(Convert.ToByte(unicode[1]) + 48), 0, 0x2, 0);
                 }
                 else
                 {
                     // Three-digit codes get a leading keypad 0: 'é' (233) is sent as Alt plus
                     // keypad 0, 2, 3 and 3.
                     Application.keybd_event(0x60, 0, 0, 0);
+                    Application.keybd_event(0x60, 0, 0x2, 0);
                     Application.keybd_event((byte)(Convert.ToByte(unicode[0]) + 48), 0, 0, 0);
+                    Application.keybd_event((byte)(Convert.ToByte(unicode[0]) + 48), 0, 0x2, 0);
                     Application.keybd_event((byte)(Convert.ToByte(unicode[1]) + 48), 0, 0, 0);
+                    Application.keybd_event((byte)(Convert.ToByte(unicode[1]) + 48), 0, 0x2, 0);
                     Application.keybd_event((byte)(Convert.ToByte(unicode[2]) + 48), 0, 0, 0);
+                    Application.keybd_event((byte)(Convert.ToByte(unicode[2]) + 48), 0, 0x2, 0);
                 }
                 // Releasing Alt is what makes Windows type the entered character.
                 Application.keybd_event(0x12, 0, 0x2, 0);

@@ -92,9 +92,9 @@ namespace Zalvibex
 
         public enum USHeads
         {
+            None,
             Small,
-            Large,
-            None
+            Large
         }
 
         public struct USInfo

@@ -414,9 +414,10 @@ namespace Zalvibex
                             }
                             else
                             {
-                                if (ParameterChannel.ID == FormMain.Channel_ID.CH_A)
+                                // Combined operation turns its ultrasound with knob B.
+                                if ((ParameterChannel.ID == FormMain.Channel_ID.CH_A) && !FormMain.bCO_Selected)
                                     FormMain.EncoderCheck.Force_EncoderValue_CHA(0);
-                                else if (ParameterChannel.ID == FormMain.Channel_ID.CH_B)
+                                else
                                     FormMain.EncoderCheck.Force_EncoderValue_CHB(0);
                             }
 
@@ -515,9 +516,10 @@ namespace Zalvibex
                             }
                             else
                             {
-                                if (ParameterChannel.ID == FormMain.Channel_ID.CH_A)
+                                // Combined operation turns its ultrasound with knob B.
+                                if ((ParameterChannel.ID == FormMain.Channel_ID.CH_A) && !FormMain.bCO_Selected)
                                     FormMain.EncoderCheck.Force_EncoderValue_CHA(0);
-                                else if (ParameterChannel.ID == FormMain.Channel_ID.CH_B)
+                                else
                                     FormMain.EncoderCheck.Force_EncoderValue_CHB(0);
                             }
 

@@ -53,7 +53,7 @@ namespace Zalvibex.Tests
     public class DeviceTests : IClassFixture<Devices>
     {
         [Fact]
-        public void Communication_drops_a_reply_whose_CRC_is_wrong()
+        public void Communication_drops_a_reply_whose_CRC_is_wrong_and_joins_a_split_one()
         {
             // A module of the test's own on COM9 answers the ID read twice, first with a wrong CRC.
             int Module = posix_openpt(2 | 0x100);   // O_RDWR | O_NOCTTY
@@ -70,6 +70,13 @@ namespace Zalvibex.Tests
             Assert.Equal(0, Replies);                                                  // and dropped
             write(Module, new byte[] { 0x80, 1, 1, CRC }, (IntPtr)4);
             Assert.True(Devices.Until(() => Replies == 1));
+            // A reply split over two reads is taken whole.
+            Port.WriteCommand(new byte[] { 0x80 }, 0);
+            CRC = Globals.Calculate_CRC8(Globals.Calculate_CRC8(Globals.Calculate_CRC8(Globals.Calculate_CRC8(0, 0x80), 2), 5), 6);
+            write(Module, new byte[] { 0x80, 2 }, (IntPtr)2);
+            Assert.True(Devices.Until(() => Port.Comm_rx_buffer[1] == 2));
+            write(Module, new byte[] { 5, 6, CRC }, (IntPtr)3);
+            Assert.True(Devices.Until(() => Replies == 2));
         }
 
         [Fact]

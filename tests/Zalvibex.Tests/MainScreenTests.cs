@@ -112,11 +112,18 @@ namespace Zalvibex.Tests
             }
             TextBox Search = Screen.Ui(() => A.FormIndications.Controls.OfType<TextBox>().Single());
             Assert.True(Screen.UntilUi(() => Search.Text == "sp"));
+            // Each key is released again: the display holds no key down.
+            byte[] Held = new byte[32];
+            XQueryKeymap(XOpenDisplay(null), Held);
+            Assert.All(Held, b => Assert.Equal(0, b));
             // The first row shown is the sprain: a touch on it lists its programs.
             Screen.Touch(A.FormIndications.GeneralTemplate, 100, 70);
             Assert.True(Screen.Ui(() => A.FormIndications.ShowLevel2List));
             Assert.Equal(new[] { "Ultrasound", "Phonophoresis" }, Screen.Ui(() => A.FormIndications.Items.Select(i => i.Text).ToArray()));
         }
+
+        [System.Runtime.InteropServices.DllImport("libX11")] private static extern IntPtr XOpenDisplay(string Name);
+        [System.Runtime.InteropServices.DllImport("libX11")] private static extern int XQueryKeymap(IntPtr Display, byte[] Keys);
 
         [Fact]
         public void A_search_without_a_match_shows_no_entry()

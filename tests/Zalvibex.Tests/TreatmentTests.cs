@@ -362,7 +362,18 @@ namespace Zalvibex.Tests
                 A.CurrentLevel_CO_US == 4 && Main.USMod.CurrentUSInfo.State != 2));
             Assert.Equal(0, Screen.Ui(() => A.CurrentUSParameters.Set_Intensity));
             MainScreen.Stub("knob", "B +3");
-            Assert.True(Screen.UntilUi(() => A.CurrentUSParameters.Set_Intensity == 3 && Main.USMod.CurrentUSInfo.State == 2));
+            Assert.True(Screen.UntilUi(() => A.CurrentUSParameters.Set_Intensity == 3 && Main.USMod.CurrentUSInfo.State == 2 && A.CurrentLevel_CO_US == 5));
+            // Pulling the head out stops it and zeroes knob B, the one it turns with.
+            try
+            {
+                MainScreen.Stub("attach", "head none");
+                Assert.True(Screen.UntilUi(() => A.CurrentLevel_CO_US == 4 && A.CurrentUSParameters.Set_Intensity == 0));
+                Assert.Equal(0, Screen.Ui(() => Main.EncoderCheck.RotaryValueB));
+            }
+            finally
+            {
+                MainScreen.Stub("attach", "head large");
+            }
         }
 
         [Fact]
