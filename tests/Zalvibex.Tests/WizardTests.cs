@@ -1,5 +1,7 @@
 using System.Data;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using Zalvibex.Datafiles;
 using Zalvibex.Wizard;
 using Xunit;
@@ -101,6 +103,24 @@ namespace Zalvibex.Tests
             Assert.IsType<Step2_DeviceSetup>(Wizard.CurrentPage);
             Next();
             Assert.IsType<Step2_DeviceSetup>(Wizard.CurrentPage);
+        }
+
+        // Step 6's input: a selection over a hard return is kept, and so is the hard-return count.
+        [Fact]
+        public void Input_keeps_three_lines_at_most_after_a_key_over_a_selected_return()
+        {
+            First_Start();
+            Touch(470, 85); Touch(400, 505);                // English
+            Touch(230, 253); Next(); Next(); Next();        // personalize, keyboard, icons
+            Touch(500, 220);                                // first start line: A, enter, B, enter, C
+            foreach (int[] Key in new[] { new[] { 194, 373 }, new[] { 492, 486 }, new[] { 469, 430 }, new[] { 492, 486 }, new[] { 378, 430 } })
+                Touch(Key[0], Key[1]);
+            TextBox Box = Wizard.Controls.OfType<TextBox>().Single();
+            Box.Select(1, 2);                               // the first return and B
+            Touch(308, 486);                                // backspace leaves them
+            Box.Select(Box.TextLength, 0);
+            Touch(492, 486);                                // a third return is refused
+            Assert.Equal(new[] { "A", "B", "C" }, Box.Lines);
         }
     }
 }

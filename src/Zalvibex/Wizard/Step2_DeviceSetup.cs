@@ -203,6 +203,7 @@ namespace Zalvibex.Wizard
             // surface the text is drawn on.
             Graphics g = Graphics.FromImage(m_wizard.GeneralTemplate.Image);
             var sizeNeeded = g.MeasureString(textBox.Text, textBox.Font);
+            g.Dispose();
             if (sizeNeeded.Width + offsetBox > textBox.Width)
             {
                 // First estimates the line count, then recomputes it with the padding added once
@@ -227,7 +228,7 @@ namespace Zalvibex.Wizard
             nextStep.ClickedImage = m_wizard.WizardPicDB.GetImage("NextStep", Bitmaps.PictureStates.Selected);
             nextStep.DisabledImage = m_wizard.WizardPicDB.GetImage("NextStep", Bitmaps.PictureStates.Disabled);
             m_nextBtn = new GButton(nextStep);
-            m_nextBtn.Location = new Point(Width / 2 - 5, 480);
+            m_nextBtn.Location = new Point(Width / 2 + 5, 480);
             m_nextBtn.ImageAttributes = Bitmaps.ImageAttr;
             m_nextBtn.MarginLeft = 5;
             m_nextBtn.PushButton = true;

@@ -179,7 +179,7 @@ namespace Zalvibex.Wizard
             nextBtnStyle.DisabledImage = m_wizard.WizardPicDB.GetImage("NextStep", Bitmaps.PictureStates.Disabled);
             m_nextBtn = new GButton(nextBtnStyle);
             // Next starts 5 px right of centre and Prev ends 5 px left of it, giving a 10 px gap.
-            m_nextBtn.Location = new Point(this.Width / 2 - 5, 480);
+            m_nextBtn.Location = new Point(this.Width / 2 + 5, 480);
             m_nextBtn.ImageAttributes = Bitmaps.ImageAttr;
             m_nextBtn.MarginLeft = 5;
             m_nextBtn.PushButton = true;

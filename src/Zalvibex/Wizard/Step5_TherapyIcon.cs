@@ -217,7 +217,7 @@ namespace Zalvibex.Wizard
       }
       m_nextBtn = new GButton(nextBtnStyle);
       {
-        m_nextBtn.Location = new Point(this.Width / 2 - 5, 480);
+        m_nextBtn.Location = new Point(this.Width / 2 + 5, 480);
         m_nextBtn.ImageAttributes = Bitmaps.ImageAttr;
         m_nextBtn.MarginLeft = 5;
         // Navigation buttons act as push buttons and do not keep a selected state.

@@ -356,13 +356,8 @@ namespace Zalvibex.Wizard
             {
                 String selectedText = m_box.SelectedText;
                 // Selections that contain a hard return are never removed or replaced, so the line
-                // structure stays intact.
+                // structure and the hard-return count stay intact.
                 bool containsReturn = selectedText.Contains(System.Environment.NewLine);
-                // if selected text contains a return substract the number of hard returns
-                if (containsReturn)
-                {
-                    m_hardReturns -= CountNewLines(selectedText);
-                }
 
                 if(backspace)   // if backspace, remove selected text
                 {
@@ -387,9 +382,8 @@ namespace Zalvibex.Wizard
                             {
                                 m_box.Text = m_box.Text.Remove(cursorIndex, selectedLength);
                                 m_box.Text = m_box.Text.Insert(cursorIndex, newChar);
-                                // A one-step caret move is used here for both a character and a
-                                // "\r\n".
-                                m_box.SelectionStart = cursorIndex + 1;     // move cursor by one pos
+                                // The caret moves past the whole new line, "\r\n" or "\n".
+                                m_box.SelectionStart = cursorIndex + newChar.Length;     // move cursor past the return
                             }
                         }
                         else    // if is not a hard return, just add it

@@ -180,7 +180,10 @@ namespace Zalvibex.Wizard
             this.m_lowerPartEntryField.Width = 370;
             this.m_lowerPartEntryField.Height = 70;
             this.m_lowerPartEntryField.Location = new Point(this.m_lowerPartTitle.Right - 20, this.m_lowerPartTitle.Y);
+            // The measuring font of ResetFonts is held by no text once AssignFonts has run.
+            Font font = this.m_higherPartTitle.Font;
             this.AssignFonts();
+            font.Dispose();
         }
 
         public void InitializeNavigations()
@@ -192,7 +195,7 @@ namespace Zalvibex.Wizard
                 DisabledImage = this.m_wizard.WizardPicDB.GetImage("NextStep", Bitmaps.PictureStates.Disabled)
             };
             info.m_nextBtn = new GButton(knowns);
-            this.m_nextBtn.Location = new Point((base.Width / 2) - 5, 480);
+            this.m_nextBtn.Location = new Point((base.Width / 2) + 5, 480);
             this.m_nextBtn.ImageAttributes = Bitmaps.ImageAttr;
             this.m_nextBtn.MarginLeft = 5;
             this.m_nextBtn.PushButton = true;
@@ -289,6 +292,7 @@ namespace Zalvibex.Wizard
             // The template image serves only as a drawing surface for MeasureString.
             Graphics graphics = Graphics.FromImage(this.m_wizard.GeneralTemplate.Image);
             SizeF ef = graphics.MeasureString(text.Text, text.Font);
+            graphics.Dispose();
             if (ef.Width > text.Width)
             {
                 // The line count is the whole number of box widths the text spans, plus one. For
@@ -302,9 +306,11 @@ namespace Zalvibex.Wizard
 
         public int GetTextWidth(GText text)
         {
-            Graphics graphics = Graphics.FromImage(this.m_wizard.GeneralTemplate.Image);
-            // The result is truncated to whole pixels.
-            return (int)graphics.MeasureString(text.Text, text.Font).Width;
+            using (Graphics graphics = Graphics.FromImage(this.m_wizard.GeneralTemplate.Image))
+            {
+                // The result is truncated to whole pixels.
+                return (int)graphics.MeasureString(text.Text, text.Font).Width;
+            }
         }
 
         public void HideInputScreen()
@@ -440,9 +446,10 @@ namespace Zalvibex.Wizard
             // Titles change length with the language, so the layout is measured again before the
             // stored texts are restored.
             this.InitializeInputTextWidths();
-            // Only the preview label's width is remeasured here. The row's width and location stay
-            // as first computed.
+            // The preview label is remeasured, and its row takes the new width and is centred again.
             this.m_preview.Width = this.GetTextWidth(this.m_preview) + 10;
+            this.m_horLayout.Width = this.m_eye.Width + this.m_preview.Width;
+            this.m_horLayout.Location = new Point((base.Width / 2) - (this.m_horLayout.Width / 2), this.m_horLayout.Y);
             this.CheckDefault();
         }
 
