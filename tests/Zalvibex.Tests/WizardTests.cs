@@ -121,6 +121,10 @@ namespace Zalvibex.Tests
             Box.Select(Box.TextLength, 0);
             Touch(492, 486);                                // a third return is refused
             Assert.Equal(new[] { "A", "B", "C" }, Box.Lines);
+            Box.Select(Box.Text.IndexOf('B'), 0);
+            Touch(308, 486);                                // backspace at a line's start goes to the end of the line before
+            Touch(286, 373);                                // D
+            Assert.Equal(new[] { "AD", "B", "C" }, Box.Lines);
         }
     }
 }

@@ -274,9 +274,9 @@ namespace Zalvibex.Wizard
                         }
                         else // else keep the hard return and position cursor at the end of the previous line
                         {
-                            // This moves the caret to before the "\r", at the end of the previous
-                            // line.
-                            m_box.SelectionStart = cursorIndex - 2;
+                            // This moves the caret to before the line break ("\r\n" on Windows),
+                            // at the end of the previous line.
+                            m_box.SelectionStart = cursorIndex - System.Environment.NewLine.Length;
                         }
                     }
                     // making sure that max char is not reached
@@ -287,8 +287,8 @@ namespace Zalvibex.Wizard
                             m_box.Text = m_box.Text.Insert(cursorIndex, newChar);
                             if (hardReturn)
                             {
-                                // The caret moves past both characters of "\r\n".
-                                m_box.SelectionStart = cursorIndex + 2;     // move textbox cursor 2 pos right
+                                // The caret moves past the whole line break ("\r\n" on Windows).
+                                m_box.SelectionStart = cursorIndex + newChar.Length;     // move textbox cursor past the return
                             }
                             else
                             {
@@ -330,7 +330,7 @@ namespace Zalvibex.Wizard
                     if (backspace)     // if backspace pressed remove last char
                     {
                         // The last character of the box is checked. A trailing hard return is
-                        // kept, and the caret is set just before its "\r".
+                        // kept, and the caret is set just before its line break.
                         if(!m_box.Text.Substring(m_box.Text.Length - 1, 1).Equals("\n"))    // if last char is not a hard return, remove
                         {
                             m_box.Text = m_box.Text.Remove(m_box.Text.Length - 1, 1);
@@ -338,7 +338,7 @@ namespace Zalvibex.Wizard
                         }
                         else // else keep the hard return and position cursor at the end of the previous line
                         {
-                            m_box.SelectionStart = cursorIndex - 2;
+                            m_box.SelectionStart = cursorIndex - System.Environment.NewLine.Length;
                         }
                     }
                     // making sure that max char is not reached
