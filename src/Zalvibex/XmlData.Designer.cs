@@ -210,6 +210,7 @@ namespace Zalvibex
             }
             catch
             {
+                throw;
             }
         }
 
@@ -219,7 +220,7 @@ namespace Zalvibex
             switch (Globals.Current_Device_Type)
             {
                 case Globals.DeviceType.Combi:
-                    System.IO.File.Copy(@"\USB HD\SharedPrograms.xml", Globals.CustomDir + "SharedPrograms.xml");
+                    System.IO.File.Copy(@"\USB HD\SharedPrograms.xml", Globals.CustomDir + "SharedPrograms.xml", true);
                     break;
                 case Globals.DeviceType.Duo:
                     AllSharedPrograms.ReadXml(@"\USB HD\SharedPrograms.xml");
@@ -350,7 +351,7 @@ namespace Zalvibex
 
         public static void Clear_Sequential_Results()
         {
-            for (int i = 0; i < XMLCustomPrograms.Program.Count; i++)
+            for (int i = XMLCustomPrograms.Program.Count - 1; i >= 0; i += -1)
             {
                 if (XMLCustomPrograms.Program[i].ID > 1500)
                 {

@@ -595,10 +595,11 @@ namespace Zalvibex.Memory
         public MemoryRowLayout(Program program, bool editable)
         {
             // Controls must exist before Program is assigned, because the Program setter
-            // immediately writes the ID, name and icons.
+            // immediately writes the ID, name and icons. Editable decides which name control
+            // InitializeControls builds and the setter writes.
+            m_editable = editable;
             InitializeControls();
             Program = program;
-            m_editable = editable;
 
             UpdateConfig();
         }
@@ -781,7 +782,7 @@ namespace Zalvibex.Memory
             {
                 BackColor = Globals.ColorSelection;
                 m_ID.ForeColor = Globals.ColorText4;
-                m_name.ForeColor = Globals.ColorText4;
+                (m_editable ? m_editName : m_name).ForeColor = Globals.ColorText4;
                 m_sequenceDetailsTxt.ForeColor = Globals.ColorText4;
                 m_waveDetailsTxt.ForeColor = Globals.ColorText4;
                 m_waveTypeTxt.ForeColor = Globals.ColorText4;
@@ -792,9 +793,9 @@ namespace Zalvibex.Memory
                 m_clock.SetImageState(Bitmaps.PictureStates.Selected);
                 m_disk.SetImageState(Bitmaps.PictureStates.Selected);
 
-                // An empty row swaps its placeholder name for the type icon while selected, and
-                // swaps back when deselected.
-                if (m_program == null)
+                // An empty fixed-text row swaps its placeholder name for the type icon while
+                // selected, and swaps back when deselected.
+                if (m_program == null && !m_editable)
                 {
                     m_name.Visible = false;
                     m_disk.Visible = true;
@@ -804,7 +805,7 @@ namespace Zalvibex.Memory
             {
                 BackColor = Color.Transparent;
                 m_ID.ForeColor = Globals.ColorText1;
-                m_name.ForeColor = Globals.ColorText1;
+                (m_editable ? m_editName : m_name).ForeColor = Globals.ColorText1;
                 m_sequenceDetailsTxt.ForeColor = Globals.ColorText1;
                 m_waveDetailsTxt.ForeColor = Globals.ColorText1;
                 m_waveTypeTxt.ForeColor = Globals.ColorText1;
@@ -815,7 +816,7 @@ namespace Zalvibex.Memory
                 m_clock.SetImageState(Bitmaps.PictureStates.Normal);
                 m_disk.SetImageState(Bitmaps.PictureStates.Normal);
 
-                if (m_program == null)
+                if (m_program == null && !m_editable)
                 {
                     m_name.Visible = true;
                     m_disk.Visible = false;
@@ -1295,7 +1296,7 @@ namespace Zalvibex.Memory
                     }
 
                     // Add space between parameters
-                    if (k + 1 < FormMgr.NormalParameterList.Length)
+                    if (k + 1 < values.Length)
                         str += " ";
                 }
             }
@@ -1832,7 +1833,8 @@ namespace Zalvibex.Memory
                 int startY = ClientArea.Top;
                 int stopY = ClientArea.Top;
 
-                e.Graphics.DrawLine(new Pen(Globals.ColorSeperator), startX, startY, stopX, stopY);
+                using (Pen pen = new Pen(Globals.ColorSeperator))
+                    e.Graphics.DrawLine(pen, startX, startY, stopX, stopY);
             }
 
             // Bottom line
@@ -1843,7 +1845,8 @@ namespace Zalvibex.Memory
                 int startY = ClientArea.Bottom;
                 int stopY = ClientArea.Bottom;
 
-                e.Graphics.DrawLine(new Pen(Globals.ColorSeperator), startX, startY, stopX, stopY);
+                using (Pen pen = new Pen(Globals.ColorSeperator))
+                    e.Graphics.DrawLine(pen, startX, startY, stopX, stopY);
             }
         }
         #endregion

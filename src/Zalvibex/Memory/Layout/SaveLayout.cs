@@ -99,9 +99,8 @@ namespace Zalvibex.Memory.Layout
             bstyle.DisabledImage = Bitmaps.MemoryPicDb.GetImage("KeybOk", Bitmaps.PictureStates.Disabled);
             kbStyle.Ok = bstyle;
 
-            // bstyle is reused for OK, Cancel and Enter, so all three keyboard keys hold the same
-            // instance. After this block its images are the KeybEnter set. Give each key its own
-            // GButtonStyle if they must look different.
+            // bstyle is refilled for Cancel and Enter: the keyboard style keeps a copy of each
+            // key's style when it is set, so OK, Cancel and Enter keep their own images.
             bstyle.NormalImage = Bitmaps.MemoryPicDb.GetImage("KeybCancel", Bitmaps.PictureStates.Normal);
             bstyle.ClickedImage = Bitmaps.MemoryPicDb.GetImage("KeybCancel", Bitmaps.PictureStates.Selected);
             bstyle.DisabledImage = Bitmaps.MemoryPicDb.GetImage("KeybCancel", Bitmaps.PictureStates.Disabled);
