@@ -236,14 +236,24 @@ namespace Zalvibex
             }
         }
 
+        /// <summary>
+        /// A file that cannot be written is told with the refusal sound.
+        /// </summary>
         private static void Write(XmlData.CustomProgramTypes Type)
         {
             ProgramsOf(Type).AcceptChanges();
-            switch (Type)
+            try
             {
-                case XmlData.CustomProgramTypes.Shared: XmlData.Write_SharedProgram_File(); break;
-                case XmlData.CustomProgramTypes.Diagnostics: XmlData.Write_DiagnosticProgram_File(); break;
-                default: XmlData.Write_CustomProgram_File(); break;
+                switch (Type)
+                {
+                    case XmlData.CustomProgramTypes.Shared: XmlData.Write_SharedProgram_File(); break;
+                    case XmlData.CustomProgramTypes.Diagnostics: XmlData.Write_DiagnosticProgram_File(); break;
+                    default: XmlData.Write_CustomProgram_File(); break;
+                }
+            }
+            catch (Exception)
+            {
+                Sounds.Wav_1.Play();
             }
         }
 
@@ -428,7 +438,14 @@ namespace Zalvibex
             Programs.ProgramRow Factory = XmlData.XMLPrograms.Program.FindByID(ThisChannel.SelectedProgramNumber);
             Take_Treatment_Values(Factory.GetSequenceRows()[ThisChannel.SelectedSequenceNumber]);
             XmlData.XMLPrograms.AcceptChanges();
-            XmlData.Write_DefaultProgram_File();
+            try
+            {
+                XmlData.Write_DefaultProgram_File();
+            }
+            catch (Exception)
+            {
+                Sounds.Wav_1.Play();
+            }
             ShowList();
         }
 

@@ -263,6 +263,7 @@ namespace Zalvibex
             }
             catch
             {
+                throw;
             }
         }
         public static void Write_SharedProgram_File()
@@ -276,6 +277,7 @@ namespace Zalvibex
             }
             catch
             {
+                throw;
             }
         }
         public static void Write_DiagnosticProgram_File()
@@ -289,6 +291,7 @@ namespace Zalvibex
             }
             catch
             {
+                throw;
             }
         }
 
@@ -300,6 +303,7 @@ namespace Zalvibex
             }
             catch
             {
+                throw;
             }
         }
 

@@ -140,6 +140,22 @@ namespace Zalvibex.Tests
         }
 
         [Fact]
+        public void A_memory_file_that_cannot_be_written_fails_its_save()
+        {
+            string File = Globals.CustomDir + "CustomPrograms.xml";
+            System.IO.File.Delete(File);
+            System.IO.Directory.CreateDirectory(File);      // in the file's way
+            try
+            {
+                Assert.ThrowsAny<System.Exception>(() => XmlData.Write_CustomProgram_File());
+            }
+            finally
+            {
+                System.IO.Directory.Delete(File);
+            }
+        }
+
+        [Fact]
         public void Overwriting_keeps_the_name_and_takes_the_new_values()
         {
             Treat_And_Open_Save(300);
