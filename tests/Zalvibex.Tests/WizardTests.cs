@@ -102,5 +102,28 @@ namespace Zalvibex.Tests
             Next();
             Assert.IsType<Step2_DeviceSetup>(Wizard.CurrentPage);
         }
+
+        /// <summary>
+        /// The pages are built in a first language with short labels; the language chosen then
+        /// brings the longer English ones, and pages 9 and 10 stand where a fresh build puts them.
+        /// </summary>
+        [Fact]
+        public void Pages_7_to_10_store_what_they_show_after_a_language_with_longer_labels()
+        {
+            First_Start();
+            foreach (int Id in new[] { 31037, 31041, 31042, 31043, 31044, 30014 })
+                XmlData.XMLStrings.String.FindByID(Id).Text = "A";
+            Wizard = new FormWizard();
+            Touch(470, 85); Touch(400, 505);
+            Touch(230, 253); Next(); Next(); Next(); Next();
+            Touch(345, 140); Touch(370, 423); Touch(455, 140); Next();   // US bad contact, then factory
+            Next();
+            Touch(491, 216); Next();                        // US timer runs on bad contact
+            Touch(303, 358); Next();                        // sequential programs first
+            SoftwareParams.ParRow Par = XmlData.SoftwareParams.Par[0];
+            Assert.False(Par.Sound_US_BC);
+            Assert.False(Par.Stop_US_Timer);
+            Assert.Equal(3, Par.Mem_Path);
+        }
     }
 }

@@ -160,6 +160,7 @@ namespace Zalvibex.Wizard
             // to whole pixels.
             Graphics g = Graphics.FromImage(m_wizard.GeneralTemplate.Image);
             int width = (int)(g.MeasureString(text.Text, text.Font).Width);
+            g.Dispose();
             return width;
         }
 

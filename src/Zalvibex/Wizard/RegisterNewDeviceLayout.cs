@@ -154,13 +154,12 @@ namespace Zalvibex.Wizard
     }
 
     /// <summary>
-    /// Measures the text by drawing on the template image. The result is truncated to whole pixels,
-    /// and the Graphics object is not disposed here.
+    /// Measures the text by drawing on the template image. The result is truncated to whole pixels.
     /// </summary>
     public int GetTextWidth(GText text)
     {
-      Graphics g = Graphics.FromImage(m_wizard.GeneralTemplate.Image);
-      return (int)g.MeasureString(text.Text, text.Font).Width;
+      using (Graphics g = Graphics.FromImage(m_wizard.GeneralTemplate.Image))
+        return (int)g.MeasureString(text.Text, text.Font).Width;
     }
 
     private void m_prevBtn_Click(Object sender, System.Windows.Forms.MouseEventArgs e)

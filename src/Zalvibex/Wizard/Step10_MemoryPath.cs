@@ -240,6 +240,7 @@ namespace Zalvibex.Wizard
 			// The measured width is truncated to an int, which can lose up to one pixel. The +10
 			// added to each label absorbs that.
 			int textWidth = (int)graphics.MeasureString(text.Text, text.Font).Width;
+			graphics.Dispose();
 			return textWidth;
 		}
 		
@@ -379,6 +380,21 @@ namespace Zalvibex.Wizard
 			}
 			
 			m_textsList[4].Text = XmlData.Get_String(30014);
+
+			// The new texts are measured again and the rows widened and centred as
+			// InitializeVertLayout does, so a longer translation is not clipped.
+			int largestWidth = 0;
+			m_textsList.ForEach(text =>
+			{
+				int textWidth = GetTextWidth(text);
+				text.Width = textWidth + 10;
+				largestWidth = Math.Max(largestWidth, textWidth);
+			});
+			m_horLayouts.ForEach(layout =>
+			{
+				layout.Width = largestWidth + m_images[0].Width + m_stateButtons[0].Width + 30;
+				layout.X = this.Width / 2 - layout.Width / 2;
+			});
 		}
     }
 }

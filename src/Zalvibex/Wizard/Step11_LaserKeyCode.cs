@@ -187,12 +187,12 @@ namespace Zalvibex.Wizard
             m_changeCode = new GText(XmlData.Get_String(31047));
             m_changeCode.Enable = true;
             m_changeCode.AutoSize = false;
-            // The width follows the measured text plus 20 px of padding. UpdateAllTexts repeats
-            // this when the language changes.
+            m_changeCode.Font = Globals.FontTextTxt21;
+            // The width follows the text measured in its own font plus 20 px of padding.
+            // UpdateAllTexts repeats this when the language changes.
             m_changeCode.Width = GetTextWidth(m_changeCode) + 20;
             m_changeCode.Height = 30;
             m_changeCode.TextAlignment = GContentAlignment.MiddleCenter;
-            m_changeCode.Font = Globals.FontTextTxt21;
             m_changeCode.ForeColor = Color.White;
             m_changeCode.BackColor = Globals.ColorText7;
             m_changeCode.MarginRight = 5;
@@ -203,10 +203,10 @@ namespace Zalvibex.Wizard
             // Confirm starts disabled. It is enabled only while a new code is being entered.
             m_confirmCode.Enable = false;
             m_confirmCode.AutoSize = false;
+            m_confirmCode.Font = Globals.FontTextTxt21;
             m_confirmCode.Width = GetTextWidth(m_confirmCode) + 20;
             m_confirmCode.Height = 30;
             m_confirmCode.TextAlignment = GContentAlignment.MiddleCenter;
-            m_confirmCode.Font = Globals.FontTextTxt21;
             m_confirmCode.ForeColor = Color.White;
             m_confirmCode.BackColor = Globals.ColorText8;
             m_confirmCode.MarginLeft = 5;
@@ -226,6 +226,7 @@ namespace Zalvibex.Wizard
             // text is drawn on.
             Graphics g = Graphics.FromImage(m_wizard.GeneralTemplate.Image);
             int width = (int)g.MeasureString(text.Text, text.Font).Width;
+            g.Dispose();
             return width;
         }
 

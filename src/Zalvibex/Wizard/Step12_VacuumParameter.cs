@@ -140,6 +140,7 @@ namespace Zalvibex.Wizard
         {
             Graphics graphic = Graphics.FromImage(m_wizard.GeneralTemplate.Image);
             SizeF size = graphic.MeasureString(text.Text, text.Font);
+            graphic.Dispose();
 
             if (size.Width + 30 > text.Width)
             {
@@ -315,6 +316,7 @@ namespace Zalvibex.Wizard
             m_skipTitle.Text = XmlData.Get_String(31034);
             m_skipSubTitle.Text = XmlData.Get_String(31060);
             Font font = new Font(FontFamily.GenericSerif, 12f, FontStyle.Regular);
+            font.Dispose();
         }
 
         private void m_prevBtn_Click(object sender, MouseEventArgs e)

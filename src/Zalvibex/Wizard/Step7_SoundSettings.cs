@@ -391,7 +391,7 @@ namespace Zalvibex.Wizard
 
         /// <summary>
         /// Switches between personalize (true) and factory (false). Both branches force the first
-        /// three alerts on; the other toggles keep their current State.
+        /// three alerts on; factory turns the other six off, personalize keeps their State.
         /// </summary>
         public void ToggleVisibility(bool enabled)
         {
@@ -463,9 +463,14 @@ namespace Zalvibex.Wizard
                             ClickedImage = m_wizard.WizardPicDB.GetImage("ToggleDI", Bitmaps.PictureStates.Selected),
                             DisabledImage = m_wizard.WizardPicDB.GetImage("ToggleDI", Bitmaps.PictureStates.Disabled)
                         };
+                        // The factory profile: the first three alerts on, the other six off.
                         if (i < 3)
                         {
                             button.State = true;
+                        }
+                        else
+                        {
+                            button.State = false;
                         }
                         i++;
                     });
@@ -597,6 +602,7 @@ namespace Zalvibex.Wizard
             int margin = 45;
             Graphics g = Graphics.FromImage(m_wizard.GeneralTemplate.Image);
             SizeF size = g.MeasureString(textBox.Text, textBox.Font);
+            g.Dispose();
             // Text that fits within the width less the margin takes one line plus 10 pixels of
             // padding.
             if ((size.Width + margin) > textBox.Width)
@@ -630,6 +636,7 @@ namespace Zalvibex.Wizard
                         largestWidth = currentWidth;
                     }
                 });
+            g.Dispose();
             // An empty subtitle list leaves largestWidth at 0, so the title alone decides the
             // width.
             if (titleWidth > (largestWidth + 20 + m_toggleButtons[0].Width))

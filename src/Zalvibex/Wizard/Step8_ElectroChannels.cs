@@ -174,6 +174,7 @@ namespace Zalvibex.Wizard
             Graphics grfx = Graphics.FromImage(m_wizard.GeneralTemplate.Image);
             SizeF textSize_1 = grfx.MeasureString(m_makeCopyTxt.Text, m_makeCopyTxt.Font);
             SizeF textSize_2 = grfx.MeasureString(m_syncTxt.Text, m_syncTxt.Font);
+            grfx.Dispose();
             if(textSize_1.Width > textSize_2.Width)
             {
                 m_makeCopyTxt.Width = (int)textSize_1.Width + 30;
@@ -237,7 +238,7 @@ namespace Zalvibex.Wizard
             m_nextBtn = new GButton(nextStyle);
             // Next sits 5 px right of centre and Prev 5 px left of it, leaving a 10 px gap around
             // the middle.
-            m_nextBtn.Location = new Point((this.Width / 2) - 5, 480);
+            m_nextBtn.Location = new Point((this.Width / 2) + 5, 480);
             m_nextBtn.ImageAttributes = Bitmaps.ImageAttr;
             m_nextBtn.MarginLeft = 5;
             m_nextBtn.PushButton = true;

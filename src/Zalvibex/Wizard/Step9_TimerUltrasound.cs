@@ -144,6 +144,7 @@ namespace Zalvibex.Wizard
         {
             Graphics g = Graphics.FromImage(this.m_wizard.GeneralTemplate.Image);
             SizeF realWidth = g.MeasureString(m_badContactDetectTxt.Text, m_badContactDetectTxt.Font);
+            g.Dispose();
 
             m_badContactDetectTxt.Width = (int)realWidth.Width + 30;
 
@@ -201,7 +202,7 @@ namespace Zalvibex.Wizard
             m_nextBtn = new GButton(nextStep);
             // The next button starts 5 px right of centre and the back button ends 5 px left of
             // it, leaving a 10 px gap centred on the page.
-            m_nextBtn.Location = new Point(this.Width / 2 - 5, 480);
+            m_nextBtn.Location = new Point(this.Width / 2 + 5, 480);
             m_nextBtn.ImageAttributes = Bitmaps.ImageAttr;
             m_nextBtn.MarginLeft = 5;
             m_nextBtn.PushButton = true;
@@ -297,7 +298,7 @@ namespace Zalvibex.Wizard
 
             m_vertLayout.Width = this.GetTextWidth();
             m_line.Width = m_vertLayout.Width;
-            m_horLayout.Location = new Point(this.Width / 2 - (m_vertLayout.Width + m_signal.Width + 10) / 2, this.Height / 3);
+            m_vertLayout.Location = new Point(this.Width / 2 - m_vertLayout.Width / 2 - m_signal.Width / 2, this.Height / 3);
 
             m_signal.X = m_vertLayout.Right + 15;
         }
