@@ -140,6 +140,7 @@ namespace Zalvibex.Wizard
         {
             Graphics graphic = Graphics.FromImage(m_wizard.GeneralTemplate.Image);
             SizeF size = graphic.MeasureString(text.Text, text.Font);
+            graphic.Dispose();
 
             if (size.Width + 30 > text.Width)
             {
@@ -201,7 +202,7 @@ namespace Zalvibex.Wizard
             ButtonStyle.DisabledImage = m_wizard.WizardPicDB.GetImage("NextStep", Bitmaps.PictureStates.Disabled);
             m_nextBtn = new GButton(ButtonStyle);
             // Next and Previous sit 5 pixels right and left of the centre line, side by side.
-            m_nextBtn.Location = new System.Drawing.Point((this.Width / 2) - 5, 480);
+            m_nextBtn.Location = new System.Drawing.Point((this.Width / 2) + 5, 480);
             m_nextBtn.ImageAttributes = Bitmaps.ImageAttr;
             m_nextBtn.MarginLeft = 5;
             m_nextBtn.PushButton = true;
@@ -315,6 +316,7 @@ namespace Zalvibex.Wizard
             m_skipTitle.Text = XmlData.Get_String(31034);
             m_skipSubTitle.Text = XmlData.Get_String(31060);
             Font font = new Font(FontFamily.GenericSerif, 12f, FontStyle.Regular);
+            font.Dispose();
         }
 
         private void m_prevBtn_Click(object sender, MouseEventArgs e)
