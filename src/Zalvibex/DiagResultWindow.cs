@@ -24,6 +24,8 @@ namespace Zalvibex
             Graphics Gr = Graphics.FromImage(SubWindowTemplate.Image);
             Brush BlackBrush = new SolidBrush(Color.White);
             Gr.FillRectangle(BlackBrush, 0, 0, SubWindowTemplate.Width, SubWindowTemplate.Height);
+            BlackBrush.Dispose();
+            Gr.Dispose();
             DrawFormElements();
         }
 
@@ -38,7 +40,7 @@ namespace Zalvibex
 
             SolidBrush b = new SolidBrush(Globals.ColorText1);
             Gr.DrawImage(Bitmaps.Close_Hide, 440, 0);
-            Gr.DrawString(_Title, Globals.FontListTxt, new SolidBrush(Globals.ColorText1), Globals.SubWindow_Title.X, Globals.SubWindow_Title.Y);
+            Gr.DrawString(_Title, Globals.FontListTxt, b, Globals.SubWindow_Title.X, Globals.SubWindow_Title.Y);
             Gr.DrawString(_WindowContent[0], Globals.FontTextTxt, b, Globals.Rheobase_Line_1.X, Globals.Rheobase_Line_1.Y);
             Gr.DrawString(_WindowContent[1], Globals.FontTextTxt, b, Globals.Rheobase_Line_2.X, Globals.Rheobase_Line_2.Y);
             Gr.DrawString(_WindowContent[2], Globals.FontTextTxt, b, Globals.Rheobase_Line_3.X, Globals.Rheobase_Line_3.Y);
@@ -46,6 +48,7 @@ namespace Zalvibex
             // Refresh after drawing so the new bitmap shows. The Graphics object is then released.
             SubWindowTemplate.Refresh();
             Gr.Dispose();
+            b.Dispose();
         }
 
     }

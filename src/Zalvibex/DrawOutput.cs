@@ -85,6 +85,7 @@ namespace Zalvibex {
         ///Set the output image.
         ///</summary>
         public void SetGraphics(Image _Image) {
+            g.Dispose();
             g = Graphics.FromImage(_Image);
             mImage = _Image;
         }
@@ -318,7 +319,8 @@ namespace Zalvibex {
             if (FormMain.bLevel_6) {
                 // The enlarged layout clears to a flat colour instead of drawing the template
                 // bitmap.
-                g.FillRectangle(new SolidBrush(Globals.ColorOutputWindow), 0, 0, mImage.Width, mImage.Height);
+                using (SolidBrush Background = new SolidBrush(Globals.ColorOutputWindow))
+                    g.FillRectangle(Background, 0, 0, mImage.Width, mImage.Height);
             } else {
                 g.DrawImage(Template, 0, 0);
             }
@@ -388,6 +390,7 @@ namespace Zalvibex {
                         TherapySymbol = Bitmaps.PH;
                     }
 
+                    Warning = Bitmaps.Warning_PH;
                     BrushWarningText = new SolidBrush(Globals.Color_PH_Text);
                     TherapyColor = new SolidBrush(Globals.Color_PH);
 
@@ -450,7 +453,8 @@ namespace Zalvibex {
 
                 if (FormMain.bLevel_6) {
                     // CODE START 25/03/2014 : Level 6 Background Color
-                    g.FillRectangle(new SolidBrush(Globals.ColorOutputWindow), 0, 0, mImage.Width, mImage.Height);
+                    using (SolidBrush Background = new SolidBrush(Globals.ColorOutputWindow))
+                        g.FillRectangle(Background, 0, 0, mImage.Width, mImage.Height);
                     // CODE END 25/03/2014 : Level 6 Background Color
                 } else {
                     g.DrawImage(Template, 0, 0);
@@ -481,7 +485,8 @@ namespace Zalvibex {
             else {
                 // Level 6
                 if (FormMain.bLevel_6) {
-                    g.FillRectangle(new SolidBrush(Globals.ColorOutputWindow), 0, 0, mImage.Width, mImage.Height);
+                    using (SolidBrush Background = new SolidBrush(Globals.ColorOutputWindow))
+                        g.FillRectangle(Background, 0, 0, mImage.Width, mImage.Height);
                     // In the enlarged layout an idle channel is only cleared to the window colour.
                     // No template or letter symbol is drawn.
                     return;

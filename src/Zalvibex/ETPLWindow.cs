@@ -34,7 +34,8 @@ namespace Zalvibex
 
             G1.DrawImage(Bitmaps.Window, 0, 0);
 
-            G1.FillRectangle(new SolidBrush(Globals.ColorSubWindowBackground), Globals.ClearSubWindow_Pos.X, Globals.ClearSubWindow_Pos.Y, Globals.ClearSubWindow_Width, Globals.ClearSubWindow_Height);
+            using (SolidBrush Background = new SolidBrush(Globals.ColorSubWindowBackground))
+                G1.FillRectangle(Background, Globals.ClearSubWindow_Pos.X, Globals.ClearSubWindow_Pos.Y, Globals.ClearSubWindow_Width, Globals.ClearSubWindow_Height);
 
             G1.DrawImage(_ETPL, Globals.ETPL_Pos.X, Globals.ETPL_Pos.Y);
             // Text is wrapped inside a 270 x 200 box to the right of the picture.
@@ -48,6 +49,7 @@ namespace Zalvibex
 
             SubWindowTemplate.Refresh();
             G1.Dispose();
+            blackBrush.Dispose();
         }
 
         /// <summary>
@@ -75,17 +77,17 @@ namespace Zalvibex
         {
             base.SubWindowTemplate_MouseDown(sender, e);
 
-            // Only clicks below y = 190 count. x between 200 and 300 is the previous button (index
-            // 0), and x above 400 is the next button (index 1).
+            // Only clicks below y = 190 on a shown button count. x between 200 and 300 is the
+            // previous button (index 0), and x above 400 is the next button (index 1).
             if (e.Y > 190)
             {
-                if (e.X > 200 && e.X < 300)
+                if (_Prev && e.X > 200 && e.X < 300)
                 {
                     SelectionIndex = 0;
                     ETPL_SelectionIndex_Changed(this, EventArgs.Empty);
                 }
 
-                if (e.X > 400)
+                if (_Next && e.X > 400)
                 {
                     SelectionIndex = 1;
                     ETPL_SelectionIndex_Changed(this, EventArgs.Empty);

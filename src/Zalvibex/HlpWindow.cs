@@ -15,9 +15,10 @@ namespace Zalvibex
            grfx.DrawImage(Bitmaps.Window, 0, 0);
 
            // Inhaltlicher Teil in Standardfarbe
-            grfx.FillRectangle(new SolidBrush(Globals.ColorSubWindowBackground),
-                               Globals.ClearSubWindow_Pos.X, Globals.ClearSubWindow_Pos.Y,
-                               Globals.ClearSubWindow_Width, Globals.ClearSubWindow_Height);
+            using (SolidBrush Background = new SolidBrush(Globals.ColorSubWindowBackground))
+                grfx.FillRectangle(Background,
+                                   Globals.ClearSubWindow_Pos.X, Globals.ClearSubWindow_Pos.Y,
+                                   Globals.ClearSubWindow_Width, Globals.ClearSubWindow_Height);
 
            // SubWindow Titel
            grfx.DrawString(_Title, Globals.FontListTxt,
@@ -35,6 +36,7 @@ namespace Zalvibex
 
            // Dispose
            grfx.Dispose();
+           SolidBrushPen.Dispose();
         }
 
         /// <summary>
@@ -54,11 +56,8 @@ namespace Zalvibex
                     string OutString = _WindowContent[i];
 
                     OutString = OutString.Trim();
-                    // The '$' marks the line end, so only a hyphen at the very end is matched, not
-                    // one inside the line.
-                    OutString += '$';
-                    OutString = OutString.Replace("-$", "");
-                    OutString = OutString.Replace("$", " ");
+                    // Only a hyphen at the very end is dropped, not one inside the line.
+                    OutString = OutString.EndsWith("-") ? OutString.Substring(0, OutString.Length - 1) : OutString + " ";
                     RetString += OutString;
                 }
             }

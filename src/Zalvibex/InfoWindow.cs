@@ -17,7 +17,8 @@ namespace Zalvibex
             g.DrawImage(Bitmaps.Window, 0, 0);
 
             // Delete areas ---------------------------------------------------------------------------
-            g.FillRectangle(new SolidBrush(Globals.ColorSubWindowBackground), Globals.ClearSubWindow_Pos.X, Globals.ClearSubWindow_Pos.Y, Globals.ClearSubWindow_Width, Globals.ClearSubWindow_Height);
+            using (SolidBrush Background = new SolidBrush(Globals.ColorSubWindowBackground))
+                g.FillRectangle(Background, Globals.ClearSubWindow_Pos.X, Globals.ClearSubWindow_Pos.Y, Globals.ClearSubWindow_Width, Globals.ClearSubWindow_Height);
 
             // Draw Title -------------------------------------------------------------------------------
             g.DrawString(_Title, Globals.FontListTxt, MyBrush, Globals.SubWindow_Title.X, Globals.SubWindow_Title.Y);
@@ -27,6 +28,7 @@ namespace Zalvibex
             
             SubWindowTemplate.Refresh();
             g.Dispose();
+            MyBrush.Dispose();
         }
 
         private String Prepare_Info_String()
@@ -39,12 +41,9 @@ namespace Zalvibex
                 {
                     String StringToAdd = (String)_WindowContent[i];
                     StringToAdd = StringToAdd.Trim();
-                    // The marker finds a trailing hyphen: a line ending in "-" is joined to the
-                    // next without a space, others get a single space. For example "exam-" and
-                    // "ple" give "example ".
-                    StringToAdd = StringToAdd + "$";
-                    StringToAdd = StringToAdd.Replace("-$", "");
-                    StringToAdd = StringToAdd.Replace("$", " ");
+                    // A line ending in "-" is joined to the next without a space, others get a
+                    // single space. For example "exam-" and "ple" give "example ".
+                    StringToAdd = StringToAdd.EndsWith("-") ? StringToAdd.Substring(0, StringToAdd.Length - 1) : StringToAdd + " ";
                     TextToDisplay = TextToDisplay + StringToAdd;
                 }
             }

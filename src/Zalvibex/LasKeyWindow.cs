@@ -46,8 +46,9 @@ namespace Zalvibex
             SolidBrush SolidBrushPen = new System.Drawing.SolidBrush(Globals.ColorText1);
             
             // Für Focus Übergang
-            grfx.FillRectangle(new SolidBrush(Globals.ColorSubWindowBackground), 0, 0,
-                Zalvibex.Bitmaps.Window.Width, Zalvibex.Bitmaps.Window.Height);
+            using (SolidBrush Background = new SolidBrush(Globals.ColorSubWindowBackground))
+                grfx.FillRectangle(Background, 0, 0,
+                    Zalvibex.Bitmaps.Window.Width, Zalvibex.Bitmaps.Window.Height);
 
             // Titel
             grfx.DrawString(XmlData.Get_String(10011), Globals.FontListTxt, SolidBrushPen,
@@ -64,14 +65,16 @@ namespace Zalvibex
             }
 
             // Laser Key anzeigen
-            grfx.DrawString(StrLaserKey, Globals.FontBigTextTxt, new System.Drawing.SolidBrush(Globals.ColorSelection),
-                                Globals.Laser_Key_Code_Value_Pos.X, Globals.Laser_Key_Code_Value_Pos.Y);
+            using (SolidBrush KeyBrush = new System.Drawing.SolidBrush(Globals.ColorSelection))
+                grfx.DrawString(StrLaserKey, Globals.FontBigTextTxt, KeyBrush,
+                                    Globals.Laser_Key_Code_Value_Pos.X, Globals.Laser_Key_Code_Value_Pos.Y);
 
             // Refresh
             SubWindowTemplate.Refresh();
 
             // Dispose
             grfx.Dispose();
+            SolidBrushPen.Dispose();
         }
 
         public void ClearStrLaserKey()
@@ -96,8 +99,8 @@ namespace Zalvibex
                 WrongKeyCode = false;
             }
 
-            // Caps the code at 12 digits. While full, no digit, ENTER or redraw happens at all, so
-            // a full entry only reacts to backspace, whose change shows on the next redraw.
+            // Caps the code at 12 digits. While full, no digit or ENTER is taken, so a full entry
+            // only reacts to backspace, which the redraw below shows at once.
             if (StrLaserKey.Length < 12)
             {
                 if ((e.Y > 40) && (e.Y < 85))
@@ -148,9 +151,9 @@ namespace Zalvibex
                         }
                     }
                 }
-
-                DrawFormElements();
             }
+
+            DrawFormElements();
         }
     }
 }

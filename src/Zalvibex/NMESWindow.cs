@@ -41,8 +41,9 @@ namespace Zalvibex
 
     private byte _Current_Marker_Position_CHA = 0;
     private byte _Current_Marker_Position_CHB = 0;
-    private byte _Previous_Marker_Position_CHA = 0;
-    private byte _Previous_Marker_Position_CHB = 0;
+    // 255 means no segment has been read yet, so segment 0 is read like any other.
+    private byte _Previous_Marker_Position_CHA = 255;
+    private byte _Previous_Marker_Position_CHB = 255;
 
     private byte Marker_Size = 5;
     private int X1_CHA;
@@ -114,6 +115,10 @@ namespace Zalvibex
       // Everything is painted onto the template image, which is shown by the Refresh near the end.
       Graphics _TemporaryGraphics = Graphics.FromImage(SubWindowTemplate.Image);
       SolidBrush BrushText1;
+      // The brushes of fixed colours are made once per redraw and disposed at its end.
+      SolidBrush BrushColorText1 = new SolidBrush(ColorText1);
+      SolidBrush BrushColorText4 = new SolidBrush(ColorText4);
+      SolidBrush BrushBackground = new SolidBrush(ColorSubWindowBackground);
       #endregion
 
       #region Background
@@ -132,7 +137,7 @@ namespace Zalvibex
 
       #region Title
 
-      _TemporaryGraphics.DrawString(_Title, FontListTxt, new SolidBrush(ColorText1), SubWindow_Title.X, SubWindow_Title.Y);
+      _TemporaryGraphics.DrawString(_Title, FontListTxt, BrushColorText1, SubWindow_Title.X, SubWindow_Title.Y);
 
       #endregion
 
@@ -181,6 +186,7 @@ namespace Zalvibex
             _TemporaryGraphics.DrawLine(_TemporaryPen, X1, Y1 - 90, X2, Y2 - 90);
           }
         }
+        _TemporaryPen.Dispose();
       }
 
       #endregion
@@ -198,6 +204,7 @@ namespace Zalvibex
 
         if (_IsVisibles[i])
         {
+          BrushText1.Dispose();
           if (_IsEditables[i])
           {
             if (SelectionIndex == i)
@@ -223,19 +230,19 @@ namespace Zalvibex
               // The box is square, NMES_Time_Width on each side, and its colour marks the
               // selected, editable or read-only state.
               _TemporaryGraphics.FillRectangle(BrushText1, _ValuePositions[i].X - (NMES_Time_Width / 2), _ValuePositions[i].Y - Height + 6, NMES_Time_Width, NMES_Time_Width);
-              _TemporaryGraphics.DrawString(_WindowContent[i], FontListTxt, new SolidBrush(ColorText4), _ValuePositions[i].X - (Width / 2), _ValuePositions[i].Y);
+              _TemporaryGraphics.DrawString(_WindowContent[i], FontListTxt, BrushColorText4, _ValuePositions[i].X - (Width / 2), _ValuePositions[i].Y);
             }
             else
             {
               // This patch in the background colour covers the curve under the text, with a 2 px
               // margin.
-              _TemporaryGraphics.FillRectangle(new SolidBrush(ColorSubWindowBackground), _ValuePositions[i].X - (Width / 2) - 2, _ValuePositions[i].Y - 2, Width + 4, Height + 5);
-              _TemporaryGraphics.DrawString(_WindowContent[i], FontListTxt, new SolidBrush(ColorText1), _ValuePositions[i].X - (Width / 2), _ValuePositions[i].Y);
+              _TemporaryGraphics.FillRectangle(BrushBackground, _ValuePositions[i].X - (Width / 2) - 2, _ValuePositions[i].Y - 2, Width + 4, Height + 5);
+              _TemporaryGraphics.DrawString(_WindowContent[i], FontListTxt, BrushColorText1, _ValuePositions[i].X - (Width / 2), _ValuePositions[i].Y);
             }
           }
           else
           {
-            _TemporaryGraphics.DrawString(_WindowContent[i], FontListTxt, new SolidBrush(ColorText1), _ValuePositions[i].X - (Width / 2), _ValuePositions[i].Y);
+            _TemporaryGraphics.DrawString(_WindowContent[i], FontListTxt, BrushColorText1, _ValuePositions[i].X - (Width / 2), _ValuePositions[i].Y);
           }
         }
       }
@@ -260,13 +267,13 @@ namespace Zalvibex
           if (Animated_Marker_Position.X != 0)
           {
             // Channel A is drawn 90 px higher so both markers can be seen at once.
-            _TemporaryGraphics.FillEllipse(new SolidBrush(ColorText1), Animated_Marker_Position.X, Animated_Marker_Position.Y - 90, 10, 10);
+            _TemporaryGraphics.FillEllipse(BrushColorText1, Animated_Marker_Position.X, Animated_Marker_Position.Y - 90, 10, 10);
           }
 
           Animated_Marker_Position = Calculate_Animated_Marker_Position_CHB(Y1);
           if (Animated_Marker_Position.X != 0)
           {
-            _TemporaryGraphics.FillEllipse(new SolidBrush(ColorText1), Animated_Marker_Position.X, Animated_Marker_Position.Y, 10, 10);
+            _TemporaryGraphics.FillEllipse(BrushColorText1, Animated_Marker_Position.X, Animated_Marker_Position.Y, 10, 10);
           }
         }
         else
@@ -276,7 +283,7 @@ namespace Zalvibex
             Animated_Marker_Position = Calculate_Animated_Marker_Position_CHA(Y1);
             if (Animated_Marker_Position.X != 0)
             {
-              _TemporaryGraphics.FillEllipse(new SolidBrush(ColorText1), Animated_Marker_Position.X, Animated_Marker_Position.Y, 10, 10);
+              _TemporaryGraphics.FillEllipse(BrushColorText1, Animated_Marker_Position.X, Animated_Marker_Position.Y, 10, 10);
             }
           }
           else if (_CH_ID == FormMain.Channel_ID.CH_B)
@@ -284,7 +291,7 @@ namespace Zalvibex
             Animated_Marker_Position = Calculate_Animated_Marker_Position_CHB(Y1);
             if (Animated_Marker_Position.X != 0)
             {
-              _TemporaryGraphics.FillEllipse(new SolidBrush(ColorText1), Animated_Marker_Position.X, Animated_Marker_Position.Y, 10, 10);
+              _TemporaryGraphics.FillEllipse(BrushColorText1, Animated_Marker_Position.X, Animated_Marker_Position.Y, 10, 10);
             }
           }
         }
@@ -295,6 +302,10 @@ namespace Zalvibex
       SubWindowTemplate.Refresh();
 
       _TemporaryGraphics.Dispose();
+      BrushText1.Dispose();
+      BrushColorText1.Dispose();
+      BrushColorText4.Dispose();
+      BrushBackground.Dispose();
     }
 
     /// <summary>
@@ -372,7 +383,7 @@ namespace Zalvibex
       }
       else
       {
-        _Previous_Marker_Position_CHA = 0;
+        _Previous_Marker_Position_CHA = 255;
         _Current_Marker_Position_CHA = 0;
         Marker_Offset_CHA = 0;
       }
@@ -443,7 +454,7 @@ namespace Zalvibex
       }
       else
       {
-        _Previous_Marker_Position_CHB = 0;
+        _Previous_Marker_Position_CHB = 255;
         _Current_Marker_Position_CHB = 0;
         Marker_Offset_CHB = 0;
       }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 
@@ -22,8 +23,8 @@ namespace Zalvibex
         /// Eighteen points per curve, one for each entry in Globals.SD_X_Positions. Values are in
         /// tenths of a milliampere, and -1 leaves that point out.
         /// </summary>
-        public double[] SD_Intensities_Rect = new double[18];
-        public double[] SD_Intensities_Triang = new double[18];
+        public double[] SD_Intensities_Rect = Enumerable.Repeat(-1.0, 18).ToArray();
+        public double[] SD_Intensities_Triang = Enumerable.Repeat(-1.0, 18).ToArray();
         /*
          * Definuje intenzitu v dane x-ove pozici. Pokud je danemu prvku v poli udelena hodnota -1, tak nebude interpretovano grafem
          */
@@ -67,6 +68,11 @@ namespace Zalvibex
             Graphics e = Graphics.FromImage(this.SubWindowTemplate.Image);
  
             SolidBrush Brush1 = new SolidBrush(Globals.ColorText1);            
+            // The points, labels and lines of each curve share one brush and pen per redraw.
+            SolidBrush BrushRect = new SolidBrush(Globals.ColorSubWindowRect);
+            SolidBrush BrushTrian = new SolidBrush(Globals.ColorSubWindowTrian);
+            Pen PenRect = new Pen(Globals.ColorSubWindowRect, 2);
+            Pen PenTrian = new Pen(Globals.ColorSubWindowTrian, 2);
 
             e.DrawImage(Bitmaps.LoadPictureFromDisk("Pics_SubWindow" + "\\" + "SDCurve.jpg", false), 0, 0);
 
@@ -99,7 +105,7 @@ namespace Zalvibex
 
             // Clears the right-hand label column before the end-of-curve labels and icons are
             // drawn into it.
-            e.FillRectangle(new SolidBrush(Color.White), 435, 0, 45, 290);
+            e.FillRectangle(Brushes.White, 435, 0, 45, 290);
 
             #region Kreslení horni osy
 
@@ -109,14 +115,14 @@ namespace Zalvibex
                 if (SD_Intensities_Rect[i] != -1)
                 {
                     SD_Y_Position1 = Get_Y_Position(SD_Intensities_Rect[i]);
-                    e.FillEllipse(new SolidBrush(Globals.ColorSubWindowRect), Globals.SD_X_Positions[i], SD_Y_Position1, 6, 6);
+                    e.FillEllipse(BrushRect, Globals.SD_X_Positions[i], SD_Y_Position1, 6, 6);
 
                     // The label is never drawn for index 17, even when that is the last valid
                     // point.
                     if (i < 17 && i == Last_Valid_Index_Rect)
                     {
                         e.DrawString((SD_Intensities_Rect[i] / 10.0).ToString() + " mA",
-                            Globals.FontTextTxt, new SolidBrush(Globals.ColorSubWindowRect), 432, SD_Y_Position1 - 3);
+                            Globals.FontTextTxt, BrushRect, 432, SD_Y_Position1 - 3);
 
                         e.DrawLine(DashedPenRect, Globals.SD_X_Positions[i], SD_Y_Position1 + 3, 430, SD_Y_Position1 + 3);
                         e.DrawImage(Bitmaps.LoadPictureFromDisk("Pics_SubWindow" + "\\" + "Rect.jpg", false), 440, SD_Y_Position1 + 13);
@@ -127,7 +133,7 @@ namespace Zalvibex
                     if (i > 0 && Prev_Valid_Index1 != -1)
                     {
                         SD_Y_Position2 = Get_Y_Position(SD_Intensities_Rect[Prev_Valid_Index1]);
-                        e.DrawLine(new Pen(Globals.ColorSubWindowRect, 2),
+                        e.DrawLine(PenRect,
                             Globals.SD_X_Positions[i] + 3, SD_Y_Position1 + 3, Globals.SD_X_Positions[Prev_Valid_Index1] + 3, SD_Y_Position2 + 3);
                     }
                     Prev_Valid_Index1 = i;
@@ -139,7 +145,7 @@ namespace Zalvibex
                 if (SD_Intensities_Triang[i] != -1)
                 {
                     SD_Y_Position1 = Get_Y_Position(SD_Intensities_Triang[i]);
-                    e.FillEllipse(new SolidBrush(Globals.ColorSubWindowTrian), (float)Globals.SD_X_Positions[i], (float)SD_Y_Position1, 6, 6);
+                    e.FillEllipse(BrushTrian, (float)Globals.SD_X_Positions[i], (float)SD_Y_Position1, 6, 6);
 
                     if (i < 17 && i == Last_Valid_Index_Trian)
                     {
@@ -147,7 +153,7 @@ namespace Zalvibex
                         // 3 px above. This keeps the two labels apart when both curves end at a
                         // similar height.
                         e.DrawString((SD_Intensities_Triang[i] / 10.0).ToString() + " mA",
-                            Globals.FontTextTxt, new SolidBrush(Globals.ColorSubWindowTrian), 432, SD_Y_Position1 - 34);
+                            Globals.FontTextTxt, BrushTrian, 432, SD_Y_Position1 - 34);
 
                         e.DrawLine(DashedPenTrian, Globals.SD_X_Positions[i], SD_Y_Position1 + 3, 433, SD_Y_Position1 + 3);
                         e.DrawImage(Bitmaps.LoadPictureFromDisk("Pics_SubWindow" + "\\" + "Trian.jpg", false), 440, SD_Y_Position1 - 18);
@@ -156,7 +162,7 @@ namespace Zalvibex
                     if (i > 0 && Prev_Valid_Index2 != -1)
                     {
                         SD_Y_Position2 = Get_Y_Position(SD_Intensities_Triang[Prev_Valid_Index2]);
-                        e.DrawLine(new Pen(Globals.ColorSubWindowTrian, 2),
+                        e.DrawLine(PenTrian,
                             (float)Globals.SD_X_Positions[i] + 3, (float)SD_Y_Position1 + 3, (float)Globals.SD_X_Positions[Prev_Valid_Index2] + 3, (float)SD_Y_Position2 + 3);
                     }
                     Prev_Valid_Index2 = i;
@@ -170,6 +176,11 @@ namespace Zalvibex
             // after drawing has finished.
             this.SubWindowTemplate.Refresh();
             e.Dispose();
+            Brush1.Dispose();
+            BrushRect.Dispose();
+            BrushTrian.Dispose();
+            PenRect.Dispose();
+            PenTrian.Dispose();
         }
 
         /// <summary>

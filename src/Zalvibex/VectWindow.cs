@@ -33,6 +33,7 @@ namespace Zalvibex
             G1.DrawImage(Bitmaps.Window, 0, 0);
 
             G1.Dispose();
+            blackBrush.Dispose();
         }
 
         public override void DrawFormElements()
@@ -46,7 +47,8 @@ namespace Zalvibex
             // Each line runs from the centre minus (sin, cos) * 82 to the centre plus it. An angle
             // of 180 gives sin 0, cos -1, so the line runs vertically from (230, 222) to (230,
             // 58).
-            G1.DrawLine(new Pen(Globals.ColorSubWindowVector, 2), (Vector_X0 - (Int32)(Math.Sin(DegreeToRadian(_Current_Angle)) * Vector_Length)), (Vector_Y0 - (Int32)(Math.Cos(DegreeToRadian(_Current_Angle)) * Vector_Length)), (Vector_X0 + (Int32)(Math.Sin(DegreeToRadian(_Current_Angle)) * Vector_Length)), (Vector_Y0 + (Int32)(Math.Cos(DegreeToRadian(_Current_Angle)) * Vector_Length)));
+            using (Pen VectorPen = new Pen(Globals.ColorSubWindowVector, 2))
+                G1.DrawLine(VectorPen, (Vector_X0 - (Int32)(Math.Sin(DegreeToRadian(_Current_Angle)) * Vector_Length)), (Vector_Y0 - (Int32)(Math.Cos(DegreeToRadian(_Current_Angle)) * Vector_Length)), (Vector_X0 + (Int32)(Math.Sin(DegreeToRadian(_Current_Angle)) * Vector_Length)), (Vector_Y0 + (Int32)(Math.Cos(DegreeToRadian(_Current_Angle)) * Vector_Length)));
 
             if (_ShowAngle12)
             {
@@ -61,6 +63,7 @@ namespace Zalvibex
 
             SubWindowTemplate.Refresh();
             G1.Dispose();
+            blackBrush.Dispose();
         }
 
         /// <summary>

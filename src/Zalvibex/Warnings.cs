@@ -27,6 +27,8 @@ namespace Zalvibex
         public byte Treatment_Time_Limit_Reached_Display_Counter;
 
         private Timer DisplayTimer;
+        // Held while the counters are cleared or counted down, as the timer runs on another thread.
+        private readonly object CounterLock = new object();
         /// <summary>
         /// Starts at -1 so that the first laser warning 6062 always plays its sound.
         /// </summary>
@@ -49,11 +51,14 @@ namespace Zalvibex
         {
             End_Of_Seq = false;
             bVacoReduced = false;
-            Vac_Pars_Auto_Adapted_Display_Counter = 0;
-            Pars_Seq_Not_Adjustable_Display_Counter = 0;
-            Conn_Other_Head_First_Display_Counter = 0;
-            New_US_Head_Selected_Display_Counter = 0;
-            Treatment_Time_Limit_Reached_Display_Counter = 0;
+            lock (CounterLock)
+            {
+                Vac_Pars_Auto_Adapted_Display_Counter = 0;
+                Pars_Seq_Not_Adjustable_Display_Counter = 0;
+                Conn_Other_Head_First_Display_Counter = 0;
+                New_US_Head_Selected_Display_Counter = 0;
+                Treatment_Time_Limit_Reached_Display_Counter = 0;
+            }
         }
 
         /// <summary>
@@ -62,12 +67,15 @@ namespace Zalvibex
         public void DisplayTimer_Tick(object stateInfo)
         {
             // Each counter stops at zero and is never taken below it, so a byte cannot wrap round
-            // to 255.
-            if (Vac_Pars_Auto_Adapted_Display_Counter > 0) Vac_Pars_Auto_Adapted_Display_Counter--;
-            if (Pars_Seq_Not_Adjustable_Display_Counter > 0) Pars_Seq_Not_Adjustable_Display_Counter--;
-            if (Conn_Other_Head_First_Display_Counter > 0) Conn_Other_Head_First_Display_Counter--;
-            if (New_US_Head_Selected_Display_Counter > 0) New_US_Head_Selected_Display_Counter--;
-            if (Treatment_Time_Limit_Reached_Display_Counter > 0) Treatment_Time_Limit_Reached_Display_Counter--;
+            // to 255; the lock keeps ClearWarnings from zeroing one between its check and step.
+            lock (CounterLock)
+            {
+                if (Vac_Pars_Auto_Adapted_Display_Counter > 0) Vac_Pars_Auto_Adapted_Display_Counter--;
+                if (Pars_Seq_Not_Adjustable_Display_Counter > 0) Pars_Seq_Not_Adjustable_Display_Counter--;
+                if (Conn_Other_Head_First_Display_Counter > 0) Conn_Other_Head_First_Display_Counter--;
+                if (New_US_Head_Selected_Display_Counter > 0) New_US_Head_Selected_Display_Counter--;
+                if (Treatment_Time_Limit_Reached_Display_Counter > 0) Treatment_Time_Limit_Reached_Display_Counter--;
+            }
         }
 
         /// <summary>

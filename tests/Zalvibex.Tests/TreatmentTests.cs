@@ -122,8 +122,16 @@ namespace Zalvibex.Tests
             Screen.Touch(A.FormTreatment.FormParams.ParamTemplate, 240, 195);
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4));
             Assert.Equal(1, Screen.Ui(() => Main.ELTMod.CurrentELTInfo.State_CHA));   // ready, not started
+            Button(A, 0);                                                // help: the curve is not drawn at the start
             MainScreen.Stub("knob", "A +5");
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5 && A.CurrentOutputData.Intensity_Value == "0.5"));
+            // Paused, the marker waits on the first segment (y 200, from x 20 to 40).
+            Screen.Touch(Main.TitleTemplate, 610, 20);                  // pause
+            Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.NMES_State_CHA == 0));
+            Button(A, 3);                                                // the curve
+            Assert.True(Screen.UntilUi(() => Enumerable.Range(15, 30).Any(X =>
+                ((Bitmap)A.FormTreatment.NMESWindow.SubWindowTemplate.Image).GetPixel(X, 203).ToArgb() == Globals.ColorText1.ToArgb())));
+            Screen.Touch(Main.TitleTemplate, 610, 20);                  // on again
             Assert.True(Screen.UntilUi(() => A.FormTreatment.NMESWindow._WindowType == NMESWindow.WindowType.Animation));
             // In the on phase the marker runs along the top of the curve (y 80, from x 100 to 250).
             Assert.True(Screen.UntilUi(() =>
