@@ -464,14 +464,7 @@ namespace Zalvibex.Wizard
                             DisabledImage = m_wizard.WizardPicDB.GetImage("ToggleDI", Bitmaps.PictureStates.Disabled)
                         };
                         // The factory profile: the first three alerts on, the other six off.
-                        if (i < 3)
-                        {
-                            button.State = true;
-                        }
-                        else
-                        {
-                            button.State = false;
-                        }
+                        button.State = i < 3;
                         i++;
                     });
                 this.m_upLayout.Click -= new MouseEventHandler(this.m_volumeUp_Click);
