@@ -155,6 +155,23 @@ namespace Zalvibex.Tests
         {
             Process.Start(new ProcessStartInfo("sh", Stubs + Name + " " + Arguments) { UseShellExecute = false }).WaitForExit();
         }
+
+        /// <summary>
+        /// Turns a knob, e.g. Knob("A +3"), once the program has sent the modules the set-up it
+        /// queued for them: a turn before it would reach them ahead of the picked program.
+        /// </summary>
+        public void Knob(string Arguments)
+        {
+            UntilUi(() =>
+            {
+                ELTModule ELT = Main.ELTMod;
+                USModule US = Main.USMod;
+                return !(ELT.bSelect_Program_CHA || ELT.bSelect_Program_CHB || ELT.bSet_Parameters_CHA || ELT.bSet_Parameters_CHB ||
+                    ELT.bSet_Time_CHA || ELT.bSet_Time_CHB || ELT.bEnd_CHA || ELT.bEnd_CHB ||
+                    US.bSet_Parameters != -1 || US.bEnd || US.bStart_Waiting);
+            });
+            Stub("knob", Arguments);
+        }
     }
 
     [CollectionDefinition("4 Main screen")]

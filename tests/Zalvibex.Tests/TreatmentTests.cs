@@ -76,7 +76,7 @@ namespace Zalvibex.Tests
             Pick(B, 1);
             Assert.True(Screen.UntilUi(() => B.CurrentLevel == 4));
             Set_Parameter(B, 0, 10);
-            MainScreen.Stub("knob", "B +5");
+            Screen.Knob("B +5");
             Assert.True(Screen.UntilUi(() => B.CurrentLevel == 5));
             Assert.True(Screen.UntilUi(() => B.CurrentOutputData.TreatmentTime_Tot == "0:08"));
             Screen.Touch(Main.TitleTemplate, 610, 20);                  // pause
@@ -94,7 +94,7 @@ namespace Zalvibex.Tests
             Screen.Touch(A.FormTreatment.ParamsTemplate, 100, 100);
             Screen.Ui(() => A.FormTreatment.FormParams.EditedValue = 320);
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4));
-            MainScreen.Stub("knob", "A +5");
+            Screen.Knob("A +5");
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5));
             Screen.Touch(A.FormTreatment.FormParams.ParamTemplate, 240, 195);   // OK
             Assert.Equal(Time, Screen.Ui(() => A.CurrentELTParameters.SetTreatmentTime));   // the time for the board
@@ -123,7 +123,7 @@ namespace Zalvibex.Tests
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4));
             Assert.Equal(1, Screen.Ui(() => Main.ELTMod.CurrentELTInfo.State_CHA));   // ready, not started
             Button(A, 0);                                                // help: the curve is not drawn at the start
-            MainScreen.Stub("knob", "A +5");
+            Screen.Knob("A +5");
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5 && A.CurrentOutputData.Intensity_Value == "0.5"));
             // Paused, the marker waits on the first segment (y 200, from x 20 to 40).
             Screen.Touch(Main.TitleTemplate, 610, 20);                  // pause
@@ -156,7 +156,7 @@ namespace Zalvibex.Tests
         {
             Pick(A, 8);
             Assert.True(Screen.UntilUi(() => A.FormTreatment.VectWindow.Visible && A.CurrentLevel == 4));
-            MainScreen.Stub("knob", "A +5");
+            Screen.Knob("A +5");
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5));
             int Angle = Screen.Ui(() => Main.ELTMod.CurrentELTInfo.Rotation_Angle);
             Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.Rotation_Angle != Angle));
@@ -180,7 +180,7 @@ namespace Zalvibex.Tests
             });
             Pick(A, 11);
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4));
-            MainScreen.Stub("knob", "A +5");
+            Screen.Knob("A +5");
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5 && A.CurrentOutputData.TreatmentTime_Seq == "1/2"));
             Assert.True(Screen.UntilUi(() => A.CurrentOutputData.TreatmentTime_Seq == "2/2" && A.CurrentLevel == 5, 15000));
         }
@@ -193,11 +193,11 @@ namespace Zalvibex.Tests
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4 && Main.ELTMod.Current_SD_PulseTime == 10));
             // 4.0 mA for the eight shortest pulses, then 1.5 mA from 1 ms on (RH, and CHR 1000 µs at
             // twice RH), and 3.0 mA for the longest triangular pulse (AQ 2).
-            MainScreen.Stub("knob", "A +40");
+            Screen.Knob("A +40");
             for (int i = 0; i < 36; i++)
             {
-                if (i == 8) MainScreen.Stub("knob", "A -25");
-                if (i == 35) MainScreen.Stub("knob", "A +15");
+                if (i == 8) Screen.Knob("A -25");
+                if (i == 35) Screen.Knob("A +15");
                 int Intensity = i < 8 ? 40 : i < 35 ? 15 : 30;
                 Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.Set_Intensity_CHA == Intensity));
                 int PulseTime = Screen.Ui(() => Main.ELTMod.Current_SD_PulseTime);
@@ -223,14 +223,14 @@ namespace Zalvibex.Tests
             Screen.Ui(() => XmlData.SoftwareParams.Par[0].Stop_US_Timer = false);
             Pick(A, 40);
             Assert.True(Screen.UntilUi(() => Main.USMod.CurrentUSInfo.Connected_USHead_Active_CH == USModule.USHeads.Large));
-            MainScreen.Stub("knob", "A +5");
+            Screen.Knob("A +5");
             Assert.True(Screen.UntilUi(() => A.CurrentUSParameters.Set_Intensity == 5 && A.CurrentLevel == 5));
             Assert.True(Screen.UntilUi(() => Main.USMod.CurrentUSInfo.TreatmentTimeHandling));
             MainScreen.Stub("contact", "off");                          // the head is lifted
             Assert.True(Screen.UntilUi(() => Sounds.Loop_Wav_4_US && A.CurrentLevel == 5));
             MainScreen.Stub("contact", "on");
             Assert.True(Screen.UntilUi(() => !Sounds.Loop_Wav_4_US));
-            MainScreen.Stub("knob", "A -5");
+            Screen.Knob("A -5");
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4));
             Screen.Ui(() => XmlData.SoftwareParams.Par[0].Stop_US_Timer = true);
         }
@@ -243,7 +243,7 @@ namespace Zalvibex.Tests
                 Pick(CH, 40);
                 // Ready, once the module has ended the run before.
                 Assert.True(Screen.UntilUi(() => CH.CurrentLevel == 4 && Main.USMod.CurrentUSInfo.State != 2));
-                MainScreen.Stub("knob", (CH == A ? "A" : "B") + " +5");
+                Screen.Knob((CH == A ? "A" : "B") + " +5");
                 Assert.True(Screen.UntilUi(() => CH.CurrentUSParameters.Set_Intensity == 5 && CH.CurrentLevel == 5));
                 Screen.Home();
             }
@@ -266,7 +266,7 @@ namespace Zalvibex.Tests
             Assert.True(Screen.Ui(() => Main.LaserKeyOK && !Key.Visible));
             // The knob counts seconds of the laser's average power.
             Assert.True(Screen.UntilUi(() => Main.EncoderCheck.RotaryValueA == 60));
-            MainScreen.Stub("knob", "A +3");
+            Screen.Knob("A +3");
             Assert.True(Screen.UntilUi(() => A.CurrentLASParameters.Set_E == 63 * Main.LASMod.CurrentLasInfo.Average_Power));
         }
 
@@ -347,12 +347,12 @@ namespace Zalvibex.Tests
             });
             Pick(A, 1501);
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4));
-            MainScreen.Stub("knob", "A +5");
+            Screen.Knob("A +5");
             Assert.True(Screen.UntilUi(() => A.SelectedSequenceNumber == 1, 15000));
             Assert.Equal(Channel.TherapyTypes.US, Screen.Ui(() => A.SelectedTherapyType));
             Screen.Ui(() => A.Handle_US.Handle_US_Events());
             Assert.Equal(0, Screen.Ui(() => A.CurrentUSParameters.Set_Intensity));   // it waits for its knob
-            MainScreen.Stub("knob", "A +5");
+            Screen.Knob("A +5");
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5 && Main.USMod.CurrentUSInfo.State == 2));
             Assert.Equal(0, Screen.Ui(() => Main.ELTMod.CurrentELTInfo.State_CHA));
         }
@@ -369,7 +369,7 @@ namespace Zalvibex.Tests
             Assert.True(Screen.UntilUi(() => Main.USMod.CurrentUSInfo.Connected_USHead_Active_CH == USModule.USHeads.Large && B.CurrentOutputData.Iset == "0.0" &&
                 A.CurrentLevel_CO_US == 4 && Main.USMod.CurrentUSInfo.State != 2));
             Assert.Equal(0, Screen.Ui(() => A.CurrentUSParameters.Set_Intensity));
-            MainScreen.Stub("knob", "B +3");
+            Screen.Knob("B +3");
             Assert.True(Screen.UntilUi(() => A.CurrentUSParameters.Set_Intensity == 3 && Main.USMod.CurrentUSInfo.State == 2 && A.CurrentLevel_CO_US == 5));
             // Pulling the head out stops it and zeroes knob B, the one it turns with.
             try
@@ -394,9 +394,9 @@ namespace Zalvibex.Tests
             Assert.True(Screen.UntilUi(() => Main.USMod.CurrentUSInfo.Connected_USHead_Active_CH == USModule.USHeads.Large &&
                 Main.ELTMod.CurrentELTInfo.State_CHA == 1 && !Main.ELTMod.ELT_CHA_Set_To_Zero &&
                 A.CurrentLevel == 4 && A.CurrentLevel_CO_US == 4 && Main.USMod.CurrentUSInfo.State != 2));
-            MainScreen.Stub("knob", "B +3");
+            Screen.Knob("B +3");
             Assert.True(Screen.UntilUi(() => B.CurrentOutputData.Iset == "0.3" && B.CurrentOutputData.Pkp == "0.3"));
-            MainScreen.Stub("knob", "A +5");
+            Screen.Knob("A +5");
             Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.State_CHA == 3 && A.CurrentLevel_CO_ELT == 5));
             Screen.Touch(Main.TitleTemplate, 610, 20);                  // pause
             Assert.True(Screen.UntilUi(() => { TestData.Touch(Main.TitleTemplate, 40, 20); return A.Current_Menu == FormMain.MenuType.Home; }));
@@ -429,9 +429,9 @@ namespace Zalvibex.Tests
             Assert.True(Screen.Ui(() => Main.SyncVisible));
             Screen.Touch(Main.TitleTemplate, 545, 20);
             Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.Synchonic_Status == 1 && A.CurrentLevel == 4));
-            MainScreen.Stub("knob", "A +5");                           // B starts with A, on A's time
+            Screen.Knob("A +5");                           // B starts with A, on A's time
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5 && B.CurrentLevel == 5));
-            MainScreen.Stub("knob", "B +8");
+            Screen.Knob("B +8");
             Assert.True(Screen.UntilUi(() => B.CurrentOutputData.Intensity_Value == "0.8"));
             Screen.Touch(Main.TitleTemplate, 545, 20);
             Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.Synchonic_Status == 0));
@@ -442,7 +442,7 @@ namespace Zalvibex.Tests
         {
             Pick(B, 1);
             Assert.True(Screen.UntilUi(() => B.CurrentLevel == 4));
-            MainScreen.Stub("knob", "B +5");
+            Screen.Knob("B +5");
             Assert.True(Screen.UntilUi(() => B.CurrentLevel == 5 && Main.StopVisible));
             Pick(A, 4);
             Assert.True(Screen.Ui(() => Main.bALT_Sync_Selected && B.SelectedProgramNumber == -1 && B.Current_Menu == FormMain.MenuType.Home && !Main.StopVisible));
@@ -451,9 +451,9 @@ namespace Zalvibex.Tests
             Assert.True(MainScreen.Until(() => Pixels(Main.OutputCHB.Image, CC_CV) == Pixels(Main.OutputCHA.Image, CC_CV)));
             // Output B runs with A's program, at the intensity of knob B.
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4));
-            MainScreen.Stub("knob", "A +5");
+            Screen.Knob("A +5");
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5 && B.CurrentLevel == 5));
-            MainScreen.Stub("knob", "B +8");
+            Screen.Knob("B +8");
             Assert.True(Screen.UntilUi(() => B.CurrentOutputData.Intensity_Value == "0.8"));
             Screen.Home();
             Assert.False(Screen.Ui(() => Main.bALT_Sync_Selected || Main.StopVisible));
@@ -507,13 +507,13 @@ namespace Zalvibex.Tests
             Bitmap Bar = (Bitmap)Main.FormVaco.VacoTemplate.Image;
             Rectangle Pressure = new Rectangle(394, 3, 44, 22);
             string Set = Pixels(Bar, Pressure);
-            MainScreen.Stub("knob", "A +5");
+            Screen.Knob("A +5");
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5));
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 4, 15000));            // the end
             Assert.True(Screen.UntilUi(() => Main.VACMod.CurrentVacParameters.Pressure == 200 / 3, 40000));
             Assert.True(MainScreen.Until(() => Pixels(Bar, Pressure) != Set));
             Set_Parameter(A, 0, 5);
-            MainScreen.Stub("knob", "A +5");
+            Screen.Knob("A +5");
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5 && Main.VACMod.CurrentVacParameters.Pressure == 200));
             Assert.True(MainScreen.Until(() => Pixels(Bar, Pressure) == Set));
             Screen.Touch(Main.FormVaco.VacoTemplate, 458, 17);           // 250 mbar
