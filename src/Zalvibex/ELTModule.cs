@@ -536,34 +536,34 @@ namespace Zalvibex
                     // For example 0x31 gives A = 3 and B = 1.
                     CurrentELTInfo.State_CHA = (byte)((ELTCommunication.Comm_rx_buffer[2] >> 4) & 0x0F);
                     CurrentELTInfo.State_CHB = (byte)((ELTCommunication.Comm_rx_buffer[2]) & 0x0F);
-                    CurrentELTInfo.TreatmentTime_CHA = (int)((ELTCommunication.Comm_rx_buffer[3] * 0x100) + ELTCommunication.Comm_rx_buffer[4]);
-                    CurrentELTInfo.TreatmentTime_CHB = (int)((ELTCommunication.Comm_rx_buffer[5] * 0x100) + ELTCommunication.Comm_rx_buffer[6]);
-                    CurrentELTInfo.Set_Intensity_CHA = (int)((ELTCommunication.Comm_rx_buffer[7] * 0x100) + ELTCommunication.Comm_rx_buffer[8]);
+                    CurrentELTInfo.TreatmentTime_CHA = (ELTCommunication.Comm_rx_buffer[3] * 0x100) + ELTCommunication.Comm_rx_buffer[4];
+                    CurrentELTInfo.TreatmentTime_CHB = (ELTCommunication.Comm_rx_buffer[5] * 0x100) + ELTCommunication.Comm_rx_buffer[6];
+                    CurrentELTInfo.Set_Intensity_CHA = (ELTCommunication.Comm_rx_buffer[7] * 0x100) + ELTCommunication.Comm_rx_buffer[8];
                     // The receive indices 10 to 19 and 21 are written with command constants whose
                     // values equal those offsets (ELT_END = 10, ELT_SELECT_PROGRAM = 11 and so
                     // on). Changing any of those constants moves the status fields read here.
-                    CurrentELTInfo.Set_Intensity_CHB = (int)((ELTCommunication.Comm_rx_buffer[9] * 0x100) + ELTCommunication.Comm_rx_buffer[ELT_END]);
-                    CurrentELTInfo.Actual_Intensity_CHA = (int)((ELTCommunication.Comm_rx_buffer[ELT_SELECT_PROGRAM] * 0x100) + ELTCommunication.Comm_rx_buffer[ELT_WRITE_MAIN_PCB_CODES]);
-                    CurrentELTInfo.Actual_Intensity_CHB = (int)((ELTCommunication.Comm_rx_buffer[13] * 0x100) + ELTCommunication.Comm_rx_buffer[ELT_SET_COMBINATION]);
+                    CurrentELTInfo.Set_Intensity_CHB = (ELTCommunication.Comm_rx_buffer[9] * 0x100) + ELTCommunication.Comm_rx_buffer[ELT_END];
+                    CurrentELTInfo.Actual_Intensity_CHA = (ELTCommunication.Comm_rx_buffer[ELT_SELECT_PROGRAM] * 0x100) + ELTCommunication.Comm_rx_buffer[ELT_WRITE_MAIN_PCB_CODES];
+                    CurrentELTInfo.Actual_Intensity_CHB = (ELTCommunication.Comm_rx_buffer[13] * 0x100) + ELTCommunication.Comm_rx_buffer[ELT_SET_COMBINATION];
                     // Same pattern: ELT_SET_VACUUM is 15 and ELT_ROTARY is 16, so this reads bytes
                     // 15 and 16.
-                    CurrentELTInfo.Temperature_End_Stage = (int)((ELTCommunication.Comm_rx_buffer[ELT_SET_VACUUM] * 0x100) + ELTCommunication.Comm_rx_buffer[ELT_ROTARY]);
+                    CurrentELTInfo.Temperature_End_Stage = (ELTCommunication.Comm_rx_buffer[ELT_SET_VACUUM] * 0x100) + ELTCommunication.Comm_rx_buffer[ELT_ROTARY];
                     // ELT_CONFIRM_AMPLITUDE_OR_PULSETIME is 17; its high nibble holds the channel
                     // A data and its low nibble the channel B data.
                     CurrentELTInfo.Data_CHA = (byte)((ELTCommunication.Comm_rx_buffer[ELT_CONFIRM_AMPLITUDE_OR_PULSETIME] >> 4) & 0x0F);
                     CurrentELTInfo.Data_CHB = (byte)((ELTCommunication.Comm_rx_buffer[ELT_CONFIRM_AMPLITUDE_OR_PULSETIME]) & 0x0F);
                     // ELT_START_MANUAL_STIMULATION is 18 and ELT_STOP_TREATMENT_TIME is 19, giving
                     // the angle big-endian from bytes 18 and 19.
-                    CurrentELTInfo.Rotation_Angle = (int)((ELTCommunication.Comm_rx_buffer[ELT_START_MANUAL_STIMULATION] * 0x100) + ELTCommunication.Comm_rx_buffer[ELT_STOP_TREATMENT_TIME]);
-                    CurrentELTInfo.NMES_State_CHA = (byte)(ELTCommunication.Comm_rx_buffer[20]);
+                    CurrentELTInfo.Rotation_Angle = (ELTCommunication.Comm_rx_buffer[ELT_START_MANUAL_STIMULATION] * 0x100) + ELTCommunication.Comm_rx_buffer[ELT_STOP_TREATMENT_TIME];
+                    CurrentELTInfo.NMES_State_CHA = ELTCommunication.Comm_rx_buffer[20];
                     // ELT_SYNCHRONIC_CHANNELS is 21, so this reads byte 21.
-                    CurrentELTInfo.NMES_State_CHB = (byte)(ELTCommunication.Comm_rx_buffer[ELT_SYNCHRONIC_CHANNELS]);
+                    CurrentELTInfo.NMES_State_CHB = ELTCommunication.Comm_rx_buffer[ELT_SYNCHRONIC_CHANNELS];
                     // Bit 7 of byte 22 is the A polarity and bit 3 is the B polarity.
                     CurrentELTInfo.Actual_Polarity_State_CHA = (Convert.ToBoolean((ELTCommunication.Comm_rx_buffer[22] >> 7) & 0x01));
                     CurrentELTInfo.Actual_Polarity_State_CHB = (Convert.ToBoolean((ELTCommunication.Comm_rx_buffer[22] >> 3) & 0x01));
-                    CurrentELTInfo.Actual_Sequence_CHA = (byte)ELTCommunication.Comm_rx_buffer[23];
-                    CurrentELTInfo.Actual_Sequence_CHB = (byte)ELTCommunication.Comm_rx_buffer[24];
-                    CurrentELTInfo.Synchonic_Status = (byte)ELTCommunication.Comm_rx_buffer[25];
+                    CurrentELTInfo.Actual_Sequence_CHA = ELTCommunication.Comm_rx_buffer[23];
+                    CurrentELTInfo.Actual_Sequence_CHB = ELTCommunication.Comm_rx_buffer[24];
+                    CurrentELTInfo.Synchonic_Status = ELTCommunication.Comm_rx_buffer[25];
 
                     // Flags are only ever set here and never cleared in this class. The consumer
                     // has to reset them after it reads the change.
@@ -630,13 +630,13 @@ namespace Zalvibex
                     break;
                 case ELT_READ_ERROR:
 
-                    CurrentETError.Error_Type = (byte)(ELTCommunication.Comm_rx_buffer[2]);
+                    CurrentETError.Error_Type = ELTCommunication.Comm_rx_buffer[2];
                     // Error values are big-endian 16 bit, the same layout as the status fields.
-                    CurrentETError.Error_Nr = (int)((ELTCommunication.Comm_rx_buffer[3] * 0x100) + ELTCommunication.Comm_rx_buffer[4]);
-                    CurrentETError.Error_Value_1 = (int)((ELTCommunication.Comm_rx_buffer[5] * 0x100) + ELTCommunication.Comm_rx_buffer[6]);
-                    CurrentETError.Error_Value_2 = (int)((ELTCommunication.Comm_rx_buffer[7] * 0x100) + ELTCommunication.Comm_rx_buffer[8]);
-                    CurrentETError.Last_CMD_CHA = (byte)ELTCommunication.Comm_rx_buffer[9];
-                    CurrentETError.Last_CMD_CHB = (byte)ELTCommunication.Comm_rx_buffer[ELT_END];
+                    CurrentETError.Error_Nr = (ELTCommunication.Comm_rx_buffer[3] * 0x100) + ELTCommunication.Comm_rx_buffer[4];
+                    CurrentETError.Error_Value_1 = (ELTCommunication.Comm_rx_buffer[5] * 0x100) + ELTCommunication.Comm_rx_buffer[6];
+                    CurrentETError.Error_Value_2 = (ELTCommunication.Comm_rx_buffer[7] * 0x100) + ELTCommunication.Comm_rx_buffer[8];
+                    CurrentETError.Last_CMD_CHA = ELTCommunication.Comm_rx_buffer[9];
+                    CurrentETError.Last_CMD_CHB = ELTCommunication.Comm_rx_buffer[ELT_END];
 
 
                     // Only error type 3 with a nonzero number stops the communication loop. Other
@@ -648,7 +648,7 @@ namespace Zalvibex
                     break;
                 case ELT_READ_PULSETIME:
                     // Big-endian 32-bit value. A top byte of 0x80 or more wraps to a negative int.
-                    Current_SD_PulseTime = (int)(ELTCommunication.Comm_rx_buffer[2] * 0x1000000 + ELTCommunication.Comm_rx_buffer[3] * 0x10000 + ELTCommunication.Comm_rx_buffer[4] * 0x100 + ELTCommunication.Comm_rx_buffer[5]);
+                    Current_SD_PulseTime = ELTCommunication.Comm_rx_buffer[2] * 0x1000000 + ELTCommunication.Comm_rx_buffer[3] * 0x10000 + ELTCommunication.Comm_rx_buffer[4] * 0x100 + ELTCommunication.Comm_rx_buffer[5];
                     break;
             }
 
@@ -671,7 +671,7 @@ namespace Zalvibex
             // Set_Parameters only for non-negative values.
             Buffer_Tx[iSend++] = (byte)(SendELTParameters.Program_number / 0x100);
             Buffer_Tx[iSend++] = (byte)(SendELTParameters.Program_number);
-            Buffer_Tx[iSend++] = (byte)(SendELTParameters.Sequence_Step_number);
+            Buffer_Tx[iSend++] = SendELTParameters.Sequence_Step_number;
             // The length passed is the buffer length minus one. Every command follows this
             // convention except Read_Id, Read_Status and Read_Error, which pass 0 directly, and
             // that equals length minus one for a one-byte frame.
@@ -724,7 +724,7 @@ namespace Zalvibex
             Buffer_Tx[iSend++] = ChannelID;
             Buffer_Tx[iSend++] = (byte)(SendELTParameters.Program_number >> 8);
             Buffer_Tx[iSend++] = (byte)(SendELTParameters.Program_number);
-            Buffer_Tx[iSend++] = (byte)(SendELTParameters.Sequence_Step_number);
+            Buffer_Tx[iSend++] = SendELTParameters.Sequence_Step_number;
             Buffer_Tx[iSend++] = (byte)(SendELTParameters.Carrier_Wave_Freq >> 8);
             Buffer_Tx[iSend++] = (byte)(SendELTParameters.Carrier_Wave_Freq);
             Buffer_Tx[iSend++] = (byte)(SendELTParameters.Pulse_Time >> 24);
@@ -767,14 +767,14 @@ namespace Zalvibex
             Buffer_Tx[iSend++] = (byte)(SendELTParameters.On2_Freq);
             Buffer_Tx[iSend++] = (byte)(SendELTParameters.On_On2_Time >> 8);
             Buffer_Tx[iSend++] = (byte)(SendELTParameters.On_On2_Time);
-            Buffer_Tx[iSend++] = (byte)(SendELTParameters.On2_Intensity_Reduction);
-            Buffer_Tx[iSend++] = (byte)(SendELTParameters.Rest_Intensity_Reduction);
+            Buffer_Tx[iSend++] = SendELTParameters.On2_Intensity_Reduction;
+            Buffer_Tx[iSend++] = SendELTParameters.Rest_Intensity_Reduction;
             // Packs six settings into bits 5 to 0. Each must convert to 0 or 1, or it spills into
             // the neighbouring bits.
             Buffer_Tx[iSend++] = (byte)((Convert.ToByte(SendELTParameters.Synchronised_Channels) << 5) | (Convert.ToByte(SendELTParameters.Electrode_Type) << 4) | (Convert.ToByte(SendELTParameters.Alternating_Channels) << 3) | (Convert.ToByte(SendELTParameters.ISO_Setting) << 2) | (Convert.ToByte(SendELTParameters.Pulse_Shape) << 1) | (Convert.ToByte(SendELTParameters.CC_CV)));
-            Buffer_Tx[iSend++] = (byte)(SendELTParameters.Polarity);
-            Buffer_Tx[iSend++] = (byte)(SendELTParameters.Special_Mode);
-            Buffer_Tx[iSend++] = (byte)(SendELTParameters.Sweep_Mode);
+            Buffer_Tx[iSend++] = SendELTParameters.Polarity;
+            Buffer_Tx[iSend++] = SendELTParameters.Special_Mode;
+            Buffer_Tx[iSend++] = SendELTParameters.Sweep_Mode;
 
             ELTCommunication.WriteCommand(Buffer_Tx, Buffer_Tx.Length - 1);
         }

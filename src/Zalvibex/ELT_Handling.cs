@@ -40,17 +40,17 @@ namespace Zalvibex
                     }
                     else
                     {
-                        State = (Byte)FormMain.ELTMod.CurrentELTInfo.State_CHA;
+                        State = FormMain.ELTMod.CurrentELTInfo.State_CHA;
                     }
                 }
                 else
                 {
-                    State = (Byte)FormMain.ELTMod.CurrentELTInfo.State_CHA;
+                    State = FormMain.ELTMod.CurrentELTInfo.State_CHA;
                 }
             }
             else if (ThisChannel.ID == FormMain.Channel_ID.CH_B)
             {
-                State = (Byte)FormMain.ELTMod.CurrentELTInfo.State_CHB;
+                State = FormMain.ELTMod.CurrentELTInfo.State_CHB;
             }
 
             if ((FormMain.Channel_A.SelectedTherapyType == Channel.TherapyTypes.ET) || (FormMain.bCO_Selected)) 
