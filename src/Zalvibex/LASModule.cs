@@ -259,9 +259,9 @@ namespace Zalvibex
                 case LAS_READ_PARAMETERS:
                     // Four bytes, big-endian, in tenths. For example, 00 00 03 E8 is 1000, which
                     // gives 100.0.
-                    CurrentLasInfo.Pulse_freq = (((double)LaserCommunication.Comm_rx_buffer[2]) * 256 * 256 * 256 + ((double)LaserCommunication.Comm_rx_buffer[3]) * 256 * 256 + ((double)LaserCommunication.Comm_rx_buffer[4]) * 256 + ((double)LaserCommunication.Comm_rx_buffer[5])) / 10;
+                    CurrentLasInfo.Pulse_freq = (((double)LaserCommunication.Comm_rx_buffer[2]) * 256 * 256 * 256 + ((double)LaserCommunication.Comm_rx_buffer[3]) * 256 * 256 + ((double)LaserCommunication.Comm_rx_buffer[4]) * 256 + LaserCommunication.Comm_rx_buffer[5]) / 10;
                     // The same big-endian layout in thousandths: 1,000,000 gives 1000.0.
-                    CurrentLasInfo.Total_treatment_energy = (((double)LaserCommunication.Comm_rx_buffer[6]) * 256 * 256 * 256 + ((double)LaserCommunication.Comm_rx_buffer[7]) * 256 * 256 + ((double)LaserCommunication.Comm_rx_buffer[8]) * 256 + (double)LaserCommunication.Comm_rx_buffer[9]) / 1000;
+                    CurrentLasInfo.Total_treatment_energy = (((double)LaserCommunication.Comm_rx_buffer[6]) * 256 * 256 * 256 + ((double)LaserCommunication.Comm_rx_buffer[7]) * 256 * 256 + ((double)LaserCommunication.Comm_rx_buffer[8]) * 256 + LaserCommunication.Comm_rx_buffer[9]) / 1000;
                     CurrentLasInfo.Repeat_mode = Convert.ToBoolean(LaserCommunication.Comm_rx_buffer[10]);
                     CurrentLasInfo.Type_allowed = LaserCommunication.Comm_rx_buffer[11];
                     CurrentLasInfo.Owner_allowed = LaserCommunication.Comm_rx_buffer[12];
