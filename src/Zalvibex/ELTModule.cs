@@ -444,11 +444,11 @@ namespace Zalvibex
                             Read_Status();
                         }
                     }
-                    // Reuses ELT_END (0x0A) as the ack timeout count: ten 100 ms loop passes, so
-                    // about one second before a missing reply is given up on and the next command
+                    // The ack timeout count: ten 100 ms loop passes, so about one second before a
+                    // missing reply is given up on and the next command
                     // may go out. This assignment runs on every pass where a send was allowed,
                     // even when no flag was set and ELT_Detected is false.
-                    Wait_for_Ack_TimeOut = ELT_END;
+                    Wait_for_Ack_TimeOut = 10;
                 }
                 else
                 {
@@ -539,25 +539,17 @@ namespace Zalvibex
                     CurrentELTInfo.TreatmentTime_CHA = (ELTCommunication.Comm_rx_buffer[3] * 0x100) + ELTCommunication.Comm_rx_buffer[4];
                     CurrentELTInfo.TreatmentTime_CHB = (ELTCommunication.Comm_rx_buffer[5] * 0x100) + ELTCommunication.Comm_rx_buffer[6];
                     CurrentELTInfo.Set_Intensity_CHA = (ELTCommunication.Comm_rx_buffer[7] * 0x100) + ELTCommunication.Comm_rx_buffer[8];
-                    // The receive indices 10 to 19 and 21 are written with command constants whose
-                    // values equal those offsets (ELT_END = 10, ELT_SELECT_PROGRAM = 11 and so
-                    // on). Changing any of those constants moves the status fields read here.
-                    CurrentELTInfo.Set_Intensity_CHB = (ELTCommunication.Comm_rx_buffer[9] * 0x100) + ELTCommunication.Comm_rx_buffer[ELT_END];
-                    CurrentELTInfo.Actual_Intensity_CHA = (ELTCommunication.Comm_rx_buffer[ELT_SELECT_PROGRAM] * 0x100) + ELTCommunication.Comm_rx_buffer[ELT_WRITE_MAIN_PCB_CODES];
-                    CurrentELTInfo.Actual_Intensity_CHB = (ELTCommunication.Comm_rx_buffer[13] * 0x100) + ELTCommunication.Comm_rx_buffer[ELT_SET_COMBINATION];
-                    // Same pattern: ELT_SET_VACUUM is 15 and ELT_ROTARY is 16, so this reads bytes
-                    // 15 and 16.
-                    CurrentELTInfo.Temperature_End_Stage = (ELTCommunication.Comm_rx_buffer[ELT_SET_VACUUM] * 0x100) + ELTCommunication.Comm_rx_buffer[ELT_ROTARY];
-                    // ELT_CONFIRM_AMPLITUDE_OR_PULSETIME is 17; its high nibble holds the channel
-                    // A data and its low nibble the channel B data.
-                    CurrentELTInfo.Data_CHA = (byte)((ELTCommunication.Comm_rx_buffer[ELT_CONFIRM_AMPLITUDE_OR_PULSETIME] >> 4) & 0x0F);
-                    CurrentELTInfo.Data_CHB = (byte)((ELTCommunication.Comm_rx_buffer[ELT_CONFIRM_AMPLITUDE_OR_PULSETIME]) & 0x0F);
-                    // ELT_START_MANUAL_STIMULATION is 18 and ELT_STOP_TREATMENT_TIME is 19, giving
-                    // the angle big-endian from bytes 18 and 19.
-                    CurrentELTInfo.Rotation_Angle = (ELTCommunication.Comm_rx_buffer[ELT_START_MANUAL_STIMULATION] * 0x100) + ELTCommunication.Comm_rx_buffer[ELT_STOP_TREATMENT_TIME];
+                    CurrentELTInfo.Set_Intensity_CHB = (ELTCommunication.Comm_rx_buffer[9] * 0x100) + ELTCommunication.Comm_rx_buffer[10];
+                    CurrentELTInfo.Actual_Intensity_CHA = (ELTCommunication.Comm_rx_buffer[11] * 0x100) + ELTCommunication.Comm_rx_buffer[12];
+                    CurrentELTInfo.Actual_Intensity_CHB = (ELTCommunication.Comm_rx_buffer[13] * 0x100) + ELTCommunication.Comm_rx_buffer[14];
+                    CurrentELTInfo.Temperature_End_Stage = (ELTCommunication.Comm_rx_buffer[15] * 0x100) + ELTCommunication.Comm_rx_buffer[16];
+                    // The high nibble of byte 17 holds the channel A data and its low nibble the
+                    // channel B data.
+                    CurrentELTInfo.Data_CHA = (byte)((ELTCommunication.Comm_rx_buffer[17] >> 4) & 0x0F);
+                    CurrentELTInfo.Data_CHB = (byte)((ELTCommunication.Comm_rx_buffer[17]) & 0x0F);
+                    CurrentELTInfo.Rotation_Angle = (ELTCommunication.Comm_rx_buffer[18] * 0x100) + ELTCommunication.Comm_rx_buffer[19];
                     CurrentELTInfo.NMES_State_CHA = ELTCommunication.Comm_rx_buffer[20];
-                    // ELT_SYNCHRONIC_CHANNELS is 21, so this reads byte 21.
-                    CurrentELTInfo.NMES_State_CHB = ELTCommunication.Comm_rx_buffer[ELT_SYNCHRONIC_CHANNELS];
+                    CurrentELTInfo.NMES_State_CHB = ELTCommunication.Comm_rx_buffer[21];
                     // Bit 7 of byte 22 is the A polarity and bit 3 is the B polarity.
                     CurrentELTInfo.Actual_Polarity_State_CHA = (Convert.ToBoolean((ELTCommunication.Comm_rx_buffer[22] >> 7) & 0x01));
                     CurrentELTInfo.Actual_Polarity_State_CHB = (Convert.ToBoolean((ELTCommunication.Comm_rx_buffer[22] >> 3) & 0x01));
@@ -636,7 +628,7 @@ namespace Zalvibex
                     CurrentETError.Error_Value_1 = (ELTCommunication.Comm_rx_buffer[5] * 0x100) + ELTCommunication.Comm_rx_buffer[6];
                     CurrentETError.Error_Value_2 = (ELTCommunication.Comm_rx_buffer[7] * 0x100) + ELTCommunication.Comm_rx_buffer[8];
                     CurrentETError.Last_CMD_CHA = ELTCommunication.Comm_rx_buffer[9];
-                    CurrentETError.Last_CMD_CHB = ELTCommunication.Comm_rx_buffer[ELT_END];
+                    CurrentETError.Last_CMD_CHB = ELTCommunication.Comm_rx_buffer[10];
 
 
                     // Only error type 3 with a nonzero number stops the communication loop. Other
