@@ -161,7 +161,7 @@ namespace Zalvibex
             //Inizializzazione variabili
             this.FormMain = FormMain;
             //Inizializzazione della comunicazione
-            ELTCommunication = new Communication(1, 1, 38400);
+            ELTCommunication = new Communication(1, ELT_MOD_ADDRESS, 38400);
             // The handler runs on whichever thread Communication raises the event from, while
             // Handle_ET_Communication reads the same fields in its own loop without locking.
             ELTCommunication.ValidMessageRecievedEvent += new EventHandler<EventArgs>(HandleRecievedMessage);

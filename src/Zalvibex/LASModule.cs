@@ -82,9 +82,9 @@ namespace Zalvibex
             CurrentLasInfo.Connected_LaserPobe = LaserPobes.None;
             PreviousLasInfo.Connected_LaserPobe = LaserPobes.None;
 
-            // The same address is passed for both address parameters. The ID reply must return
-            // this address in byte 2 before LAS_Detected is set.
-            LaserCommunication = new Communication(LAS_MOD_ADDRESS, LAS_MOD_ADDRESS, 38400);
+            // The laser module answers on COM3. The ID reply must return its address in byte 2
+            // before LAS_Detected is set.
+            LaserCommunication = new Communication(3, LAS_MOD_ADDRESS, 38400);
             LaserCommunication.ValidMessageRecievedEvent += new EventHandler<EventArgs>(HandleRecievedMessage);
             Wait_for_Ack =false;
             Wait_for_Ack_TimeOut = 0;
