@@ -276,25 +276,25 @@ namespace Zalvibex
                     {
                         bStartTT_CHA = false;
                         Wait_for_Ack = true;
-                        StartTT(0x00);
+                        StartTT(CHANNEL_A);
                     }
                     else if (bStartTT_CHB)
                     {
                         bStartTT_CHB = false;
                         Wait_for_Ack = true;
-                        StartTT(0x01);
+                        StartTT(CHANNEL_B);
                     }
                     else if (bStopTT_CHA)
                     {
                         bStopTT_CHA = false;
                         Wait_for_Ack = true;
-                        StopTT(0x00);
+                        StopTT(CHANNEL_A);
                     }
                     else if (bStopTT_CHB)
                     {
                         bStopTT_CHB = false;
                         Wait_for_Ack = true;
-                        StopTT(0x01);
+                        StopTT(CHANNEL_B);
                     }
 
                     else if (bStartManStim_CHA)
@@ -321,13 +321,13 @@ namespace Zalvibex
                     {
                         bConfirm_CHA = false;
                         Wait_for_Ack = true;
-                        Confirm(0x00);
+                        Confirm(CHANNEL_A);
                     }
                     else if (bConfirm_CHB)
                     {
                         bConfirm_CHB = false;
                         Wait_for_Ack = true;
-                        Confirm(0x01);
+                        Confirm(CHANNEL_B);
                     }
 
                     else if (bSet_Combination)
@@ -340,91 +340,91 @@ namespace Zalvibex
                     {
                         bSet_Vacuum_CHA = false;
                         Wait_for_Ack = true;
-                        Set_Vacuum(FormMain.Channel_A.CurrentELTParameters, 0x00);
+                        Set_Vacuum(FormMain.Channel_A.CurrentELTParameters, CHANNEL_A);
                     }
                     else if (bSet_Vacuum_CHB)
                     {
                         bSet_Vacuum_CHB = false;
                         Wait_for_Ack = true;
-                        Set_Vacuum(FormMain.Channel_B.CurrentELTParameters, 0x01);
+                        Set_Vacuum(FormMain.Channel_B.CurrentELTParameters, CHANNEL_B);
                     }
 
                     else if (bSelect_Program_CHA)
                     {
                         bSelect_Program_CHA = false;
                         Wait_for_Ack = true;
-                        Select_Program(FormMain.Channel_A.CurrentELTParameters, 0x00);
+                        Select_Program(FormMain.Channel_A.CurrentELTParameters, CHANNEL_A);
                     }
                     else if (bSelect_Program_CHB)
                     {
                         bSelect_Program_CHB = false;
                         Wait_for_Ack = true;
-                        Select_Program(FormMain.Channel_B.CurrentELTParameters, 0x01);
+                        Select_Program(FormMain.Channel_B.CurrentELTParameters, CHANNEL_B);
                     }
 
                     else if (bSet_Parameters_CHA)
                     {
                         bSet_Parameters_CHA = false;
                         Wait_for_Ack = true;
-                        Set_Parameters(FormMain.Channel_A.CurrentELTParameters, 0x00);
+                        Set_Parameters(FormMain.Channel_A.CurrentELTParameters, CHANNEL_A);
                     }
                     else if (bSet_Parameters_CHB)
                     {
                         bSet_Parameters_CHB = false;
                         Wait_for_Ack = true;
-                        Set_Parameters(FormMain.Channel_B.CurrentELTParameters, 0x01);
+                        Set_Parameters(FormMain.Channel_B.CurrentELTParameters, CHANNEL_B);
                     }
 
                     else if (bSet_Time_CHA)
                     {
                         bSet_Time_CHA = false;
                         Wait_for_Ack = true;
-                        Set_Time(FormMain.Channel_A.CurrentELTParameters, 0x00);
+                        Set_Time(FormMain.Channel_A.CurrentELTParameters, CHANNEL_A);
                     }
                     else if (bSet_Time_CHB)
                     {
                         bSet_Time_CHB = false;
                         Wait_for_Ack = true;
-                        Set_Time(FormMain.Channel_B.CurrentELTParameters, 0x01);
+                        Set_Time(FormMain.Channel_B.CurrentELTParameters, CHANNEL_B);
                     }
 
                     else if (bSet_Single_Parameter_CHA)
                     {
                         bSet_Single_Parameter_CHA = false;
                         Wait_for_Ack = true;
-                        Set_Single_Parameter(FormMain.Channel_A.CurrentELTParameters, 0x00);
+                        Set_Single_Parameter(FormMain.Channel_A.CurrentELTParameters, CHANNEL_A);
                     }
                     else if (bSet_Single_Parameter_CHB)
                     {
                         bSet_Single_Parameter_CHB = false;
                         Wait_for_Ack = true;
-                        Set_Single_Parameter(FormMain.Channel_B.CurrentELTParameters, 0x01);
+                        Set_Single_Parameter(FormMain.Channel_B.CurrentELTParameters, CHANNEL_B);
                     }
 
                     else if (bSet_Rotation_Parameters == 0)
                     {
                         bSet_Rotation_Parameters = -1;
                         Wait_for_Ack = true;
-                        Set_Rotation_Parameters(FormMain.Channel_A.CurrentELTParameters, 0x00);
+                        Set_Rotation_Parameters(FormMain.Channel_A.CurrentELTParameters, CHANNEL_A);
                     }
                     else if (bSet_Rotation_Parameters == 1)
                     {
                         bSet_Rotation_Parameters = -1;
                         Wait_for_Ack = true;
-                        Set_Rotation_Parameters(FormMain.Channel_B.CurrentELTParameters, 0x01);
+                        Set_Rotation_Parameters(FormMain.Channel_B.CurrentELTParameters, CHANNEL_B);
                     }
 
                     else if (bRead_Pulse_Time_CHA)
                     {
                         bRead_Pulse_Time_CHA = false;
                         Wait_for_Ack = true;
-                        Read_PulseTime(0);
+                        Read_PulseTime(CHANNEL_A);
                     }
                     else if (bRead_Pulse_Time_CHB)
                     {
                         bRead_Pulse_Time_CHB = false;
                         Wait_for_Ack = true;
-                        Read_PulseTime(1);
+                        Read_PulseTime(CHANNEL_B);
                     }
 
                     else if (ELT_Detected)
