@@ -1451,7 +1451,7 @@ namespace Zalvibex
                                 break;
                             }
                     }
-                    CurrentOutputData.Intensity_Value = ((double)max_intensity / 10).ToString();
+                    CurrentOutputData.Intensity_Value = (max_intensity / 10).ToString();
                     CurrentOutputData.Intensity_Unit = "V";
                 }
                 else
@@ -1511,7 +1511,7 @@ namespace Zalvibex
                     }
 
 
-                    CurrentOutputData.Intensity_Value = ((double)max_intensity / 10).ToString("0.0");
+                    CurrentOutputData.Intensity_Value = (max_intensity / 10).ToString("0.0");
                     CurrentOutputData.Intensity_Unit = "mÂ";
                 }
                 // Therapy 25 sizes its bar from the set intensity; all others use the actual
