@@ -267,10 +267,10 @@ namespace Zalvibex
 
         public void Read_Mfg_Date()
         {
-            byte[] ReadHwCode = new byte[1];
-            ReadHwCode[0] = VAC_PCB_READ_MFG;
+            byte[] ReadMfgDate = new byte[1];
+            ReadMfgDate[0] = VAC_PCB_READ_MFG;
 
-            I2C_WriteCommand(ReadHwCode, ReadHwCode.Length - 1, 8);
+            I2C_WriteCommand(ReadMfgDate, ReadMfgDate.Length - 1, 8);
 
             MFG_Date = "";
             for (int i = 0; i < 8; i++)
