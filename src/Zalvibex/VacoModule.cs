@@ -21,7 +21,7 @@ namespace Zalvibex
         #endregion
 
 
-        public int Vaco_SofwareVersion = 0;
+        public int Vaco_SoftwareVersion = 0;
         public bool VAC_Detected = false;
         private byte Read_Timer = 0;
 
@@ -40,7 +40,7 @@ namespace Zalvibex
         public struct VacParameters
         {
             public int Pressure;
-            public byte Rythm;
+            public byte Rhythm;
             public byte MassageEffect;
         }
         public struct VacStatus
@@ -53,7 +53,7 @@ namespace Zalvibex
         public VacParameters PreviousVacParameters;
         public VacStatus CurrentVacStatus;
         public VacStatus PreviousVacStatus;
-        public byte[] Recieve_buffer = new byte[12];
+        public byte[] Receive_buffer = new byte[12];
 
         public void HandleVacoCom()
         {
@@ -113,7 +113,7 @@ namespace Zalvibex
                         if (Read_Timer >= 5)
                         {
                             Read_Timer = 0;
-                            Read_Satus();
+                            Read_Status();
                         }
                         else
                         {
@@ -148,7 +148,7 @@ namespace Zalvibex
             I2C_WriteCommand(ReadId, ReadId.Length - 1, 1);
             // The module is taken as present only when the first reply byte echoes the command; a
             // missing device leaves the buffer cleared to zero, which never matches.
-            if (Recieve_buffer[0] == VAC_READ_ID)
+            if (Receive_buffer[0] == VAC_READ_ID)
             {
                 VAC_Detected = true;
                 I2C_Error = false;
@@ -160,7 +160,7 @@ namespace Zalvibex
                 bReadMfgDate = true;
             }
         }
-        public void Read_Satus()
+        public void Read_Status()
         {
             byte[] ReadStatus = new byte[1];
             ReadStatus[0] = VAC_READ_STATUS;
@@ -168,13 +168,13 @@ namespace Zalvibex
             // A status reply without the echoed command sets I2C_Error, which stops normal traffic
             // and sends HandleVacoCom back to the detection poll. Data bytes start at index 2,
             // after the echo and length.
-            if (Recieve_buffer[0] != VAC_READ_STATUS && I2C_Error == false)
+            if (Receive_buffer[0] != VAC_READ_STATUS && I2C_Error == false)
             {
                 I2C_Error = true;
                 return;
             }
-            CurrentVacStatus.Pump = System.Convert.ToBoolean(Recieve_buffer[2]);
-            CurrentVacStatus.H2O = System.Convert.ToBoolean(Recieve_buffer[3]);
+            CurrentVacStatus.Pump = System.Convert.ToBoolean(Receive_buffer[2]);
+            CurrentVacStatus.H2O = System.Convert.ToBoolean(Receive_buffer[3]);
         }
 
         public void Read_Parameters()
@@ -191,7 +191,7 @@ namespace Zalvibex
             // becomes 0x01, 0x2C.
             SetParameters[1] = (byte)(CurrentVacParameters.Pressure >> 8);
             SetParameters[2] = (byte)CurrentVacParameters.Pressure;
-            SetParameters[3] = CurrentVacParameters.Rythm;
+            SetParameters[3] = CurrentVacParameters.Rhythm;
             SetParameters[4] = CurrentVacParameters.MassageEffect;
 
             I2C_WriteCommand(SetParameters, SetParameters.Length - 1, 0);
@@ -220,7 +220,7 @@ namespace Zalvibex
 
             I2C_WriteCommand(ReadSWVer, ReadSWVer.Length - 1, 2);
             // Version is the two data bytes read big-endian, e.g. 0x01, 0x0A gives 266.
-            Vaco_SofwareVersion = Recieve_buffer[2] * 256 + Recieve_buffer[3];
+            Vaco_SoftwareVersion = Receive_buffer[2] * 256 + Receive_buffer[3];
 
         }
 
@@ -233,7 +233,7 @@ namespace Zalvibex
             SN_Number = "";
             for (int i = 0; i < 8; i++)
             {
-                SN_Number += System.Convert.ToChar(Recieve_buffer[2 + i]);
+                SN_Number += System.Convert.ToChar(Receive_buffer[2 + i]);
             }
         }
 
@@ -247,7 +247,7 @@ namespace Zalvibex
             HW_Code = "";
             for (int i = 0; i < 4; i++)
             {
-                HW_Code += System.Convert.ToChar(Recieve_buffer[2 + i]);
+                HW_Code += System.Convert.ToChar(Receive_buffer[2 + i]);
             }
         }
 
@@ -275,7 +275,7 @@ namespace Zalvibex
             MFG_Date = "";
             for (int i = 0; i < 8; i++)
             {
-                MFG_Date += System.Convert.ToChar(Recieve_buffer[2 + i]);
+                MFG_Date += System.Convert.ToChar(Receive_buffer[2 + i]);
             }
         }
 
@@ -283,7 +283,7 @@ namespace Zalvibex
         {
             // The reply is read as echoed command, length, data and a trailing byte, so a data
             // request of N bytes reads N + 3 bytes; a command with no data still reads one byte.
-            // Read_Serial asks for 8 and so reads 11, which fits the 12-byte Recieve_buffer; any
+            // Read_Serial asks for 8 and so reads 11, which fits the 12-byte Receive_buffer; any
             // larger request would overrun it.
             if (NrOfReadBytes > 0)
                 NrOfReadBytes += 3;
@@ -330,7 +330,7 @@ namespace Zalvibex
         /// and each byte is followed by one clock with SDA released for the acknowledge. The
         /// acknowledge level is never read.
         /// </summary>
-        private void SW_I2CBurstWrite(byte SlaveAddres, byte[] Command, int NrOfBytes)
+        private void SW_I2CBurstWrite(byte SlaveAddress, byte[] Command, int NrOfBytes)
         {
             //SDA low
             GPIO.SetPinAltFn(GPIO.I2C_DATA, -1, true);
@@ -344,7 +344,7 @@ namespace Zalvibex
             for (int i = 0; i < 7; i++)
             {
                 //SDA set bit = slave address
-                GPIO.SetPinLevel(GPIO.I2C_DATA, ((SlaveAddres & 0xFF) >> (6 - i)) & 0x01);
+                GPIO.SetPinLevel(GPIO.I2C_DATA, ((SlaveAddress & 0xFF) >> (6 - i)) & 0x01);
                 Delay(1000);
                 GPIO.SetPinLevel(GPIO.I2C_CLK, 1);
                 Delay(1000);
@@ -410,11 +410,11 @@ namespace Zalvibex
 
         }
         /// <summary>
-        /// Bit-banged I2C master read into Recieve_buffer. Every byte except the last is
+        /// Bit-banged I2C master read into Receive_buffer. Every byte except the last is
         /// acknowledged by driving SDA low; the last is followed by SDA high so the module stops
         /// sending.
         /// </summary>
-        private void SW_I2CBurstRead(byte SlaveAddres, int NrOfBytes)
+        private void SW_I2CBurstRead(byte SlaveAddress, int NrOfBytes)
         {
             //SDA low
             GPIO.SetPinAltFn(GPIO.I2C_DATA, -1, true);
@@ -425,15 +425,15 @@ namespace Zalvibex
             GPIO.SetPinLevel(GPIO.I2C_CLK, 0);
             Delay(1000);
 
-            //Clear recieve buffer
+            //Clear receive buffer
             for (int i = 0; i < 10; i++)
             {
-                Recieve_buffer[i] = 0;
+                Receive_buffer[i] = 0;
             }
             for (int i = 0; i < 7; i++)
             {
                 //SDA set bit = slave address
-                GPIO.SetPinLevel(GPIO.I2C_DATA, ((SlaveAddres & 0xFF) >> (6 - i)) & 0x01);
+                GPIO.SetPinLevel(GPIO.I2C_DATA, ((SlaveAddress & 0xFF) >> (6 - i)) & 0x01);
                 Delay(1000);
                 GPIO.SetPinLevel(GPIO.I2C_CLK, 1);
                 Delay(1000);
@@ -464,7 +464,7 @@ namespace Zalvibex
             //Receive
             for (int j = 0; j < NrOfBytes; j++)
             {
-                Recieve_buffer[j] = 0;
+                Receive_buffer[j] = 0;
                 for (int i = 0; i < 8; i++)
                 {
                     // SDA is released before each bit so the module can drive it, and sampled
@@ -474,7 +474,7 @@ namespace Zalvibex
                     Delay(1000);
                     if (GPIO.GetPinLevel(GPIO.I2C_DATA) == true)
                     {
-                        Recieve_buffer[j] = System.Convert.ToByte(Recieve_buffer[j] | (0x01 << (7 - i)));
+                        Receive_buffer[j] = System.Convert.ToByte(Receive_buffer[j] | (0x01 << (7 - i)));
                     }
                     GPIO.SetPinLevel(GPIO.I2C_CLK, 0);
                     Delay(1000);
