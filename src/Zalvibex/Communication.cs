@@ -14,7 +14,7 @@ namespace Zalvibex
         private const Int32 BUFFER_SIZE = 100;
 
         private Int32 ComPortNr;
-        private Byte Module_Addess;
+        private Byte Module_Address;
         private SerialPort ComPort;
         public event EventHandler<EventArgs> ValidMessageRecievedEvent;
 
@@ -23,10 +23,10 @@ namespace Zalvibex
         private Byte Last_Command;
         private Int32 Received = 0;
 
-        public Communication(Int32 ComPortNr, Byte Module_Addess, Int32 Baudrate)
+        public Communication(Int32 ComPortNr, Byte Module_Address, Int32 Baudrate)
         {
             this.ComPortNr = ComPortNr;
-            this.Module_Addess = Module_Addess;
+            this.Module_Address = Module_Address;
             String ComString = "COM" + ComPortNr.ToString();
             ComPort = new SerialPort(ComString, Baudrate, Parity.None, 8, StopBits.One);
             // Both buffers match the frame buffer size; a frame must fit in 100 bytes, so
@@ -50,7 +50,7 @@ namespace Zalvibex
             // Kept so a reply can be matched to the command that caused it.
             Last_Command = Command[0];
 
-            comm_tx_buffer[0] = Module_Addess;  // address of module - fist byte
+            comm_tx_buffer[0] = Module_Address;  // address of module - first byte
             CRC = Globals.Calculate_CRC8(CRC, comm_tx_buffer[0]);
             comm_tx_buffer[1] = Command[0];     // command - second byte from upper calling function
             CRC = Globals.Calculate_CRC8(CRC, comm_tx_buffer[1]);
