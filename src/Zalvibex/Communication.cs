@@ -16,7 +16,7 @@ namespace Zalvibex
         private Int32 ComPortNr;
         private Byte Module_Address;
         private SerialPort ComPort;
-        public event EventHandler<EventArgs> ValidMessageRecievedEvent;
+        public event EventHandler<EventArgs> ValidMessageReceivedEvent;
 
         public Boolean Write_Routine_Ready = true;
         public Byte[] Comm_rx_buffer = new Byte[BUFFER_SIZE];
@@ -92,7 +92,7 @@ namespace Zalvibex
 
                 if (NrOfReadBytes == 1)  // Status response from APEX 404 and NeoDIA module - without CRC - invalid messages only
                 {
-                    ValidMessageRecievedEvent(this, e);
+                    ValidMessageReceivedEvent(this, e);
                 }
                 else
                 {
@@ -108,11 +108,11 @@ namespace Zalvibex
                     if ( Comm_rx_buffer[0] == Last_Command &&
                         Comm_rx_buffer[Comm_rx_buffer[1] + 2] == CRC) 
                     {
-                        ValidMessageRecievedEvent(this, e);
+                        ValidMessageReceivedEvent(this, e);
                     }
                     else if( Comm_rx_buffer[0] == 132 )
                     {
-                        ValidMessageRecievedEvent(this, e);
+                        ValidMessageReceivedEvent(this, e);
                     }
                 }
             }

@@ -164,7 +164,7 @@ namespace Zalvibex
             ELTCommunication = new Communication(1, ELT_MOD_ADDRESS, 38400);
             // The handler runs on whichever thread Communication raises the event from, while
             // Handle_ET_Communication reads the same fields in its own loop without locking.
-            ELTCommunication.ValidMessageRecievedEvent += new EventHandler<EventArgs>(HandleRecievedMessage);
+            ELTCommunication.ValidMessageReceivedEvent += new EventHandler<EventArgs>(HandleReceivedMessage);
             Wait_for_Ack = false;
             Wait_for_Ack_TimeOut = 0;
             //Primo comando da inviare
@@ -470,7 +470,7 @@ namespace Zalvibex
         /// <summary>
         /// Interpretazione dei messaggi letti dalla scheda elt
         /// </summary>
-        public void HandleRecievedMessage(object sender, EventArgs e)
+        public void HandleReceivedMessage(object sender, EventArgs e)
         {
             //Avendo ricevuto un messaggio posso settare a FALSO l'attesa dell'acknowledgement
             Wait_for_Ack = false;

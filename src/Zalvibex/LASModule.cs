@@ -85,7 +85,7 @@ namespace Zalvibex
             // The laser module answers on COM3. The ID reply must return its address in byte 2
             // before LAS_Detected is set.
             LaserCommunication = new Communication(3, LAS_MOD_ADDRESS, 38400);
-            LaserCommunication.ValidMessageRecievedEvent += new EventHandler<EventArgs>(HandleRecievedMessage);
+            LaserCommunication.ValidMessageReceivedEvent += new EventHandler<EventArgs>(HandleReceivedMessage);
             Wait_for_Ack =false;
             Wait_for_Ack_TimeOut = 0;
             bRead_ID = true;
@@ -239,7 +239,7 @@ namespace Zalvibex
         /// writes the same fields from its own thread. Any reply clears Wait_for_Ack, whichever
         /// command it answers.
         /// </summary>
-        public void HandleRecievedMessage(object sender, EventArgs e)
+        public void HandleReceivedMessage(object sender, EventArgs e)
         {
             Wait_for_Ack = false;
            

@@ -128,7 +128,7 @@ namespace Zalvibex
 
             USCommunication = new Communication(2, US_MOD_ADDRESS, 19200);
 
-            USCommunication.ValidMessageRecievedEvent += new EventHandler<EventArgs>(HandleRecievedMessage);
+            USCommunication.ValidMessageReceivedEvent += new EventHandler<EventArgs>(HandleReceivedMessage);
 
             Wait_for_Ack = false;
 
@@ -301,7 +301,7 @@ namespace Zalvibex
         /// Runs on whatever thread Communication raises the event on, not the form thread. Fields
         /// written here are read by the polling loop and the form without locking.
         /// </summary>
-        public void HandleRecievedMessage(object sender, EventArgs e)
+        public void HandleReceivedMessage(object sender, EventArgs e)
         {
             // Any valid message counts as the acknowledgement, whichever command it answers.
             Wait_for_Ack = false;

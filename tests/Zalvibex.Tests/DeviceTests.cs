@@ -62,7 +62,7 @@ namespace Zalvibex.Tests
             symlink(Marshal.PtrToStringAnsi(ptsname(Module)), "COM9");
             Communication Port = new Communication(9, 1, 38400);
             int Replies = 0;
-            Port.ValidMessageRecievedEvent += (s, e) => Replies++;
+            Port.ValidMessageReceivedEvent += (s, e) => Replies++;
             Port.WriteCommand(new byte[] { 0x80 }, 0);
             byte CRC = Globals.Calculate_CRC8(Globals.Calculate_CRC8(Globals.Calculate_CRC8(0, 0x80), 1), 1);
             write(Module, new byte[] { 0x80, 1, 1, (byte)~CRC }, (IntPtr)4);
