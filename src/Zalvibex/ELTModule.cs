@@ -28,7 +28,7 @@ namespace Zalvibex
             public bool Actual_Polarity_State_CHB;
             public byte Actual_Sequence_CHA;
             public byte Actual_Sequence_CHB;
-            public byte Synchonic_Status;
+            public byte Synchronic_Status;
         }
 
         public struct ETError
@@ -555,7 +555,7 @@ namespace Zalvibex
                     CurrentELTInfo.Actual_Polarity_State_CHB = (Convert.ToBoolean((ELTCommunication.Comm_rx_buffer[22] >> 3) & 0x01));
                     CurrentELTInfo.Actual_Sequence_CHA = ELTCommunication.Comm_rx_buffer[23];
                     CurrentELTInfo.Actual_Sequence_CHB = ELTCommunication.Comm_rx_buffer[24];
-                    CurrentELTInfo.Synchonic_Status = ELTCommunication.Comm_rx_buffer[25];
+                    CurrentELTInfo.Synchronic_Status = ELTCommunication.Comm_rx_buffer[25];
 
                     // Flags are only ever set here and never cleared in this class. The consumer
                     // has to reset them after it reads the change.

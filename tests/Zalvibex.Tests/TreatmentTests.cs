@@ -428,13 +428,13 @@ namespace Zalvibex.Tests
             Pick(B, 1);
             Assert.True(Screen.Ui(() => Main.SyncVisible));
             Screen.Touch(Main.TitleTemplate, 545, 20);
-            Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.Synchonic_Status == 1 && A.CurrentLevel == 4));
+            Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.Synchronic_Status == 1 && A.CurrentLevel == 4));
             Screen.Knob("A +5");                           // B starts with A, on A's time
             Assert.True(Screen.UntilUi(() => A.CurrentLevel == 5 && B.CurrentLevel == 5));
             Screen.Knob("B +8");
             Assert.True(Screen.UntilUi(() => B.CurrentOutputData.Intensity_Value == "0.8"));
             Screen.Touch(Main.TitleTemplate, 545, 20);
-            Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.Synchonic_Status == 0));
+            Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.Synchronic_Status == 0));
         }
 
         [Fact]
