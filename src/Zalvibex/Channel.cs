@@ -1164,7 +1164,7 @@ namespace Zalvibex
                         {
                             this.CurrentLASParameters.Set_Pulse_freq = Value;
                             int Temp_Max_E = 0;
-                            if (FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe == LASModule.LaserPobes.Quad)
+                            if (FormMain.LASMod.CurrentLasInfo.Connected_LaserProbe == LASModule.LaserProbes.Quad)
                             {
                                 // This is the rotary position that matches the current energy at
                                 // the new pulse frequency. The quad probe counts four times the
@@ -1557,7 +1557,7 @@ namespace Zalvibex
                 // by four times the pulse energy, so the same energy allows a quarter of the
                 // single-probe minimum. Truncation happens before the multiply by 10, so the
                 // result is always a multiple of 10.
-                if (FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe == LASModule.LaserPobes.Quad)
+                if (FormMain.LASMod.CurrentLasInfo.Connected_LaserProbe == LASModule.LaserProbes.Quad)
                     FormTreatment.NormalParameterList[FormTreatment.FindParIndexByParNr(FormTreatment.NormalParameterList, 110)].Var_Min = (int)(CurrentLASParameters.Set_E / ((3.6 * FormMain.LASMod.CurrentLasInfo.Epulse) * 4)) * 10;
                 else
                     FormTreatment.NormalParameterList[FormTreatment.FindParIndexByParNr(FormTreatment.NormalParameterList, 110)].Var_Min = (int)(CurrentLASParameters.Set_E / ((3.6 * FormMain.LASMod.CurrentLasInfo.Epulse))) * 10;

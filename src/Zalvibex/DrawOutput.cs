@@ -353,7 +353,7 @@ namespace Zalvibex {
                 // The laser data is drawn only when a probe is connected, the laser key check
                 // passes and the treatment enables the probe. If any of these is false, the panel
                 // shows only the title, time and messages.
-                if (CH.SelectedTherapyType == Channel.TherapyTypes.LA && FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe != LASModule.LaserPobes.None && FormMain.LaserKeyOK && CH.FormTreatment.LaserProbeEnabled)
+                if (CH.SelectedTherapyType == Channel.TherapyTypes.LA && FormMain.LASMod.CurrentLasInfo.Connected_LaserProbe != LASModule.LaserProbes.None && FormMain.LaserKeyOK && CH.FormTreatment.LaserProbeEnabled)
                     // CODE END 09/04/2014 : Laser Probe Enabling Option
                     Draw_LA();
 
@@ -588,7 +588,7 @@ namespace Zalvibex {
             if (CH.ID == FormMain.Channel_ID.CH_B && (FormMain.bCO_Selected || FormMain.ELTMod.bEnable_Synchronic))
                 return;
 
-            if (CH.SelectedTherapyType == Channel.TherapyTypes.LA && FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe == LASModule.LaserPobes.None)
+            if (CH.SelectedTherapyType == Channel.TherapyTypes.LA && FormMain.LASMod.CurrentLasInfo.Connected_LaserProbe == LASModule.LaserProbes.None)
                 return;
 
             if (FormMain.bALT_Sync_Selected && CH.SelectedTherapyType == Channel.TherapyTypes.None)
@@ -753,9 +753,9 @@ namespace Zalvibex {
 
             // If neither probe type matches, the previous probe path and image are kept. They are
             // only drawn when a probe is connected.
-            if (FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe == LASModule.LaserPobes.Mono) {
+            if (FormMain.LASMod.CurrentLasInfo.Connected_LaserProbe == LASModule.LaserProbes.Mono) {
                 Current_Path_LaserType = "Pics_Output\\Mono" + Selection + ".jpg";
-            } else if (FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe == LASModule.LaserPobes.Quad) {
+            } else if (FormMain.LASMod.CurrentLasInfo.Connected_LaserProbe == LASModule.LaserProbes.Quad) {
                 Current_Path_LaserType = "Pics_Output\\Quad" + Selection + ".jpg";
             }
 
@@ -764,7 +764,7 @@ namespace Zalvibex {
             }
             Previous_Path_LaserType = Current_Path_LaserType;
 
-            if (FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe != LASModule.LaserPobes.None) {
+            if (FormMain.LASMod.CurrentLasInfo.Connected_LaserProbe != LASModule.LaserProbes.None) {
                 g.DrawImage(LaserType, Globals.Accessory_Pos.X, Globals.Accessory_Pos.Y + 5);
             }
 

@@ -267,7 +267,7 @@ namespace Zalvibex
             ThisChannel.CurrentLevel = (byte)(ThisChannel.SelectedTherapyType == Channel.TherapyTypes.ET || FormMain.bCO_Selected ? 3 : 4);
             ThisChannel.CurrentLevel_CO_ELT = 3;
             ThisChannel.CurrentLevel_CO_US = 4;
-            LaserProbeEnabled = FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe != LASModule.LaserPobes.None;
+            LaserProbeEnabled = FormMain.LASMod.CurrentLasInfo.Connected_LaserProbe != LASModule.LaserProbes.None;
             if (ThisChannel.SelectedTherapyType == Channel.TherapyTypes.LA && LaserProbeEnabled)
                 FormMain.LASMod.LasConnectionState = 1;
             // Clear_US_Parameters dropped the active ultrasound head: the attached one is taken again.
@@ -405,7 +405,7 @@ namespace Zalvibex
             Channel.TherapyTypes Type = ThisChannel.SelectedTherapyType;
             USModule.USInfo US = FormMain.USMod.CurrentUSInfo;
             bool Enable = ThisChannel.SelectedProgram != null &&
-                (Type != Channel.TherapyTypes.LA || (LaserProbeEnabled && FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe != LASModule.LaserPobes.None)) &&
+                (Type != Channel.TherapyTypes.LA || (LaserProbeEnabled && FormMain.LASMod.CurrentLasInfo.Connected_LaserProbe != LASModule.LaserProbes.None)) &&
                 ((Type != Channel.TherapyTypes.US && !FormMain.bCO_Selected) || US.Connected_USHead_CHA != USModule.USHeads.None || US.Connected_USHead_CHB != USModule.USHeads.None);
             FormMain.Show_Hide_SaveButton(ThisChannel, Enable);
             return Enable;

@@ -79,8 +79,8 @@ namespace Zalvibex
         public void Init_LASMod(FormMain FormMain)
         {
             this.FormMain = FormMain;
-            CurrentLasInfo.Connected_LaserPobe = LaserPobes.None;
-            PreviousLasInfo.Connected_LaserPobe = LaserPobes.None;
+            CurrentLasInfo.Connected_LaserProbe = LaserProbes.None;
+            PreviousLasInfo.Connected_LaserProbe = LaserProbes.None;
 
             // The laser module answers on COM3. The ID reply must return its address in byte 2
             // before LAS_Detected is set.
@@ -298,18 +298,18 @@ namespace Zalvibex
                         CurrentLasInfo.Average_Power = (LaserCommunication.Comm_rx_buffer[5] << 24) + (LaserCommunication.Comm_rx_buffer[6] << 16) + (LaserCommunication.Comm_rx_buffer[7] << 8) + LaserCommunication.Comm_rx_buffer[8];
                         CurrentLasInfo.Tot_E = (LaserCommunication.Comm_rx_buffer[9] << 24) + (LaserCommunication.Comm_rx_buffer[10] << 16) + (LaserCommunication.Comm_rx_buffer[11] << 8) + LaserCommunication.Comm_rx_buffer[12];
                         CurrentLasInfo.Sensor_Value = (LaserCommunication.Comm_rx_buffer[13] << 8) + LaserCommunication.Comm_rx_buffer[14];
-                        // Codes other than 5, 6 and 10 leave Connected_LaserPobe at its previous
+                        // Codes other than 5, 6 and 10 leave Connected_LaserProbe at its previous
                         // value, so an unknown code never counts as a connect or disconnect.
                         switch (LaserCommunication.Comm_rx_buffer[15])
                         {
                             case 5:
-                                CurrentLasInfo.Connected_LaserPobe = LaserPobes.Mono;
+                                CurrentLasInfo.Connected_LaserProbe = LaserProbes.Mono;
                                 break;
                             case 6:
-                                CurrentLasInfo.Connected_LaserPobe = LaserPobes.Quad;
+                                CurrentLasInfo.Connected_LaserProbe = LaserProbes.Quad;
                                 break;
                             case 10:
-                                CurrentLasInfo.Connected_LaserPobe = LaserPobes.None;
+                                CurrentLasInfo.Connected_LaserProbe = LaserProbes.None;
                                 break;
                         }
 
@@ -334,16 +334,16 @@ namespace Zalvibex
 
                         // LasConnectionState is only ever set to 1 here; both connect and
                         // disconnect set the same value, and nothing in this class clears it.
-                        if ((PreviousLasInfo.Connected_LaserPobe == LaserPobes.None) &&
-                           (CurrentLasInfo.Connected_LaserPobe != LaserPobes.None))
+                        if ((PreviousLasInfo.Connected_LaserProbe == LaserProbes.None) &&
+                           (CurrentLasInfo.Connected_LaserProbe != LaserProbes.None))
                         {
                             LasConnectionState = 1;
                         }
                         // When a probe goes from connected to None, an End command is queued; the
                         // poll loop sends it first on its next free pass, since bEnd is tested
                         // before every other command.
-                        if ((PreviousLasInfo.Connected_LaserPobe != LaserPobes.None) &&
-                           (CurrentLasInfo.Connected_LaserPobe == LaserPobes.None))
+                        if ((PreviousLasInfo.Connected_LaserProbe != LaserProbes.None) &&
+                           (CurrentLasInfo.Connected_LaserProbe == LaserProbes.None))
                         {
                             LasConnectionState = 1;
                             bEnd = true;
@@ -611,7 +611,7 @@ namespace Zalvibex
         /// The declaration order sets the values: Mono=0, Quad=1, None=2. None is not the default,
         /// so both LasInfo copies are set to None explicitly in Init_LASMod.
         /// </summary>
-        public enum LaserPobes
+        public enum LaserProbes
         {
             Mono, Quad, None
         }
@@ -624,7 +624,7 @@ namespace Zalvibex
             public int Average_Power;
             public int Tot_E;
             public int Sensor_Value;
-            public LaserPobes Connected_LaserPobe;
+            public LaserProbes Connected_LaserProbe;
             public int Connected_Probe_Owner;
             public bool Laser_Button_Status;
             public bool Delay_Status;

@@ -115,7 +115,7 @@ namespace Zalvibex
 
 			// Find out if the laser is connected to an RF and has a Laser Probe.
 
-			if (this.FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe == LASModule.LaserPobes.None)
+			if (this.FormMain.LASMod.CurrentLasInfo.Connected_LaserProbe == LASModule.LaserProbes.None)
 			{
 
                 ThisChannel.FormTreatment.IsSaveEnable();
@@ -132,7 +132,7 @@ namespace Zalvibex
 		public void Handle_LasConnectionState() 
 		{
 			byte newConnectionState= this.FormMain.LASMod.LasConnectionState;
-			LASModule.LaserPobes pobe = this.FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe;
+			LASModule.LaserProbes probe = this.FormMain.LASMod.CurrentLasInfo.Connected_LaserProbe;
 			switch (newConnectionState)
 			{
 				case 1:
@@ -143,7 +143,7 @@ namespace Zalvibex
 					// being blocked.
 					if (ThisChannel.SelectedProgramNumber == 32)
 					{
-							if (pobe == LASModule.LaserPobes.Quad)
+							if (probe == LASModule.LaserProbes.Quad)
 							{
 								ThisChannel.SelectedProgramNumber = 46;
 								ThisChannel.FormTreatment.GetParameterList();								
@@ -151,13 +151,13 @@ namespace Zalvibex
 
 						this.FormMain.LASMod.LasConnectionState = 2;
 						ThisChannel.FormTreatment.LaserProbeEnabled = true;
-						ThisChannel.FormTreatment.LaserKeyWindow.CorrectLaserConnected = !(this.FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe == LASModule.LaserPobes.None);
+						ThisChannel.FormTreatment.LaserKeyWindow.CorrectLaserConnected = !(this.FormMain.LASMod.CurrentLasInfo.Connected_LaserProbe == LASModule.LaserProbes.None);
 						ThisChannel.Init_HW_Module();
 					}
 					else 
 						if (ThisChannel.SelectedProgramNumber == 46)
 					{
-						if (pobe == LASModule.LaserPobes.Mono)
+						if (probe == LASModule.LaserProbes.Mono)
 						{
 							ThisChannel.SelectedProgramNumber = 32;
 							ThisChannel.FormTreatment.GetParameterList();								
@@ -165,28 +165,28 @@ namespace Zalvibex
 
 						this.FormMain.LASMod.LasConnectionState = 2;
 						ThisChannel.FormTreatment.LaserProbeEnabled = true;		
-						ThisChannel.FormTreatment.LaserKeyWindow.CorrectLaserConnected = !(this.FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe == LASModule.LaserPobes.None);
+						ThisChannel.FormTreatment.LaserKeyWindow.CorrectLaserConnected = !(this.FormMain.LASMod.CurrentLasInfo.Connected_LaserProbe == LASModule.LaserProbes.None);
 						ThisChannel.Init_HW_Module();
 					}
 					else 
 					{
 						// For other programs a probe-type value of 5 needs Mono and 6 needs Quad;
 						// a mismatch or no probe zeroes the energy and disables the laser key.
-						if (pobe == LASModule.LaserPobes.None|| //if probe is disconnected or a wrong probe is connected for this integral
-							(ThisChannel.FormTreatment.NormalParameterList [GetProbeTypeIndex()].Value == 5 && pobe == LASModule.LaserPobes.Quad) || 
-							(ThisChannel.FormTreatment.NormalParameterList [GetProbeTypeIndex()].Value == 6 && pobe == LASModule.LaserPobes.Mono) )
+						if (probe == LASModule.LaserProbes.None|| //if probe is disconnected or a wrong probe is connected for this integral
+							(ThisChannel.FormTreatment.NormalParameterList [GetProbeTypeIndex()].Value == 5 && probe == LASModule.LaserProbes.Quad) || 
+							(ThisChannel.FormTreatment.NormalParameterList [GetProbeTypeIndex()].Value == 6 && probe == LASModule.LaserProbes.Mono) )
 						{
 							//if probe type is 5 and the ProbeType param ID is 115
 							if (ThisChannel.FormTreatment.NormalParameterList [GetProbeTypeIndex()].Value == 5)
 							{
-								if (pobe == LASModule.LaserPobes.Quad ||pobe == LASModule.LaserPobes.None)
+								if (probe == LASModule.LaserProbes.Quad ||probe == LASModule.LaserProbes.None)
 								{
 									ThisChannel.Handle_LA.WrongProbe_Mono = true;								
 								}
 							}
 							if (ThisChannel.FormTreatment.NormalParameterList [GetProbeTypeIndex()].Value == 6)
 							{
-								if (pobe == LASModule.LaserPobes.Mono ||pobe == LASModule.LaserPobes.None)
+								if (probe == LASModule.LaserProbes.Mono ||probe == LASModule.LaserProbes.None)
 								{
 									ThisChannel.Handle_LA.WrongProbe_Quad = true;
 								}

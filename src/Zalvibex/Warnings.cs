@@ -335,11 +335,11 @@ namespace Zalvibex
                     {
                         AdviceNr = 6034;
                     }
-                    else if ((FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe != LASModule.LaserPobes.None) && (!FormMain.LaserKeyOK))
+                    else if ((FormMain.LASMod.CurrentLasInfo.Connected_LaserProbe != LASModule.LaserProbes.None) && (!FormMain.LaserKeyOK))
                     {
                         AdviceNr = 6074;
                     }
-                    else if (FormMain.LASMod.CurrentLasInfo.Connected_LaserPobe == LASModule.LaserPobes.None)
+                    else if (FormMain.LASMod.CurrentLasInfo.Connected_LaserProbe == LASModule.LaserProbes.None)
                     {
                         AdviceNr = 6005;
                     }

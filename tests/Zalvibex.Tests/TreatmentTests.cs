@@ -254,7 +254,7 @@ namespace Zalvibex.Tests
         {
             Pick(A, 32);
             LasKeyWindow Key = A.FormTreatment.LaserKeyWindow;
-            Assert.True(Screen.UntilUi(() => Main.LASMod.CurrentLasInfo.Connected_LaserPobe == LASModule.LaserPobes.Mono && Key.CorrectLaserConnected));
+            Assert.True(Screen.UntilUi(() => Main.LASMod.CurrentLasInfo.Connected_LaserProbe == LASModule.LaserProbes.Mono && Key.CorrectLaserConnected));
             Assert.True(Screen.UntilUi(() => A.CurrentOutputData.Advice == XmlData.Get_String(6074)));
             Button(A, 0);                                                // help: the keypad stays
             Assert.True(Screen.Ui(() => Key.Visible));
