@@ -177,7 +177,7 @@ namespace Zalvibex
                 }
                 if ((FormMain.ELTMod.ELT_CHA_SeqChanged == true) && (!ThisChannel.FormTreatment.bIsCustom))
                 {
-                    if (ThisChannel.SelectedTherapyNumber != 30) // TOUCH sequenes handling extra in Form_ET_Module.cs because sequence number is given not from ELT-module
+                    if (ThisChannel.SelectedTherapyNumber != 30) // TOUCH sequences handling extra in FormTreatment.cs because sequence number is given not from ELT-module
                     {
                         if (FormMain.ELTMod.CurrentELTInfo.Actual_Sequence_CHA > 0)
                         {
@@ -231,7 +231,7 @@ namespace Zalvibex
                 }
                 if ((FormMain.ELTMod.ELT_CHB_SeqChanged == true) && (!ThisChannel.FormTreatment.bIsCustom))
                 {
-                    if (ThisChannel.SelectedTherapyNumber != 30) // TOUCH sequenes handling extra in Form_ET_Module.cs because sequence number is given not from ELT-module   
+                    if (ThisChannel.SelectedTherapyNumber != 30) // TOUCH sequences handling extra in FormTreatment.cs because sequence number is given not from ELT-module   
                     {
                         if (FormMain.ELTMod.CurrentELTInfo.Actual_Sequence_CHB > 0)
                         {
