@@ -39,7 +39,7 @@ namespace Zalvibex
         public byte PreviousLevel_CO_ELT = 3;
         public byte CurrentLevel_CO_US = 3;
         public byte PreviousLevel_CO_US = 3;
-        //Added a couple variables to change things while another channel is already running
+        // Which kinds of therapy this channel may still pick while the other channel is running
         public bool ET_Enabled = true;
         public bool IO_Enabled = true;
         public bool US_Enabled = true;
