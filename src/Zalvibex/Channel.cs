@@ -1813,7 +1813,7 @@ namespace Zalvibex
             public short On2_Freq; // Second Frequency, on2Frequency
             public short On_On2_Time;  // ON=ON2 Time
             public byte On2_Intensity_Reduction; // On2 Phase Intensity Reduction %
-            public byte Rest_Intensity_Reduction; // Rest Phase Intenisty Reduction %
+            public byte Rest_Intensity_Reduction; // Rest Phase Intensity Reduction %
             public bool Electrode_Type; /*0 Single, 1 ALT.*/
 
             /// <summary> /* Received from the PC side, but isn't really used because LED 'SYNCHRON.' is always turned on by the device, regardless of setting from GUI */
