@@ -541,12 +541,12 @@ namespace Zalvibex {
                     // Level 6
                     string PNumber = XmlData.Get_String(198) + " " + CH.CurrentOutputData.Program_Number;
 
-                    g.DrawString(CH.CurrentOutputData.CurrentForm_Name, Globals.FontListTxt, BrushText, ((float)Globals.L6_Output_Title_Pos.X - (g.MeasureString(CH.CurrentOutputData.CurrentForm_Name, Globals.FontListTxt).Width / 2)), Globals.L6_Output_Title_Pos.Y);
+                    g.DrawString(CH.CurrentOutputData.CurrentForm_Name, Globals.FontListTxt, BrushText, (Globals.L6_Output_Title_Pos.X - (g.MeasureString(CH.CurrentOutputData.CurrentForm_Name, Globals.FontListTxt).Width / 2)), Globals.L6_Output_Title_Pos.Y);
                     // The program number is drawn on a second centred line 18 px below the form
                     // name.
                     g.DrawString(PNumber, Globals.FontListTxt, BrushText, Globals.L6_Output_Title_Pos.X - (g.MeasureString(PNumber, Globals.FontListTxt).Width / 2), Globals.L6_Output_Title_Pos.Y + 18);
                 } else {
-                    g.DrawString(CH.CurrentOutputData.CurrentForm_Name + " - P." + CH.CurrentOutputData.Program_Number, Globals.FontTextTxt, BrushText, (float)Globals.Output_Title_Pos.X, (float)Globals.Output_Title_Pos.Y);
+                    g.DrawString(CH.CurrentOutputData.CurrentForm_Name + " - P." + CH.CurrentOutputData.Program_Number, Globals.FontTextTxt, BrushText, Globals.Output_Title_Pos.X, Globals.Output_Title_Pos.Y);
                 }
             }
         }
@@ -556,10 +556,10 @@ namespace Zalvibex {
             if (FormMain.bLevel_6) {
                 string PNumber = XmlData.Get_String(198) + " " + FormMain.Channel_A.CurrentOutputData.Program_Number;
 
-                g.DrawString(FormMain.Channel_A.CurrentOutputData.CurrentForm_Name, Globals.FontListTxt, BrushText, ((float)Globals.L6_Output_Title_Pos.X - (g.MeasureString(FormMain.Channel_A.CurrentOutputData.CurrentForm_Name, Globals.FontListTxt).Width / 2)), Globals.L6_Output_Title_Pos.Y);
+                g.DrawString(FormMain.Channel_A.CurrentOutputData.CurrentForm_Name, Globals.FontListTxt, BrushText, (Globals.L6_Output_Title_Pos.X - (g.MeasureString(FormMain.Channel_A.CurrentOutputData.CurrentForm_Name, Globals.FontListTxt).Width / 2)), Globals.L6_Output_Title_Pos.Y);
                 g.DrawString(PNumber, Globals.FontListTxt, BrushText, Globals.L6_Output_Title_Pos.X - (g.MeasureString(PNumber, Globals.FontListTxt).Width / 2), Globals.L6_Output_Title_Pos.Y + 18);
             } else {
-                g.DrawString(FormMain.Channel_A.CurrentOutputData.CurrentForm_Name + " - P." + FormMain.Channel_A.CurrentOutputData.Program_Number, Globals.FontTextTxt, BrushText, (float)Globals.Output_Title_Pos.X, (float)Globals.Output_Title_Pos.Y);
+                g.DrawString(FormMain.Channel_A.CurrentOutputData.CurrentForm_Name + " - P." + FormMain.Channel_A.CurrentOutputData.Program_Number, Globals.FontTextTxt, BrushText, Globals.Output_Title_Pos.X, Globals.Output_Title_Pos.Y);
             }
 
         }

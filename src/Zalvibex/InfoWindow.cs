@@ -39,7 +39,7 @@ namespace Zalvibex
             {
                 if (_WindowContent[i] != null)
                 {
-                    String StringToAdd = (String)_WindowContent[i];
+                    String StringToAdd = _WindowContent[i];
                     StringToAdd = StringToAdd.Trim();
                     // A line ending in "-" is joined to the next without a space, others get a
                     // single space. For example "exam-" and "ple" give "example ".

@@ -145,7 +145,7 @@ namespace Zalvibex
                 if (SD_Intensities_Triang[i] != -1)
                 {
                     SD_Y_Position1 = Get_Y_Position(SD_Intensities_Triang[i]);
-                    e.FillEllipse(BrushTrian, (float)Globals.SD_X_Positions[i], (float)SD_Y_Position1, 6, 6);
+                    e.FillEllipse(BrushTrian, (float)Globals.SD_X_Positions[i], SD_Y_Position1, 6, 6);
 
                     if (i < 17 && i == Last_Valid_Index_Trian)
                     {
