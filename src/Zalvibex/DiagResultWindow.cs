@@ -22,9 +22,9 @@ namespace Zalvibex
         {
             base.InitSubWindow(Close_Button);
             Graphics Gr = Graphics.FromImage(SubWindowTemplate.Image);
-            Brush BlackBrush = new SolidBrush(Color.White);
-            Gr.FillRectangle(BlackBrush, 0, 0, SubWindowTemplate.Width, SubWindowTemplate.Height);
-            BlackBrush.Dispose();
+            Brush WhiteBrush = new SolidBrush(Color.White);
+            Gr.FillRectangle(WhiteBrush, 0, 0, SubWindowTemplate.Width, SubWindowTemplate.Height);
+            WhiteBrush.Dispose();
             Gr.Dispose();
             DrawFormElements();
         }
