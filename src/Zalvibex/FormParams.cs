@@ -111,13 +111,13 @@ namespace Zalvibex
                     Rectangle r = OptionRect(i);
                     g.FillRectangle(new SolidBrush(OptionValues[i] == (int)EditedValue ? Globals.ColorSelection : Globals.ColorButtonDisabled), r);
                     Shown[Index].Value = OptionValues[i];
-                    g.DrawString(FormTreatment.ConstuctParamValueString(Shown, Index, ValueType.Value), Globals.FontTextBoldTxt, ButtonText, r, Centered);
+                    g.DrawString(FormTreatment.ConstructParamValueString(Shown, Index, ValueType.Value), Globals.FontTextBoldTxt, ButtonText, r, Centered);
                 }
             }
             else
             {
-                g.DrawString(FormTreatment.ConstuctParamValueString(Shown, Index, ValueType.Value), Globals.FontUltraBigTextTxt, TextBrush, new RectangleF(0, 45, Width, 70), Centered);
-                g.DrawString(FormTreatment.ConstuctParamValueString(List, Index, ValueType.Min) + "  ...  " + FormTreatment.ConstuctParamValueString(List, Index, ValueType.Max),
+                g.DrawString(FormTreatment.ConstructParamValueString(Shown, Index, ValueType.Value), Globals.FontUltraBigTextTxt, TextBrush, new RectangleF(0, 45, Width, 70), Centered);
+                g.DrawString(FormTreatment.ConstructParamValueString(List, Index, ValueType.Min) + "  ...  " + FormTreatment.ConstructParamValueString(List, Index, ValueType.Max),
                     Globals.FontTextTxt, TextBrush, new RectangleF(0, 115, Width, 25), Centered);
                 FormMain.DrawButton(g, MinusButton, "-", Globals.FontBigTextTxt, false);
                 FormMain.DrawButton(g, PlusButton, "+", Globals.FontBigTextTxt, false);

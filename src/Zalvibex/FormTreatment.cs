@@ -216,12 +216,12 @@ namespace Zalvibex
         /// The value of a parameter as the screen shows it: options (DpMode 2) by their text, all
         /// else as the memory rows show it.
         /// </summary>
-        public string ConstuctParamValueString(FormParams.ParameterStructure[] ParameterList, int ParameterIndex, FormParams.ValueType Value_Type)
+        public string ConstructParamValueString(FormParams.ParameterStructure[] ParameterList, int ParameterIndex, FormParams.ValueType Value_Type)
         {
             FormParams.ParameterStructure Par = ParameterList[ParameterIndex];
             double Value = Value_Type == FormParams.ValueType.Min ? Par.Var_Min : Value_Type == FormParams.ValueType.Max ? Par.Var_Max : Par.Value;
             if (Par.DpMode != 2)
-                return Memory.MemoryRowLayout.ConstuctParamValueString(ParameterList, ParameterIndex, Value_Type);
+                return Memory.MemoryRowLayout.ConstructParamValueString(ParameterList, ParameterIndex, Value_Type);
             foreach (SpecialParameters.OptionRow Row in XmlData.XMLSpecialParameters.Option.Rows)
                 if (Row.ParNr == Par.ParNr && Row.Value == (int)Value)
                     return XmlData.Get_String(Row.StrNr);
@@ -461,7 +461,7 @@ namespace Zalvibex
                 int Y = FirstRowY + i * RowHeight;
                 bool Enabled = List[i].Enabled && ThisChannel.CurrentLevel != 5;
                 g.DrawString(XmlData.Get_String(List[i].StrNr), Globals.FontTextTxt, Enabled ? TextBrush : DisabledBrush, 8, Y + 10);
-                string Value = ConstuctParamValueString(List, i, FormParams.ValueType.Value);
+                string Value = ConstructParamValueString(List, i, FormParams.ValueType.Value);
                 g.DrawString(Value, Globals.FontTextBoldTxt, Enabled ? ValueBrush : DisabledBrush, ParamsWidth - 8 - g.MeasureString(Value, Globals.FontTextBoldTxt).Width, Y + 10);
                 g.DrawLine(SeperatorPen, 4, Y + RowHeight - 1, ParamsWidth - 4, Y + RowHeight - 1);
             }
@@ -589,7 +589,7 @@ namespace Zalvibex
                 List<string> Lines = new List<string>();
                 foreach (FormParams.ParameterStructure[] List in new FormParams.ParameterStructure[][] { NormalParameterList, Full_ExpertParameterList, ExpertTimeList })
                     for (int i = 0; i < List.Length; i++)
-                        Lines.Add(XmlData.Get_String(List[i].StrNr) + ": " + ConstuctParamValueString(List, i, FormParams.ValueType.Value) + ",");
+                        Lines.Add(XmlData.Get_String(List[i].StrNr) + ": " + ConstructParamValueString(List, i, FormParams.ValueType.Value) + ",");
                 Set_Content(InfoWindow, Title, string.Join("\n", Lines));
             }
             else if (Window == ETPLWindow)
@@ -652,7 +652,7 @@ namespace Zalvibex
                 bool Shown = i < ExpertTimeList.Length && i < Positions.Length;
                 ThisChannel.NMES_Visible[i] = Shown;
                 ThisChannel.NMES_Editable[i] = Shown && ThisChannel.CurrentLevel != 5;
-                ThisChannel.NMES_Values[i] = Shown ? ConstuctParamValueString(ExpertTimeList, i, FormParams.ValueType.Value) : "";
+                ThisChannel.NMES_Values[i] = Shown ? ConstructParamValueString(ExpertTimeList, i, FormParams.ValueType.Value) : "";
                 ThisChannel.NMES_Positions[i] = Shown ? Positions[i] : new Point(0, 0);
             }
             bool Running = ThisChannel.CurrentLevel == 5;

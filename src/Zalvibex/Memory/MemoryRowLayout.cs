@@ -1257,9 +1257,9 @@ namespace Zalvibex.Memory
                         if (param.ParNr == ID)
                         {
                             // Values from the normal list are formatted by this class's own
-                            // ConstuctParamValueString. The other two lists use the treatment
+                            // ConstructParamValueString. The other two lists use the treatment
                             // form's method.
-                            str += ConstuctParamValueString(FormMgr.NormalParameterList, i, FormParams.ValueType.Value);
+                            str += ConstructParamValueString(FormMgr.NormalParameterList, i, FormParams.ValueType.Value);
                             SearchSucessful = true;
                             break;
                         }
@@ -1273,7 +1273,7 @@ namespace Zalvibex.Memory
                             FormParams.ParameterStructure param = FormMgr.Full_ExpertParameterList[i];
                             if (param.ParNr == ID)
                             {
-                                str += FormMgr.ConstuctParamValueString(FormMgr.Full_ExpertParameterList, i, FormParams.ValueType.Value);
+                                str += FormMgr.ConstructParamValueString(FormMgr.Full_ExpertParameterList, i, FormParams.ValueType.Value);
                                 SearchSucessful = true;
                                 break;
                             }
@@ -1288,7 +1288,7 @@ namespace Zalvibex.Memory
                             FormParams.ParameterStructure param = FormMgr.ExpertTimeList[i];
                             if (param.ParNr == ID)
                             {
-                                str += FormMgr.ConstuctParamValueString(FormMgr.ExpertTimeList, i, FormParams.ValueType.Value);
+                                str += FormMgr.ConstructParamValueString(FormMgr.ExpertTimeList, i, FormParams.ValueType.Value);
                                 SearchSucessful = true;
                                 break;
                             }
@@ -1358,7 +1358,7 @@ namespace Zalvibex.Memory
         /// labels come from XmlData strings numbered 3000 + Unit. Modes and units not handled below
         /// return an empty string.
         /// </summary>
-        public static string ConstuctParamValueString(FormParams.ParameterStructure[] ParameterList, int ParameterIndex, FormParams.ValueType Value_Type)
+        public static string ConstructParamValueString(FormParams.ParameterStructure[] ParameterList, int ParameterIndex, FormParams.ValueType Value_Type)
         {
             string sValue = "";
             double dValue = 0.0;
