@@ -98,7 +98,7 @@ namespace Zalvibex
             Graphics g = Graphics.FromImage(GeneralTemplate.Image);
             SolidBrush TextBrush = new SolidBrush(Globals.ColorText1);
             SolidBrush DisabledBrush = new SolidBrush(Globals.ColorText6);
-            Pen SeperatorPen = new Pen(Globals.ColorSeperator);
+            Pen SeparatorPen = new Pen(Globals.ColorSeperator);
 
             g.DrawImage(Bitmaps.BackgroundLevel123, 0, 0, Width, Height);
 
@@ -111,7 +111,7 @@ namespace Zalvibex
                 // Two-channel programs carry the link symbol at the end of the row.
                 if (Item.Is2Ch)
                     g.DrawImage(Bitmaps.Link, ListWidth - 40, Y);
-                g.DrawLine(SeperatorPen, 10, Y + RowHeight - 1, ListWidth, Y + RowHeight - 1);
+                g.DrawLine(SeparatorPen, 10, Y + RowHeight - 1, ListWidth, Y + RowHeight - 1);
             }
 
             // Slider: up and down buttons with the position of the first visible row between them.

@@ -444,7 +444,7 @@ namespace Zalvibex
             SolidBrush TextBrush = new SolidBrush(Globals.ColorText1);
             SolidBrush ValueBrush = new SolidBrush(Globals.ColorText7);
             SolidBrush DisabledBrush = new SolidBrush(Globals.ColorText6);
-            Pen SeperatorPen = new Pen(Globals.ColorSeperator);
+            Pen SeparatorPen = new Pen(Globals.ColorSeperator);
 
             g.DrawImage(Bitmaps.BackgroundTreatment, new Rectangle(0, 0, ParamsWidth, Height), new Rectangle(0, 0, ParamsWidth, Height), GraphicsUnit.Pixel);
 
@@ -463,7 +463,7 @@ namespace Zalvibex
                 g.DrawString(XmlData.Get_String(List[i].StrNr), Globals.FontTextTxt, Enabled ? TextBrush : DisabledBrush, 8, Y + 10);
                 string Value = ConstructParamValueString(List, i, FormParams.ValueType.Value);
                 g.DrawString(Value, Globals.FontTextBoldTxt, Enabled ? ValueBrush : DisabledBrush, ParamsWidth - 8 - g.MeasureString(Value, Globals.FontTextBoldTxt).Width, Y + 10);
-                g.DrawLine(SeperatorPen, 4, Y + RowHeight - 1, ParamsWidth - 4, Y + RowHeight - 1);
+                g.DrawLine(SeparatorPen, 4, Y + RowHeight - 1, ParamsWidth - 4, Y + RowHeight - 1);
             }
 
             g.Dispose();
