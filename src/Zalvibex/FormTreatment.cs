@@ -680,10 +680,10 @@ namespace Zalvibex
 
         private void Set_Vector_Data()
         {
-            int Mode = FindParIndexByParNr(Full_ExpertParameterList, 53);
-            int Angle = FindParIndexByParNr(Full_ExpertParameterList, 55);
-            double Rotation = Angle == -1 ? 0 : Full_ExpertParameterList[Angle].Value;
-            VectWindow.Set_Vector_Data(Mode != -1 && Full_ExpertParameterList[Mode].Value == 2, Rotation, 15, FormMain.ELTMod.CurrentELTInfo.Rotation_Angle);
+            int ModeIndex = FindParIndexByParNr(Full_ExpertParameterList, 53);
+            int AngleIndex = FindParIndexByParNr(Full_ExpertParameterList, 55);
+            double Rotation = AngleIndex == -1 ? 0 : Full_ExpertParameterList[AngleIndex].Value;
+            VectWindow.Set_Vector_Data(ModeIndex != -1 && Full_ExpertParameterList[ModeIndex].Value == 2, Rotation, 15, FormMain.ELTMod.CurrentELTInfo.Rotation_Angle);
         }
 
         private void LaserKeyWindow_LaserKey_Entered(object sender, EventArgs e)
