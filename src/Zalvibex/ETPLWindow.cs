@@ -63,10 +63,10 @@ namespace Zalvibex
             {
                 if (_WindowContent[i] != null)
                 {
-                    string Temp = _WindowContent[i];
-                    Temp = Temp.Replace("\r\n", " ");
-                    Temp = Temp.Replace("  ", " ");
-                    Output += Temp;
+                    string Entry = _WindowContent[i];
+                    Entry = Entry.Replace("\r\n", " ");
+                    Entry = Entry.Replace("  ", " ");
+                    Output += Entry;
                     Output += "\r\n";
                 }
             }
