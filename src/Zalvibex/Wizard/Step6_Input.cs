@@ -196,7 +196,7 @@ namespace Zalvibex.Wizard
             // The keyboard text is overwritten with the box text after every change, so comparing
             // it with m_prevText shows what the last keystroke did.
             string keyboardText = m_keyboard.Text;
-            String newChar = "";
+            String newChar;
             if (m_prevText != "")
             {
                 try
@@ -514,7 +514,7 @@ namespace Zalvibex.Wizard
                 }
             }
 
-            return Int32.Parse(returns.Last().ToString());
+            return returns.Last();
         }
         #endregion
         #region "Screen's functions"
