@@ -298,8 +298,8 @@ namespace Zalvibex.Wizard
                 // The line count is the whole number of box widths the text spans, plus one. For
                 // example, 500 px of text in a 200 px box gives 2 + 1 = 3 lines. An exact fit,
                 // such as 400 in 200, also gives 3.
-                int num = ((int)(ef.Width / ((float)text.Width))) + 1;
-                return (int)(ef.Height * num);
+                int lineCount = ((int)(ef.Width / text.Width)) + 1;
+                return (int)(ef.Height * lineCount);
             }
             return (int)ef.Height;
         }
