@@ -188,13 +188,12 @@ namespace Zalvibex.Wizard
 
         public void InitializeNavigations()
         {
-            Step6_StartInfo info = this;
-            var knowns = new GButtonStyle {
+            var buttonStyle = new GButtonStyle {
                 NormalImage = this.m_wizard.WizardPicDB.GetImage("NextStep", Bitmaps.PictureStates.Normal),
                 ClickedImage = this.m_wizard.WizardPicDB.GetImage("NextStep", Bitmaps.PictureStates.Selected),
                 DisabledImage = this.m_wizard.WizardPicDB.GetImage("NextStep", Bitmaps.PictureStates.Disabled)
             };
-            info.m_nextBtn = new GButton(knowns);
+            this.m_nextBtn = new GButton(buttonStyle);
             this.m_nextBtn.Location = new Point((base.Width / 2) + 5, 480);
             this.m_nextBtn.ImageAttributes = Bitmaps.ImageAttr;
             this.m_nextBtn.MarginLeft = 5;
@@ -202,13 +201,12 @@ namespace Zalvibex.Wizard
             this.m_nextBtn.Enable = true;
             this.m_nextBtn.Click += new MouseEventHandler(this.m_nextBtn_Click);
             base.Add(this.m_nextBtn);
-            Step6_StartInfo info2 = this;
-            knowns = new GButtonStyle {
+            buttonStyle = new GButtonStyle {
                 NormalImage = this.m_wizard.PrevStepButton,
                 ClickedImage = this.m_wizard.PrevStepButton,
                 DisabledImage = this.m_wizard.PrevStepButton
             };
-            info2.m_prevBtn = new GButton(knowns);
+            this.m_prevBtn = new GButton(buttonStyle);
             // The previous button mirrors the next button around the centre line, with a 5 px gap
             // on each side. Its width is read after the style image is assigned.
             this.m_prevBtn.Location = new Point(((base.Width / 2) - this.m_prevBtn.Width) - 5, this.m_nextBtn.Y);
@@ -254,7 +252,7 @@ namespace Zalvibex.Wizard
             this.m_horLayout.Click += new MouseEventHandler(this.GoToPreview);
             base.Add(this.m_horLayout);
             this.m_panel = new Step6_PreviewPanel(this.m_wizard.GeneralTemplate, this.m_wizard);
-            this.m_panel.BackClicked += new MouseEventHandler(this.m_panel_CancelClicked);
+            this.m_panel.BackClicked += new MouseEventHandler(this.m_panel_BackClicked);
             this.m_panel.Visible = false;
             base.Add(this.m_panel);
         }
@@ -291,17 +289,17 @@ namespace Zalvibex.Wizard
         {
             // The template image serves only as a drawing surface for MeasureString.
             Graphics graphics = Graphics.FromImage(this.m_wizard.GeneralTemplate.Image);
-            SizeF ef = graphics.MeasureString(text.Text, text.Font);
+            SizeF textSize = graphics.MeasureString(text.Text, text.Font);
             graphics.Dispose();
-            if (ef.Width > text.Width)
+            if (textSize.Width > text.Width)
             {
                 // The line count is the whole number of box widths the text spans, plus one. For
                 // example, 500 px of text in a 200 px box gives 2 + 1 = 3 lines. An exact fit,
                 // such as 400 in 200, also gives 3.
-                int lineCount = ((int)(ef.Width / text.Width)) + 1;
-                return (int)(ef.Height * lineCount);
+                int lineCount = ((int)(textSize.Width / text.Width)) + 1;
+                return (int)(textSize.Height * lineCount);
             }
-            return (int)ef.Height;
+            return (int)textSize.Height;
         }
 
         public int GetTextWidth(GText text)
@@ -492,7 +490,7 @@ namespace Zalvibex.Wizard
             this.OnNextClicked(e);
         }
 
-        private void m_panel_CancelClicked(object sender, MouseEventArgs e)
+        private void m_panel_BackClicked(object sender, MouseEventArgs e)
         {
             this.m_panel.Visible = false;
             this.m_wizard.GeneralTemplate.Refresh();
