@@ -602,7 +602,7 @@ namespace Zalvibex.Wizard
             {
                 int k = (int)(size.Width / textBox.Width) + 1;
                 k = (int)(((size.Width + (k * margin)) / textBox.Width) + 1);
-                return (int)(size.Height * (float)k) + 10;
+                return (int)(size.Height * k) + 10;
             }
             else
             {
