@@ -811,15 +811,15 @@ namespace Zalvibex.Wizard
         /// </summary>
         private void m_volumeUp_Click(object sender, MouseEventArgs e)
         {
-            int temp = Convert.ToInt32(this.m_volume.Text);
-            if (temp == 5)
+            int volume = Convert.ToInt32(this.m_volume.Text);
+            if (volume == 5)
             {
 
             }
             else
             {
-                temp++;
-                this.m_volume.Text = temp.ToString();
+                volume++;
+                this.m_volume.Text = volume.ToString();
             }
 
             this.UpdateSystemVolume();
@@ -832,15 +832,15 @@ namespace Zalvibex.Wizard
         /// </summary>
         private void m_volumeDown_Click(object sender, MouseEventArgs e)
         {
-            int temp = Convert.ToInt32(this.m_volume.Text);
-            if (temp == 0)
+            int volume = Convert.ToInt32(this.m_volume.Text);
+            if (volume == 0)
             {
 
             }
             else
             {
-                temp--;
-                this.m_volume.Text = temp.ToString();
+                volume--;
+                this.m_volume.Text = volume.ToString();
             }
 
             this.UpdateSystemVolume();
