@@ -53,10 +53,10 @@ namespace Zalvibex.Wizard
         /// Second caption line for the split two-word caption in row two. It is placed on the
         /// canvas by absolute position, not by a layout.
         /// </summary>
-        GText m_PortL2;
+        GText m_GreekL2;
         GText[] m_layer3;
         /// <summary>
-        /// Second caption line for the split two-word caption in row three, placed like m_PortL2.
+        /// Second caption line for the split two-word caption in row three, placed like m_GreekL2.
         /// </summary>
         GText m_RussL2;
 
@@ -277,24 +277,24 @@ namespace Zalvibex.Wizard
             // The two-word caption is split. The row keeps what remains after trimming the
             // characters of the last word off the end. The last word becomes its own GText below,
             // so it sits under the caption instead of overflowing the 91-wide cell.
-            string welkomPortText = "Καλώς ορίσατε";
-            m_layer2[1].Text = welkomPortText.TrimEnd(Regex.Split(welkomPortText, " ").Last().ToCharArray());
+            string welkomGreekText = "Καλώς ορίσατε";
+            m_layer2[1].Text = welkomGreekText.TrimEnd(Regex.Split(welkomGreekText, " ").Last().ToCharArray());
             // The result of Trim is discarded here, so the caption text is left as set on the line
             // above.
             m_layer2[1].Text.Trim();
-            m_PortL2 = new GText(Regex.Split(welkomPortText, " ").Last());
-            m_PortL2.AutoSize = false;
+            m_GreekL2 = new GText(Regex.Split(welkomGreekText, " ").Last());
+            m_GreekL2.AutoSize = false;
             // Fixed position: 800/2 - 91 = 309, under the second column of row two.
-            m_PortL2.X = Width / 2 - m_layer1[1].Width;
+            m_GreekL2.X = Width / 2 - m_layer1[1].Width;
             // Sums the heights of the rows above plus the column top. The -27 lifts the second
             // line up into the caption cell of row two. A change to any row height moves this
             // line.
-            m_PortL2.Y = m_vertLayout.Y + m_NeBtn.Height + m_layer1[0].Height + m_SpBtn.Height + m_layer2[0].Height - 27;
-            m_PortL2.Height = m_layer2[1].Height;
-            m_PortL2.TextAlignment = GContentAlignment.TopLeft;
-            m_PortL2.Font = Globals.FontTextBoldTxt;
-            m_PortL2.ForeColor = Globals.ColorText7;
-            this.Add(m_PortL2);
+            m_GreekL2.Y = m_vertLayout.Y + m_NeBtn.Height + m_layer1[0].Height + m_SpBtn.Height + m_layer2[0].Height - 27;
+            m_GreekL2.Height = m_layer2[1].Height;
+            m_GreekL2.TextAlignment = GContentAlignment.TopLeft;
+            m_GreekL2.Font = Globals.FontTextBoldTxt;
+            m_GreekL2.ForeColor = Globals.ColorText7;
+            this.Add(m_GreekL2);
 
             m_horTextLayout2.Height = m_layer2[0].Height;
             m_vertLayout.Add(m_horTextLayout2);
@@ -363,7 +363,7 @@ namespace Zalvibex.Wizard
             m_RussL2.AutoSize = false;
             // Fixed position: 800/2 - 2*91 = 218, the first column of row three.
             m_RussL2.X = Width / 2 - 2* m_layer3[1].Width;
-            // Same stacking sum as m_PortL2, extended by row three's flag and caption heights,
+            // Same stacking sum as m_GreekL2, extended by row three's flag and caption heights,
             // again with -27.
             m_RussL2.Y = m_vertLayout.Y + m_NeBtn.Height + m_layer1[0].Height + m_SpBtn.Height + m_layer2[0].Height + m_RuBtn.Height + m_layer3[1].Height - 27;
             m_RussL2.Height = m_layer2[2].Height;
