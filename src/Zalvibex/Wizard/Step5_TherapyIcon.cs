@@ -298,8 +298,7 @@ namespace Zalvibex.Wizard
       GVLayout menuItem = (GVLayout)sender;
       for (int i = 0; i < 4; i++)
       {
-        GVLayout menuItem2 = m_vertLayoutList[i];
-        if (menuItem.Equals(menuItem2))
+        if (menuItem.Equals(m_vertLayoutList[i]))
         {
           m_toggleBtnList[i].State = true;
         }
