@@ -143,10 +143,10 @@ namespace Zalvibex.Wizard
         public int GetTextWidth()
         {
             Graphics g = Graphics.FromImage(this.m_wizard.GeneralTemplate.Image);
-            SizeF realWidth = g.MeasureString(m_badContactDetectTxt.Text, m_badContactDetectTxt.Font);
+            SizeF textSize = g.MeasureString(m_badContactDetectTxt.Text, m_badContactDetectTxt.Font);
             g.Dispose();
 
-            m_badContactDetectTxt.Width = (int)realWidth.Width + 30;
+            m_badContactDetectTxt.Width = (int)textSize.Width + 30;
 
             return m_badContactDetectTxt.Width + m_badContactDetectBtn.Width;
         }
