@@ -35,7 +35,7 @@ namespace Zalvibex.Wizard
             m_wizard = wizard;
 
             this.Location = new Point(0, 0);
-            this.Size = new Size(800, 597);
+            this.Size = new Size(Globals.StepViewWidth, Globals.StepViewHeight);
             InitializeComponents();
         }
 

@@ -43,7 +43,7 @@ namespace Zalvibex.Wizard
 
             //GLib 
             this.Location = new Point(0, 0);
-            this.Size = new Size(800, 597);
+            this.Size = new Size(Globals.StepViewWidth, Globals.StepViewHeight);
 
             // Has to come after Size is set, because every position on the page is worked out from
             // Width and Height.

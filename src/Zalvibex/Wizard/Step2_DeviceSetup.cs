@@ -45,7 +45,7 @@ namespace Zalvibex.Wizard
         {
             m_wizard = wizard;
             Location = new Point(0, 0);
-            Size = new Size(800, 597);
+            Size = new Size(Globals.StepViewWidth, Globals.StepViewHeight);
             InitializeComponents();
         }
         #endregion

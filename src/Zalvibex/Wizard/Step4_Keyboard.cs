@@ -45,7 +45,7 @@ namespace Zalvibex.Wizard
 
             // On initialise les propriétés du canvas
             this.Location = new Point(0, 0);
-            this.Size = new Size(800, 597);
+            this.Size = new Size(Globals.StepViewWidth, Globals.StepViewHeight);
 
             // On initialse les composants a l'intérieur
             InitializeComponents();

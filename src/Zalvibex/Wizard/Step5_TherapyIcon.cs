@@ -41,7 +41,7 @@ namespace Zalvibex.Wizard
 
       this.Location = new Point(0, 0);
       // width 800, height 597
-      this.Size = new Size(800, 597);
+      this.Size = new Size(Globals.StepViewWidth, Globals.StepViewHeight);
 
       InitializeComponents();
     }

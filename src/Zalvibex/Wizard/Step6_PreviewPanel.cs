@@ -33,7 +33,7 @@ namespace Zalvibex.Wizard
             
             // Fixed page size; the text block starts at a third of this height and the back button
             // sits at three quarters, so changing it moves both.
-            Size = new Size(800, 597);
+            Size = new Size(Globals.StepViewWidth, Globals.StepViewHeight);
             Title = "Example";
            
             Location = new Point(0, 0);

@@ -43,7 +43,7 @@ namespace Zalvibex.Wizard
             this.HigherPart = false;
             this.m_wizard = wizard;
             this.Location = new Point(0, 0);
-            this.Size = new Size(800, 0x255);
+            this.Size = new Size(Globals.StepViewWidth, Globals.StepViewHeight);
             this.InitializeComponents();
         }
 

@@ -70,7 +70,7 @@ namespace Zalvibex.Wizard
             this.Location = new Point(0, 0);
             // The size must be set before InitializeComponents. Every layout below centres on
             // this.Width (800 / 2 = 400).
-            this.Size = new Size(800, 597);
+            this.Size = new Size(Globals.StepViewWidth, Globals.StepViewHeight);
 
             this.InitializeComponents();
         }

@@ -50,7 +50,7 @@ namespace Zalvibex.Wizard
 
             //init layout
             Location = new Point(0, 0);
-            Size = new Size(800, 597);
+            Size = new Size(Globals.StepViewWidth, Globals.StepViewHeight);
 
             //initialize components
             InitializeComponents();

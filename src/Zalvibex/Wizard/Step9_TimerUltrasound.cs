@@ -39,7 +39,7 @@ namespace Zalvibex.Wizard
             this.m_wizard = wizard;
 
             this.Location = new Point(0, 0);
-            this.Size = new Size(800, 597);
+            this.Size = new Size(Globals.StepViewWidth, Globals.StepViewHeight);
             this.InitializeComponents();
         }
 
