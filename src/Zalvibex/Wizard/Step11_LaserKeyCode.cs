@@ -248,7 +248,7 @@ namespace Zalvibex.Wizard
             m_skipBtn.Location = new Point(this.Width / 2 - m_skipBtn.Width / 2, this.Height / 2);
             this.Add(m_skipBtn);
 
-            m_skipTitle = new GText(XmlData.Get_String(31034));
+            m_skipTitle = new GText(XmlData.Get_String((int)TextIndex.SKIP_TXT));
             m_skipTitle.Width = 50;
             m_skipTitle.Height = 20;
             m_skipTitle.AutoSize = false;
@@ -448,7 +448,7 @@ namespace Zalvibex.Wizard
             m_codeInfo.Text = XmlData.Get_String(31046);
             m_changeCode.Text = XmlData.Get_String(31047);
             m_confirmCode.Text = XmlData.Get_String(31048);
-            m_skipTitle.Text = XmlData.Get_String(31034);
+            m_skipTitle.Text = XmlData.Get_String((int)TextIndex.SKIP_TXT);
             m_skipSubTitle.Text = XmlData.Get_String(31059);
             m_changeCode.Width = GetTextWidth(m_changeCode) + 20;
             m_confirmCode.Width = GetTextWidth(m_confirmCode) + 20;

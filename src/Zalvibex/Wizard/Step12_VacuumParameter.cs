@@ -171,7 +171,7 @@ namespace Zalvibex.Wizard
             Add(m_skipBtn);
             #endregion
 
-            m_skipTitle = new GText(XmlData.Get_String(31034));
+            m_skipTitle = new GText(XmlData.Get_String((int)TextIndex.SKIP_TXT));
             m_skipTitle.Width = 50;
             m_skipTitle.Height = 20;
             m_skipTitle.AutoSize = false;
@@ -313,7 +313,7 @@ namespace Zalvibex.Wizard
             m_tradLookTxt.Text = XmlData.Get_String(31052); // Traditional mode description
             m_dashbLookTxt.Text = XmlData.Get_String(31053);    // Dashboard mode description
 
-            m_skipTitle.Text = XmlData.Get_String(31034);
+            m_skipTitle.Text = XmlData.Get_String((int)TextIndex.SKIP_TXT);
             m_skipSubTitle.Text = XmlData.Get_String(31060);
             Font font = new Font(FontFamily.GenericSerif, 12f, FontStyle.Regular);
             font.Dispose();

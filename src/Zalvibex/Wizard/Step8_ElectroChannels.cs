@@ -206,7 +206,7 @@ namespace Zalvibex.Wizard
             m_skipBtn.Location = new Point((this.Width / 2) - (m_skipBtn.Width / 2), this.Height / 2);
             Add(m_skipBtn);
 
-            m_skipTitle = new GText(XmlData.Get_String(31034));
+            m_skipTitle = new GText(XmlData.Get_String((int)TextIndex.SKIP_TXT));
             m_skipTitle.Width = 50;
             m_skipTitle.Height = 20;
             m_skipTitle.AutoSize = false;
@@ -371,7 +371,7 @@ namespace Zalvibex.Wizard
 
             m_syncTxt.Text = XmlData.Get_String(31033);
 
-            m_skipTitle.Text = XmlData.Get_String(31034);
+            m_skipTitle.Text = XmlData.Get_String((int)TextIndex.SKIP_TXT);
 
             m_skipSubTitle.Text = XmlData.Get_String(31035);
 
