@@ -41,7 +41,7 @@ namespace Zalvibex.Wizard
 
       this.Location = new Point(0, 0);
       // width 800, height 597
-      this.Size = new Size(800, 597);
+      this.Size = new Size(Globals.StepViewWidth, Globals.StepViewHeight);
 
       InitializeComponents();
     }
@@ -298,8 +298,7 @@ namespace Zalvibex.Wizard
       GVLayout menuItem = (GVLayout)sender;
       for (int i = 0; i < 4; i++)
       {
-        GVLayout menuItem2 = m_vertLayoutList[i];
-        if (menuItem.Equals(menuItem2))
+        if (menuItem.Equals(m_vertLayoutList[i]))
         {
           m_toggleBtnList[i].State = true;
         }

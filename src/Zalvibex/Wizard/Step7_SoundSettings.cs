@@ -70,7 +70,7 @@ namespace Zalvibex.Wizard
             this.Location = new Point(0, 0);
             // The size must be set before InitializeComponents. Every layout below centres on
             // this.Width (800 / 2 = 400).
-            this.Size = new Size(800, 597);
+            this.Size = new Size(Globals.StepViewWidth, Globals.StepViewHeight);
 
             this.InitializeComponents();
         }
@@ -602,7 +602,7 @@ namespace Zalvibex.Wizard
             {
                 int k = (int)(size.Width / textBox.Width) + 1;
                 k = (int)(((size.Width + (k * margin)) / textBox.Width) + 1);
-                return (int)(size.Height * (float)k) + 10;
+                return (int)(size.Height * k) + 10;
             }
             else
             {
@@ -811,15 +811,15 @@ namespace Zalvibex.Wizard
         /// </summary>
         private void m_volumeUp_Click(object sender, MouseEventArgs e)
         {
-            int temp = Convert.ToInt32(this.m_volume.Text);
-            if (temp == 5)
+            int volume = Convert.ToInt32(this.m_volume.Text);
+            if (volume == 5)
             {
 
             }
             else
             {
-                temp++;
-                this.m_volume.Text = temp.ToString();
+                volume++;
+                this.m_volume.Text = volume.ToString();
             }
 
             this.UpdateSystemVolume();
@@ -832,15 +832,15 @@ namespace Zalvibex.Wizard
         /// </summary>
         private void m_volumeDown_Click(object sender, MouseEventArgs e)
         {
-            int temp = Convert.ToInt32(this.m_volume.Text);
-            if (temp == 0)
+            int volume = Convert.ToInt32(this.m_volume.Text);
+            if (volume == 0)
             {
 
             }
             else
             {
-                temp--;
-                this.m_volume.Text = temp.ToString();
+                volume--;
+                this.m_volume.Text = volume.ToString();
             }
 
             this.UpdateSystemVolume();
