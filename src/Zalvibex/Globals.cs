@@ -120,7 +120,7 @@ namespace Zalvibex
         public static Point Level2_Pos = new Point(5, 0);
         public static Size WorkScreenSize = new Size(471, 365);
 
-        // Wizard step 6 preview
+        // Size of a wizard step page
         public static int StepViewWidth = 800;
         public static int StepViewHeight = 597;
 
