@@ -155,7 +155,6 @@ namespace Zalvibex.Memory.Layout
             GListViewItem item = m_listView.SelectedItem;
             if (item != null && item.GetType() == typeof(MemoryRow))
             {
-                MemoryRow row = (MemoryRow)item;
                 m_buttonRename.Enable = true;
                 m_buttonLoad.Enable = true;
                 m_buttonDelete.Enable = true;
