@@ -104,7 +104,7 @@ namespace Zalvibex.Memory.Layout
 
             // This mapping is set once here from the stored keyboard parameter. Show sets it again
             // each time the page opens.
-            m_keyboard.GKeyMapping = (GKeyboardMap)(int)XmlData.SoftwareParams.Par[0].Keyboard;
+            m_keyboard.GKeyMapping = (GKeyboardMap)XmlData.SoftwareParams.Par[0].Keyboard;
 
             m_keyboard.MarginTop = 65;
             m_keyboard.MarginBottom = 0;
