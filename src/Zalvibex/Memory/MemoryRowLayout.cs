@@ -1420,7 +1420,7 @@ namespace Zalvibex.Memory
                             }
                             else if (dValue < 10000)
                             {
-                                double f = (double)dValue / 1000;
+                                double f = dValue / 1000;
                                 // The "#,0.0" format always keeps one decimal and uses the current
                                 // culture's separators. The unformatted branches print as many
                                 // decimals as the division gives.
@@ -1428,12 +1428,12 @@ namespace Zalvibex.Memory
                             }
                             else if (dValue < 1000000)
                             {
-                                double f = (double)dValue / 1000;
+                                double f = dValue / 1000;
                                 sValue = f + " " + XmlData.Get_String(3004);
                             }
                             else
                             {
-                                double f = (double)dValue / 1000000;
+                                double f = dValue / 1000000;
                                 sValue = f.ToString("#,0.0") + " " + XmlData.Get_String(3003);
                             }
                             break;
@@ -1444,12 +1444,12 @@ namespace Zalvibex.Memory
                                 // 250 as "25", both with string 3018.
                                 if (dValue < 100)
                                 {
-                                    double f = (double)dValue / 10;
+                                    double f = dValue / 10;
                                     sValue = f.ToString("#,0.0") + " " + XmlData.Get_String(3018);
                                 }
                                 else
                                 {
-                                    double f = (double)dValue / 10;
+                                    double f = dValue / 10;
                                     sValue = f + " " + XmlData.Get_String(3018);
                                 }
                             }
@@ -1460,41 +1460,41 @@ namespace Zalvibex.Memory
                             // "2.5" with 3018.
                             if (dValue < 100)
                             {
-                                double f = (double)dValue / 10;
+                                double f = dValue / 10;
                                 sValue = f.ToString("#,0.0") + " " + XmlData.Get_String(3002);
                             }
                             else if (dValue < 10000)
                             {
-                                double f = (double)dValue / 10;
+                                double f = dValue / 10;
                                 sValue = f + " " + XmlData.Get_String(3002);
                             }
                             else if (dValue < 100000)
                             {
-                                double f = (double)dValue / 10000;
+                                double f = dValue / 10000;
                                 sValue = f.ToString("#,0.0") + " " + XmlData.Get_String(3018);
                             }
                             else
                             {
-                                double f = (double)dValue / 10000;
+                                double f = dValue / 10000;
                                 sValue = f + " " + XmlData.Get_String(3018);
                             }
                             break;
                         case 27:
                             if (dValue < 100)
                             {
-                                double f = (double)dValue / 10;
+                                double f = dValue / 10;
                                 sValue = f.ToString("#,0.0") + " " + XmlData.Get_String(3002);
                             }
                             else if (dValue < 10000)
                             {
-                                double f = (double)dValue / 10;
+                                double f = dValue / 10;
                                 sValue = f + " " + XmlData.Get_String(3002);
                             }
                             else
                             {
                                 // From 10000 up there is no fixed-decimal format, so 25000 prints
                                 // as "2.5" and 30000 as "3".
-                                double f = (double)dValue / 10000;
+                                double f = dValue / 10000;
                                 sValue = f + " " + XmlData.Get_String(3018);
                             }
                             break;
@@ -1665,7 +1665,7 @@ namespace Zalvibex.Memory
                 case 23:
                     {
                         // DpMode 23 divides by 1000, so 2500 shows as "2.5" with string 3004.
-                        double k = (double)dValue / 1000;
+                        double k = dValue / 1000;
                         sValue = k + " " + XmlData.Get_String(3004);
                     } break;
 
@@ -1719,8 +1719,7 @@ namespace Zalvibex.Memory
                             sValue = dValue + " " + XmlData.Get_String(3005);
                         else
                         {
-                            double f = (double)
-                            dValue / 1000;
+                            double f = dValue / 1000;
                             sValue = (f) + " " + XmlData.Get_String(3004);
                         }
                     }
