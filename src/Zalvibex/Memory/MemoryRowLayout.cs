@@ -1223,7 +1223,7 @@ namespace Zalvibex.Memory
             // Looks up each '#'-separated parameter number in the selected channel's treatment
             // form and concatenates the formatted values. For example, "#100" yields one value,
             // while a key such as "#12#34" yields two values joined by a space.
-            bool SearchSucessful = false;
+            bool SearchSuccessful = false;
             string[] values = key.Split('#');
             string str = "";
 
@@ -1260,13 +1260,13 @@ namespace Zalvibex.Memory
                             // ConstuctParamValueString. The other two lists use the treatment
                             // form's method.
                             str += ConstuctParamValueString(FormMgr.NormalParameterList, i, FormParams.ValueType.Value);
-                            SearchSucessful = true;
+                            SearchSuccessful = true;
                             break;
                         }
                     }
 
                     // Not found from normal list, try expert list next
-                    if (SearchSucessful == false)
+                    if (SearchSuccessful == false)
                     {
                         for (int i = 0; i < FormMgr.Full_ExpertParameterList.Length; i++ )
                         {
@@ -1274,14 +1274,14 @@ namespace Zalvibex.Memory
                             if (param.ParNr == ID)
                             {
                                 str += FormMgr.ConstuctParamValueString(FormMgr.Full_ExpertParameterList, i, FormParams.ValueType.Value);
-                                SearchSucessful = true;
+                                SearchSuccessful = true;
                                 break;
                             }
                         }                        
                     }
 
                     // Not found from expert list, try time list next
-                    if (SearchSucessful == false)
+                    if (SearchSuccessful == false)
                     {
                         for (int i = 0; i < FormMgr.ExpertTimeList.Length; i++)
                         {
@@ -1289,7 +1289,7 @@ namespace Zalvibex.Memory
                             if (param.ParNr == ID)
                             {
                                 str += FormMgr.ConstuctParamValueString(FormMgr.ExpertTimeList, i, FormParams.ValueType.Value);
-                                SearchSucessful = true;
+                                SearchSuccessful = true;
                                 break;
                             }
                         }
