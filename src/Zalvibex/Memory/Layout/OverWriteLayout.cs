@@ -103,9 +103,9 @@ namespace Zalvibex.Memory.Layout
 			this.OnCancelClicked(e);
 		}
 
-		public void Show(Program newProgam, Program oldProgram)
+		public void Show(Program newProgram, Program oldProgram)
 		{
-			this.m_newProgram = newProgam;
+			this.m_newProgram = newProgram;
 			this.m_oldProgram = oldProgram;
 
 			this.OnProgramChanged(new EventArgs());
