@@ -323,7 +323,7 @@ namespace Zalvibex
             Write_CustomProgram_File();
         }
 
-        public static void Clear_Favourits_Programs()
+        public static void Clear_Favourites_Programs()
         {
             int Anz = XMLCustomPrograms.Program.Count;
             for (int i = Anz - 1; i >= 0; i += -1)
