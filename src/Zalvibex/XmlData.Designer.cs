@@ -592,8 +592,7 @@ namespace Zalvibex
         {
             try
             {
-                string s = Get_String(XMLParameterPositions.Ther.FindByID(Ther_ID).StringNr);
-                return s;
+                return Get_String(XMLParameterPositions.Ther.FindByID(Ther_ID).StringNr);
             }
             catch
             {
