@@ -8,9 +8,9 @@ namespace AnatomicalLibUtil {
         public static bool IsDesignTime() {
             // Inspects the assembly that defines Int32, not the entry assembly, so the answer
             // depends on which core library is loaded.
-            Assembly entryAssemply = typeof(System.Int32).Assembly;
-            if (!(entryAssemply == null)) {
-                if (entryAssemply.FullName.ToUpper().EndsWith("B77A5C561934E089")) {
+            Assembly coreAssembly = typeof(System.Int32).Assembly;
+            if (!(coreAssembly == null)) {
+                if (coreAssembly.FullName.ToUpper().EndsWith("B77A5C561934E089")) {
                     return true;
                 }
             }
@@ -21,9 +21,9 @@ namespace AnatomicalLibUtil {
         /// Not the negation of IsDesignTime; both return false when neither suffix matches.
         /// </summary>
         public static bool IsRunTime() {
-            Assembly entryAssemply = typeof(System.Int32).Assembly;
-            if (!(entryAssemply == null)) {
-                if (entryAssemply.FullName.ToUpper().EndsWith("969DB8053D3322AC")) {
+            Assembly coreAssembly = typeof(System.Int32).Assembly;
+            if (!(coreAssembly == null)) {
+                if (coreAssembly.FullName.ToUpper().EndsWith("969DB8053D3322AC")) {
                     return true;
                 }
             }

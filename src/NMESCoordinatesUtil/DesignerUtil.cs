@@ -15,13 +15,13 @@ namespace NMESCoordinatesUtil
         /// </summary>
         public static bool IsDesignTime()
         {
-            Assembly	ourAssembly;
+            Assembly	coreAssembly;
 			
-            ourAssembly = typeof (int).Assembly;		//random value type to get hold of assembly we are running in
+            coreAssembly = typeof (int).Assembly;		//random value type to get hold of the core library assembly
 
-            if(ourAssembly != null) 
+            if(coreAssembly != null) 
             {
-                if(ourAssembly.FullName.ToUpper().EndsWith("B77A5C561934E089"))
+                if(coreAssembly.FullName.ToUpper().EndsWith("B77A5C561934E089"))
                     return true;
             }
             return false;
@@ -33,13 +33,13 @@ namespace NMESCoordinatesUtil
         /// </summary>
         public static bool IsRunTime()
         {
-            Assembly	ourAssembly;
+            Assembly	coreAssembly;
 	
-            ourAssembly = typeof (int).Assembly;		//random value type to get hold of assembly we are running in
+            coreAssembly = typeof (int).Assembly;		//random value type to get hold of the core library assembly
 
-            if(ourAssembly != null) 
+            if(coreAssembly != null) 
             {
-                if(ourAssembly.FullName.ToUpper().EndsWith("969DB8053D3322AC"))
+                if(coreAssembly.FullName.ToUpper().EndsWith("969DB8053D3322AC"))
                     return true;
             }
             return false;

@@ -14,12 +14,12 @@ namespace ProgramParametersUtil
         /// </summary>
         public static bool IsDesignTime()
         {
-            System.Reflection.Assembly entryAssembly = typeof(int).Assembly;
-            if (entryAssembly != null)
+            System.Reflection.Assembly coreAssembly = typeof(int).Assembly;
+            if (coreAssembly != null)
             {
                 // FullName ends with the public key token, upper-cased so hex case does not
                 // matter.
-                if (entryAssembly.FullName.ToUpper().EndsWith("B77A5C561934E089"))
+                if (coreAssembly.FullName.ToUpper().EndsWith("B77A5C561934E089"))
                 {
                     return true;
                 }
@@ -29,10 +29,10 @@ namespace ProgramParametersUtil
 
         public static bool IsRunTime()
         {
-            System.Reflection.Assembly entryAssembly = typeof(int).Assembly;
-            if (entryAssembly != null)
+            System.Reflection.Assembly coreAssembly = typeof(int).Assembly;
+            if (coreAssembly != null)
             {
-                if (entryAssembly.FullName.ToUpper().EndsWith("969DB8053D3322AC"))
+                if (coreAssembly.FullName.ToUpper().EndsWith("969DB8053D3322AC"))
                 {
                     return true;
                 }

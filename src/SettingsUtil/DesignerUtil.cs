@@ -14,10 +14,10 @@ namespace SettingsUtil
         /// </summary>
         public static bool IsDesignTime()
         {
-            System.Reflection.Assembly executingAssembly = typeof(int).Assembly;
-            if (executingAssembly != null)
+            System.Reflection.Assembly coreAssembly = typeof(int).Assembly;
+            if (coreAssembly != null)
             {
-                if (executingAssembly.FullName.ToUpper().EndsWith("B77A5C561934E089"))
+                if (coreAssembly.FullName.ToUpper().EndsWith("B77A5C561934E089"))
                 { return true; }
             }
             return false;
@@ -28,10 +28,10 @@ namespace SettingsUtil
         /// </summary>
         public static bool IsRunTime()
         {
-            System.Reflection.Assembly executingAssembly = typeof(int).Assembly;
-            if (executingAssembly != null)
+            System.Reflection.Assembly coreAssembly = typeof(int).Assembly;
+            if (coreAssembly != null)
             {
-                if (executingAssembly.FullName.ToUpper().EndsWith("969DB8053D3322AC"))
+                if (coreAssembly.FullName.ToUpper().EndsWith("969DB8053D3322AC"))
                 { return true; }
             }
             return false;

@@ -7,10 +7,10 @@ namespace TherapiesUtil
 	{
 		public static Boolean IsDesignTime()
 			{
-			System.Reflection.Assembly callingAssembly = typeof( Int32 ).Assembly;
+			System.Reflection.Assembly coreAssembly = typeof( Int32 ).Assembly;
 			// FullName ends with the public key token, so only the token is compared; ToUpper
 			// makes the hex match case-insensitive.
-			if( null != callingAssembly && callingAssembly.FullName.ToUpper().EndsWith("B77A5C561934E089"))
+			if( null != coreAssembly && coreAssembly.FullName.ToUpper().EndsWith("B77A5C561934E089"))
 				return true;
 			return false;
 			}
@@ -18,8 +18,8 @@ namespace TherapiesUtil
 		public static Boolean IsRunTime()
 			{
 			// This checks the core library holding Int32, not the caller.
-			System.Reflection.Assembly callingAssembly = typeof( Int32 ).Assembly;
-			if( null != callingAssembly && callingAssembly.FullName.ToUpper().EndsWith("969DB8053D3322AC"))
+			System.Reflection.Assembly coreAssembly = typeof( Int32 ).Assembly;
+			if( null != coreAssembly && coreAssembly.FullName.ToUpper().EndsWith("969DB8053D3322AC"))
 				return true;
 			return false;
 			}
