@@ -11,9 +11,9 @@ namespace ParameterPositionsUtil
 		/// </summary>
 		public static bool IsDesignTime()
 		{
-            Assembly current = typeof(int).Assembly;
-            if ((current != null) &&
-                (current.FullName.ToUpper().EndsWith("B77A5C561934E089")))
+            Assembly coreAssembly = typeof(int).Assembly;
+            if ((coreAssembly != null) &&
+                (coreAssembly.FullName.ToUpper().EndsWith("B77A5C561934E089")))
             {
                 return true;
             }
@@ -26,9 +26,9 @@ namespace ParameterPositionsUtil
 		/// </summary>
 		public static bool IsRunTime()
         {
-            Assembly current = typeof(int).Assembly;
-            if ((current != null) &&
-                (current.FullName.ToUpper().EndsWith("969DB8053D3322AC")))
+            Assembly coreAssembly = typeof(int).Assembly;
+            if ((coreAssembly != null) &&
+                (coreAssembly.FullName.ToUpper().EndsWith("969DB8053D3322AC")))
             {
                 return true;
             }
