@@ -37,7 +37,7 @@ namespace Zalvibex.Memory.Layout
             m_listView.Location = new Point(0, 0);
             // The list stops 60 pixels above the bottom of the background, leaving room for the
             // button row placed 40 pixels above it.
-            m_listView.Size = new Size(471, Bitmaps.BackgroundLevel123.Height - 60);
+            m_listView.Size = new Size(Globals.WorkScreenSize.Width, Bitmaps.BackgroundLevel123.Height - 60);
             m_listView.MarginLeft = 5;
             m_listView.MarginTop = 5;
             m_listView.SelectedIndexChanged += new EventHandler(ListView_SelectedIndexChanged);
