@@ -323,7 +323,7 @@ namespace Zalvibex
             Write_CustomProgram_File();
         }
 
-        public static void Clear_Favourits_Programs()
+        public static void Clear_Favourites_Programs()
         {
             int Anz = XMLCustomPrograms.Program.Count;
             for (int i = Anz - 1; i >= 0; i += -1)
@@ -592,8 +592,7 @@ namespace Zalvibex
         {
             try
             {
-                string s = Get_String(XMLParameterPositions.Ther.FindByID(Ther_ID).StringNr);
-                return s;
+                return Get_String(XMLParameterPositions.Ther.FindByID(Ther_ID).StringNr);
             }
             catch
             {
