@@ -28,18 +28,15 @@ namespace Zalvibex
             DashedPenVector.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
 
             Graphics G1 = Graphics.FromImage(SubWindowTemplate.Image);
-            SolidBrush blackBrush = new SolidBrush(Globals.ColorText1);
 
             G1.DrawImage(Bitmaps.Window, 0, 0);
 
             G1.Dispose();
-            blackBrush.Dispose();
         }
 
         public override void DrawFormElements()
         {
             Graphics G1 = Graphics.FromImage(SubWindowTemplate.Image);
-            SolidBrush blackBrush = new SolidBrush(Globals.ColorText1);
 
             G1.DrawImage(Bitmaps.Vector, Globals.Vector_Pos.X, Globals.Vector_Pos.Y);
             G1.DrawImage(Bitmaps.Close_Hide, 440, 0);
@@ -63,7 +60,6 @@ namespace Zalvibex
 
             SubWindowTemplate.Refresh();
             G1.Dispose();
-            blackBrush.Dispose();
         }
 
         /// <summary>
