@@ -315,8 +315,6 @@ namespace Zalvibex.Wizard
 
             m_skipTitle.Text = XmlData.Get_String((int)TextIndex.SKIP_TXT);
             m_skipSubTitle.Text = XmlData.Get_String(31060);
-            Font font = new Font(FontFamily.GenericSerif, 12f, FontStyle.Regular);
-            font.Dispose();
         }
 
         private void m_prevBtn_Click(object sender, MouseEventArgs e)
