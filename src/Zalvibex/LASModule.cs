@@ -82,9 +82,9 @@ namespace Zalvibex
             CurrentLasInfo.Connected_LaserProbe = LaserProbes.None;
             PreviousLasInfo.Connected_LaserProbe = LaserProbes.None;
 
-            // The laser module answers on COM3. The ID reply must return its address in byte 2
-            // before LAS_Detected is set.
-            LaserCommunication = new Communication(3, LAS_MOD_ADDRESS, 38400);
+            // The module's address is also its COM port number. The ID reply must return this
+            // address in byte 2 before LAS_Detected is set.
+            LaserCommunication = new Communication(LAS_MOD_ADDRESS, LAS_MOD_ADDRESS, 38400);
             LaserCommunication.ValidMessageReceivedEvent += new EventHandler<EventArgs>(HandleReceivedMessage);
             Wait_for_Ack =false;
             Wait_for_Ack_TimeOut = 0;

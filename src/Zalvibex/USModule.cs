@@ -126,7 +126,7 @@ namespace Zalvibex
         {
             this.FormMain = FormMain;
 
-            USCommunication = new Communication(2, US_MOD_ADDRESS, 19200);
+            USCommunication = new Communication(US_MOD_ADDRESS, US_MOD_ADDRESS, 19200);
 
             USCommunication.ValidMessageReceivedEvent += new EventHandler<EventArgs>(HandleReceivedMessage);
 
