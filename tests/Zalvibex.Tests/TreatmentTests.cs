@@ -81,6 +81,7 @@ namespace Zalvibex.Tests
             Assert.True(Screen.UntilUi(() => B.CurrentOutputData.TreatmentTime_Tot == "0:08"));
             Screen.Touch(Main.TitleTemplate, 610, 20);                  // pause
             Assert.True(Screen.UntilUi(() => Main.ELTMod.CurrentELTInfo.State_CHB == 4));
+            Assert.True(Screen.UntilUi(() => Sounds.Loop_Wav_5 == 0));  // an earlier test's end sound is over
             Screen.Touch(Main.TitleTemplate, 610, 20);                  // on again
             Assert.True(Screen.UntilUi(() => Sounds.Loop_Wav_5 > 0, 15000));
             Assert.Equal(4, Screen.Ui(() => B.CurrentLevel));
