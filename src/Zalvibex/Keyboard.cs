@@ -102,11 +102,11 @@ namespace Zalvibex
         /// 3 = QWERTY Grossbuchstaben, 4 = Nummer/Symbole.</param>
         public void InitKeyboard(byte Layout_Nr)
         {
-            // Also removes any accent panel that is still open, so ExtensionVisible is reset with
-            // it.
             // The old keys go with their pictures.
             while (Controls.Count > 0)
                 Controls[0].Dispose();
+            // Also removes any accent panel that is still open, so ExtensionVisible is reset with
+            // it.
             Controls.Clear();   // Entfernt alles was auf der Form exestiert
             ExtensionVisible = false;
             // Numbers other than 0 to 4 keep this empty layout and leave the keyboard blank.
